@@ -1,0 +1,11 @@
+namespace CalnoLix.WebUI.Components.TournamentsCalendar;
+
+/// <summary>
+/// Compact is the first member, so it is the default mode.
+/// </summary>
+public enum FilterDisplayMode
+{
+    Compact,
+    ExpandedDesktop,
+    ExpandedMobile
+}

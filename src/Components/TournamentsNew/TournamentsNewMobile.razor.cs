@@ -1,0 +1,5 @@
+namespace CalnoLix.WebUI.Components.TournamentsNew;
+
+public partial class TournamentsNewMobile : TournamentsNewBase
+{
+}
