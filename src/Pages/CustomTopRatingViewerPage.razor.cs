@@ -1,6 +1,5 @@
 using CalnoLix.Models;
 using CalnoLix.Models.Cache;
-using CalnoLix.Models.Cache.Clean;
 using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.CustomTopRatings;

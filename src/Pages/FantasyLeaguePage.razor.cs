@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.WebUtilities;
-using CalnoLix.Constants;
 using CalnoLix.Models;
 using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs.Fantasy;

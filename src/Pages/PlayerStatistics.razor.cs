@@ -1,7 +1,5 @@
 using CalnoLix.Models.DTOs;
-using CalnoLix.Models.DTOs.Game;
 using CalnoLix.Models.DTOs.User;
-using CalnoLix.Models.Enums;
 using CalnoLix.WebUI.Components;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

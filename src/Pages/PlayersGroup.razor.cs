@@ -1,9 +1,5 @@
 using CalnoLix.Models.DTOs;
-using CalnoLix.Models.DTOs.Game;
-using CalnoLix.Models.DTOs.Patch;
-using CalnoLix.Models.DTOs.Player;
 using CalnoLix.Models.DTOs.User;
-using CalnoLix.Models.Enums;
 using CalnoLix.WebUI.Components;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

@@ -1,9 +1,7 @@
 using CalnoLix.Models.Commands.Telemetry;
-using CalnoLix.Models.DTOs.Telemetry;
 using CalnoLix.Models.Queries;
 using CalnoLix.WebUI.Components;
 using CalnoLix.WebUI.Helpers;
-using CalnoLix.WebUI.Lib.Services;
 using CalnoLix.WebUI.Services.Interfaces;
 using Microsoft.AspNetCore.Components;
 

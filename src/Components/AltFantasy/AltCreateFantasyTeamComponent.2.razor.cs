@@ -1,5 +1,4 @@
 using CalnoLix.Models.DTOs.Fantasy;
-using CalnoLix.Models.Enums.Fantasy;
 using CalnoLix.WebUI.Components.FantasyLeague;
 using System;
 using Microsoft.AspNetCore.Components;

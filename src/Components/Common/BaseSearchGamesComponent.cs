@@ -30,6 +30,10 @@ public partial class BaseSearchGamesComponent : BaseViewComponent
     [Inject] private NavigationManager NavigationManagerService { get; set; }
 
     protected ILocalStorageService LocalStorage => LocalStorageService;
+    protected virtual string PageName => string.Empty;
+
+    protected virtual bool ValidateFilters() => true;
+
     protected string TournamentUrlTemplate
         => NavManager.BaseUri + "tournament?TournamentId=<0>";
     protected string GameVideoUrlTemplate

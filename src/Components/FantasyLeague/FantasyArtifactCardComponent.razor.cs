@@ -1,5 +1,4 @@
 using CalnoLix.Models.DTOs.Fantasy;
-using CalnoLix.WebUI.Utils.Fantasy;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;

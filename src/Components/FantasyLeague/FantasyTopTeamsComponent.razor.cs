@@ -1,5 +1,4 @@
 using Blazored.LocalStorage;
-using CalnoLix.Models.DTOs.Elo;
 using CalnoLix.Models.DTOs.Fantasy;
 using CalnoLix.Models.DTOs.User;
 using CalnoLix.Models.Queries.Elo;

@@ -1,5 +1,4 @@
 using System.Linq;
-using CalnoLix.Models.Enums;
 using CalnoLix.WebUI.Components.VideoArchive;
 using MudBlazor;
 

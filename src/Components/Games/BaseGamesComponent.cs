@@ -3,7 +3,6 @@ using CalnoLix.Models;
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.Queries;
 using CalnoLix.WebUI.Components.Common;
-using CalnoLix.WebUI.Components.Player;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 

@@ -1,10 +1,7 @@
 using System.Net.Http.Json;
 using CalnoLix.Models;
-using CalnoLix.Models.Common;
 using CalnoLix.Models.DTOs.PlayerStatistics;
 using CalnoLix.Models.Queries;
-using CalnoLix.Utils.JsonConverters;
-using CalnoLix.Utils.PropertyUtils;
 using CalnoLix.WebUI.Pages;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;

@@ -1,13 +1,8 @@
 using CalnoLix.Models;
-using CalnoLix.Models.Models;
 using CalnoLix.Models.Queries;
-using CalnoLix.Models.Responses;
-using CalnoLix.Models.View;
-using CalnoLix.WebUI.Requestors;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using MudBlazor;
-using NetcodeHub.Packages.Extensions.Clipboard.Components;
 using System.Linq;
 using System.Text.Json;
 

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using CalnoLix.Models.Commands;
-using CalnoLix.Models.Enums;
 using CalnoLix.WebUI.Services.Interfaces;
 using Microsoft.AspNetCore.Components.Forms;
 using CalnoLix.WebUI.Components.Tournaments;

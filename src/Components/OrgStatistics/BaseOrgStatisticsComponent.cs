@@ -1,18 +1,14 @@
 using System.Net.Http.Json;
-using CalnoLix.EloFormulas.Brs;
 using CalnoLix.Models;
-using CalnoLix.Models.DTOs.OrgStatistics;
 using CalnoLix.WebUI.Components.Common;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using CalnoLix.WebUI.Pages;
-using CalnoLix.WebUI.Components.MafiaPlayers;
 using MudBlazor.Utilities;
 using Microsoft.AspNetCore.WebUtilities;
 using CalnoLix.Utils;
 using CalnoLix.Models.DTOs.PlayerStatistics;
 using CalnoLix.Models.DTOs.Base;
-using CalnoLix.EloFormulas.Conditions;
 using CalnoLix.WebUI.Components.PlayerStatistics.New;
 
 namespace CalnoLix.WebUI.Components.OrgStatistics;

@@ -5,7 +5,6 @@ using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.PaidRequests;
 using CalnoLix.Models.DTOs.PlayerAssistent;
 using CalnoLix.Models.DTOs.TournamentPromo;
-using CalnoLix.Models.DTOs.UserInfo;
 using CalnoLix.Models.Queries;
 using CalnoLix.WebUI.Components.Common;
 using Microsoft.AspNetCore.Components;

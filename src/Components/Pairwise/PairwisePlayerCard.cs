@@ -1,9 +1,7 @@
 using CalnoLix.Models;
 using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs.Pairwise;
-using CalnoLix.WebUI.Components.Clubs;
 using CalnoLix.WebUI.Components.Common;
-using CalnoLix.WebUI.Components.Ratings;
 using CalnoLix.WebUI.Pages;
 using CalnoLix.WebUI.Services.Interfaces;
 using Microsoft.AspNetCore.Components;

@@ -1,6 +1,5 @@
 using CalnoLix.DAL.DboModels.DboCustomResults;
 using CalnoLix.Models.DTOs.PlayerStatistics;
-using CalnoLix.Models.Responses.PlayerStatistics;
 using CalnoLix.Utils;
 using CalnoLix.WebUI.Components.Common;
 using CalnoLix.WebUI.Components.Players;

@@ -12,9 +12,7 @@ namespace CalnoLix.WebUI.Components.Players
     using Microsoft.AspNetCore.WebUtilities;
     using Microsoft.JSInterop;
     using MudBlazor;
-    using MudBlazor.Dialog;
     using MudBlazor.Extensions;
-    using MudBlazor.Extensions.Options;
 #nullable enable
     using System.Net.Http;
     using global::NetcodeHub.Packages.Extensions.Clipboard;
@@ -22,7 +20,6 @@ namespace CalnoLix.WebUI.Components.Players
     using FluentValidation;
     using CalnoLix.DAL.DboModels.DboCustomResults;
     using CalnoLix.Models.DTOs;
-    using CalnoLix.Models.DTOs.Common;
     using CalnoLix.Models.DTOs.PlayerStatistics;
     using CalnoLix.Utils;
     using CalnoLix.WebUI.Components.Common;

@@ -1,6 +1,5 @@
 using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs.TierList;
-using CalnoLix.Models.Extensions;
 using CalnoLix.Models.Pairwise;
 using CalnoLix.Models.Queries.TierList;
 using CalnoLix.WebUI.Components.Common;

@@ -1,4 +1,3 @@
-using CalnoLix.Lorgame.Utils;
 using CalnoLix.Models;
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.GlobalStatistics;

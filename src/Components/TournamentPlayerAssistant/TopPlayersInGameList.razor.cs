@@ -7,7 +7,6 @@ using MudBlazor;
 using CalnoLix.Models.DTOs.GlobalStatistics;
 using CalnoLix.WebUI.Components.Common;
 using CalnoLix.WebUI.Components.Players;
-using CalnoLix.WebUI.Interfaces;
 
 namespace CalnoLix.WebUI.Components.TournamentPlayerAssistant
 {

@@ -1,8 +1,6 @@
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.PlayerStatistics;
 using CalnoLix.Models.DTOs.TournamentPromo;
-using CalnoLix.Models.Enums;
-using CalnoLix.Models.Extensions;
 using CalnoLix.WebUI.Components.Players;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

@@ -2,8 +2,6 @@ using CalnoLix.DAL.DboModels.DboCustomResults;
 using CalnoLix.Models;
 using CalnoLix.Models.DTOs.PlayerStatistics;
 using CalnoLix.Utils;
-using CalnoLix.WebUI.Components.Players.Filters;
-using CalnoLix.WebUI.Models.Tournaments;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.WebUtilities;

@@ -7,9 +7,7 @@ using Blazored.LocalStorage;
 using CalnoLix.EloFormulas;
 using CalnoLix.Models;
 using CalnoLix.Models.DTOs;
-using CalnoLix.Models.IgnoreFields;
 using CalnoLix.Utils;
-using CalnoLix.WebUI.Utils;
 
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;

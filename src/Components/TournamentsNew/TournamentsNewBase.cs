@@ -7,21 +7,16 @@ using Microsoft.AspNetCore.Components;
 
 using MudBlazor;
 
-using CalnoLix.Models.Commands.Models;
 using CalnoLix.Models.Queries;
 using CalnoLix.Models.Queries.Tournaments;
 using CalnoLix.Models.DTOs;
-using CalnoLix.WebUI.Components.TournamentsList;
-using CalnoLix.WebUI.Components.TournamentsList.Rows;
 using CalnoLix.WebUI.Dialogs;
 using CalnoLix.WebUI.Services.Interfaces;
 using CalnoLix.Models.DTOs.User;
 using CalnoLix.WebUI.Services;
-using CalnoLix.Models.Commands.Tournaments;
 using CalnoLix.Models;
 using CalnoLix.Utils;
 using CalnoLix.WebUI.Components.TournamentsCalendar;
-using CalnoLix.FantasyFormulas.Helpers;
 using static MudBlazor.CategoryTypes;
 using System.Linq;
 

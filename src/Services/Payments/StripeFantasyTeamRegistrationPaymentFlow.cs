@@ -1,5 +1,4 @@
 using CalnoLix.Models.DTOs.Fantasy;
-using CalnoLix.Models.DTOs.Payments.Payloads;
 using CalnoLix.Models.Serialization;
 using MudBlazor;
 

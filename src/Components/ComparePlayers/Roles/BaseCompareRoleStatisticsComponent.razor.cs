@@ -11,7 +11,6 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using MudBlazor.Services;
 using System.Net.Http.Json;
-using CalnoLix.Utils.Enums;
 using MudBlazor.Charts;
 using NetcodeHub.Packages.Extensions.Clipboard;
 

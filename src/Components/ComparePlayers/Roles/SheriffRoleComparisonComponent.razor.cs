@@ -1,5 +1,4 @@
 using CalnoLix.Models;
-using CalnoLix.Models.Constants.Css;
 using CalnoLix.Models.DTOs.GlobalStatistics;
 using CalnoLix.Models.DTOs.PlayerStatistics;
 using CalnoLix.WebUI.Components.PlayerStatistics.New.Common;

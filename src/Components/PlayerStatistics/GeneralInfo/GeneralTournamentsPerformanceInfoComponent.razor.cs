@@ -1,5 +1,4 @@
 using CalnoLix.Models;
-using CalnoLix.Models.Consts;
 using CalnoLix.Models.DTOs.GlobalStatistics;
 using CalnoLix.WebUI.Components.Shared;
 using Microsoft.AspNetCore.Components;

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
-using CalnoLix.Models.Entities;
 
 namespace CalnoLix.WebUI.Components.PlayerStatistics.New.Common;
 

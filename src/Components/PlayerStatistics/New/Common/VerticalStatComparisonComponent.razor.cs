@@ -1,5 +1,4 @@
 using System;
-using CalnoLix.Models.Statistic; 
 using CalnoLix.WebUI.Components.Common;
 using CalnoLix.WebUI.Helpers;
 using Microsoft.AspNetCore.Components; 

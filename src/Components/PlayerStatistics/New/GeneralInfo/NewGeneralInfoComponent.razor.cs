@@ -7,7 +7,6 @@ using CalnoLix.Models.Queries.Elo;
 using CalnoLix.Models.QueryResults;
 using CalnoLix.Utils;
 using CalnoLix.WebUI.Components.Common;
-using CalnoLix.WebUI.Interfaces;
 using CalnoLix.WebUI.Services.Interfaces;
 using Microsoft.Extensions.Primitives;
 using MudBlazor;
@@ -166,8 +165,8 @@ namespace CalnoLix.WebUI.Components.PlayerStatistics.New.GeneralInfo
             playerMainEloRatingsQueryResult = null;
         }
 
-        protected override async Task OnFilterChanged((DateRange range, bool? online,
-            IEnumerable<MafiaOrganizations> organizations, IEnumerable<GamesStatus> gamesStatus) filter)
+        protected override async Task OnFilterChanged((DateRange, bool?,
+            IEnumerable<MafiaOrganizations>, IEnumerable<GamesStatus>) filter)
         {
             await base.OnFilterChanged(filter);
             // Clearing before reloading shows skeletons at once instead of leaving stale figures

@@ -1,6 +1,5 @@
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.GlobalStatistics;
-using CalnoLix.Models.DTOs.NullObjects;
 using Microsoft.AspNetCore.Components;
 
 namespace CalnoLix.WebUI.Components.PlayerStatistics.New.GeneralInfo;

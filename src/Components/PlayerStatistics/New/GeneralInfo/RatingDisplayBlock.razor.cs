@@ -1,5 +1,5 @@
+using GlobalStatistics = CalnoLix.Models.DTOs.GlobalStatistics;
 using CalnoLix.Models.DTOs;
-using CalnoLix.Models.DTOs.NullObjects;
 using CalnoLix.Utils;
 using Microsoft.AspNetCore.Components;
 

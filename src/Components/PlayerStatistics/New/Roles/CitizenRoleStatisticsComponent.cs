@@ -74,7 +74,6 @@ using CalnoLix.WebUI.Layout;
 #nullable disable
 #nullable restore
 #line 10 "/home/welvorio/Рабочий стол/CalnoLix_Monorepo/CalnoLix/CalnoLix.WebUI/_Imports.razor"
-using CalnoLix.WebUI.Security.Attributes;
 
 #line default
 #line hidden
@@ -151,7 +150,6 @@ using CalnoLix.WebUI.Components.PlayerStatistics.New.Roles;
 #nullable disable
 #nullable restore
 #line 21 "/home/welvorio/Рабочий стол/CalnoLix_Monorepo/CalnoLix/CalnoLix.WebUI/_Imports.razor"
-using CalnoLix.Models.DTOs.Common;
 
 #line default
 #line hidden
@@ -164,7 +162,6 @@ using CalnoLix.Models.DTOs.Common;
 #nullable disable
 #nullable restore
 #line 23 "/home/welvorio/Рабочий стол/CalnoLix_Monorepo/CalnoLix/CalnoLix.WebUI/_Imports.razor"
-using CalnoLix.WebUI.Components.PlayerStatistics.New.VerticalStatComparison;
 
 #line default
 #line hidden

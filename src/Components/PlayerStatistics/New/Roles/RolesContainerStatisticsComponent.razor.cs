@@ -137,7 +137,7 @@ public class RolesContainerStatisticsComponent : BaseFilterableComponent
 		return false;
 	}
 
-	protected override async Task OnFilterChanged((DateRange Range, bool? Online, IEnumerable<MafiaOrganizations> Organizations, IEnumerable<GamesStatus>? GamesStatus) filter)
+	protected override async Task OnFilterChanged((DateRange, bool?, IEnumerable<MafiaOrganizations>, IEnumerable<GamesStatus>) filter)
 	{
 		await base.OnFilterChanged(filter);
 		await RefreshData();

@@ -2,9 +2,7 @@
 using CalnoLix.Models;
 using CalnoLix.Models.DTOs.GlobalStatistics;
 using CalnoLix.Models.DTOs.PlayerStatistics;
-using CalnoLix.Models.Extensions;
 using CalnoLix.Models.Queries;
-using CalnoLix.WebUI.Components.PlayerStatistics.Dashboard.Common;
 using CalnoLix.WebUI.Components.PlayerStatistics.New.Common;
 using CalnoLix.WebUI.Services.Interfaces;
 using Microsoft.AspNetCore.Components;

@@ -44,7 +44,7 @@ namespace CalnoLix.WebUI.Components.PlayerStatistics.New.Tournaments
         /// The base call runs first so the filter fields and effective statuses read by
         /// ReloadAllData already hold the new values.
         /// </summary>
-        protected override async Task OnFilterChanged((DateRange Range, bool? Online, IEnumerable<MafiaOrganizations> Organizations, IEnumerable<GamesStatus> GamesStatuses) filter)
+        protected override async Task OnFilterChanged((DateRange, bool?, IEnumerable<MafiaOrganizations>, IEnumerable<GamesStatus>) filter)
         {
             await base.OnFilterChanged(filter);
             // Set while reloading and passed to the filter component as IsFilterExecuting.

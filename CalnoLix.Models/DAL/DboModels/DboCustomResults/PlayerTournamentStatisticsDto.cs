@@ -1,0 +1,5 @@
+namespace CalnoLix.DAL.DboModels.DboCustomResults;
+
+public class PlayerTournamentStatisticsDto
+{
+}

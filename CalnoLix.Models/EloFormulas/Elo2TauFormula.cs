@@ -1,0 +1,5 @@
+namespace CalnoLix.EloFormulas;
+
+public class Elo2TauFormula
+{
+}

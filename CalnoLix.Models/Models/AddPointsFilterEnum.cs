@@ -1,0 +1,5 @@
+namespace CalnoLix.Models;
+
+public enum AddPointsFilterEnum
+{
+}

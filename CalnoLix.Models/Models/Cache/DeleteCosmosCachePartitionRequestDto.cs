@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Cache;
+
+public class DeleteCosmosCachePartitionRequestDto
+{
+}

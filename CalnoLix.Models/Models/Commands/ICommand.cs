@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Commands;
+
+public interface ICommand
+{
+}

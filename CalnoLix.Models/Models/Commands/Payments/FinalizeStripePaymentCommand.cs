@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Commands.Payments;
+
+public class FinalizeStripePaymentCommand : ICommand
+{
+}

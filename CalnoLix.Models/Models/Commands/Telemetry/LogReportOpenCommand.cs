@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Commands.Telemetry;
+
+public class LogReportOpenCommand : ICommand
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.DTOs.Base;
+
+public class DataByCityDto<T>
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.DTOs.ComparePlayers;
+
+public class SmallPlayersComparisonResultDto
+{
+}

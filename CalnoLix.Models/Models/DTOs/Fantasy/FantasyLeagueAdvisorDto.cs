@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.DTOs.Fantasy;
+
+public class FantasyLeagueAdvisorDto
+{
+}

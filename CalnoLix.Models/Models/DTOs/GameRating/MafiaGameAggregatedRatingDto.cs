@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.DTOs.GameRating;
+
+public class MafiaGameAggregatedRatingDto
+{
+}

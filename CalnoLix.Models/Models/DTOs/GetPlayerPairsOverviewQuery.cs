@@ -1,0 +1,6 @@
+using CalnoLix.Models.Queries;
+namespace CalnoLix.Models.DTOs;
+
+public class GetPlayerPairsOverviewQuery : IQuery
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.DTOs.GlobalStatistics;
+
+public class SheriffGlobalStatisticsDto : BaseRoleGlobalStatisticsDto
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.DTOs.Pairwise;
+
+public class PairwiseBracketRoundDto
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.DTOs.PlayerStatistics;
+
+public class IndividualPlayerStatisticsDto
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.DTOs;
+
+public class PremiumAvatarBorderVariant
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.DTOs.Quiz;
+
+public class QuizQuestionDto
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.DTOs.TierList;
+
+public class TierListDetailsDto
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.DTOs.TournamentSummary;
+
+public class ParticipantEloDto
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.DTOs.User;
+
+public class UserDto
+{
+}

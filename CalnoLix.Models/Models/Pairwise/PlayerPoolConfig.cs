@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Pairwise;
+
+public class PlayerPoolConfig
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Queries;
+
+public enum AppealDecisionSegment
+{
+}

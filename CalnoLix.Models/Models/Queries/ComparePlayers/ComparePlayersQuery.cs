@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Queries.ComparePlayers;
+
+public class ComparePlayersQuery : IQuery
+{
+}

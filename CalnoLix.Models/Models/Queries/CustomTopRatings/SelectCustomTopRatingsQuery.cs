@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Queries.CustomTopRatings;
+
+public class SelectCustomTopRatingsQuery : IQuery
+{
+}

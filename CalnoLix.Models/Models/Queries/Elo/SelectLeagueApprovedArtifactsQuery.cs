@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Queries.Elo;
+
+public class SelectLeagueApprovedArtifactsQuery : IQuery
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Queries.Fantasy;
+
+public class SelectLeagueUserTeamQuery : IQuery
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Queries;
+
+public class GetAccountLinkStatusQuery : IQuery
+{
+}

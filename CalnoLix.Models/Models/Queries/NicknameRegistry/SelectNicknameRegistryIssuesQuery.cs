@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Queries.NicknameRegistry;
+
+public class SelectNicknameRegistryIssuesQuery : IQuery
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Queries.Pairwise;
+
+public class GetPoolPreviewQuery : IQuery
+{
+}

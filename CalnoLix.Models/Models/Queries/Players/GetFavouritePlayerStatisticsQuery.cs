@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Queries.Players;
+
+public class GetFavouritePlayerStatisticsQuery : IQuery
+{
+}

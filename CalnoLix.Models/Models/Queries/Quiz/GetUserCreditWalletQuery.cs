@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Queries.Quiz;
+
+public class GetUserCreditWalletQuery : IQuery
+{
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Queries.TierList;
+
+public class GetTierListDetailsQuery : IQuery
+{
+}

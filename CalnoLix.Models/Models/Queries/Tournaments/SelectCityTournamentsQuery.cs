@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.Queries.Tournaments;
+
+public class SelectCityTournamentsQuery : IQuery
+{
+}

@@ -1,0 +1,8 @@
+namespace CalnoLix.Models.QueryResults;
+
+public class GetMafiaHealthQueryResult
+{
+    public class RetentionRecord
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace CalnoLix.Models.QueryResults;
+
+public class GetPlayerMainEloRatingsQueryResult
+{
+}

@@ -1,0 +1,7 @@
+using CalnoLix.Models.Queries;
+
+namespace CalnoLix.Models;
+
+public class SelectPlayerPairStatisticsQuery : IQuery
+{
+}

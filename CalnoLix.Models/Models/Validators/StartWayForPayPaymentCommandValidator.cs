@@ -1,0 +1,8 @@
+using CalnoLix.Models.Commands.Payments;
+using FluentValidation;
+
+namespace CalnoLix.Models.Validators;
+
+public class StartWayForPayPaymentCommandValidator : AbstractValidator<StartWayForPayPaymentCommand>
+{
+}

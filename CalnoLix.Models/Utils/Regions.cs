@@ -1,0 +1,5 @@
+namespace CalnoLix.Utils;
+
+public enum Regions
+{
+}
