@@ -1,5 +1,3 @@
 namespace CalnoLix.EloFormulas;
 
-public class TournamentEloCalculatorParticipant
-{
-}
+public sealed record TournamentEloCalculatorParticipant(int PlayerId, double Elo);

@@ -128,9 +128,9 @@ public class BaseViewComponent : BaseViewControl
     /// <summary>
     /// Merges the new values into the current query string and navigates. A null or empty value
     /// removes that key. With reset, all existing keys are dropped first, so only the new non-empty
-    /// values remain.
+    /// values remain. Without pushToHistory the current history entry is replaced.
     /// </summary>
-    protected void UpdateUrlParameters(IDictionary<string, string> newParameters, bool forceLoad = false, bool reset = false)
+    protected void UpdateUrlParameters(IDictionary<string, string> newParameters, bool forceLoad = false, bool reset = false, bool pushToHistory = true)
     {
         var uriBuilder = new UriBuilder(NavManager.Uri);
 
@@ -155,7 +155,7 @@ public class BaseViewComponent : BaseViewControl
         // ParseQueryString returns a collection whose ToString re-encodes the pairs, so assigning
         // it back keeps values URL-encoded.
         uriBuilder.Query = existingParameters.ToString();
-        NavManager.NavigateTo(uriBuilder.Uri.ToString(), forceLoad);
+        NavManager.NavigateTo(uriBuilder.Uri.ToString(), forceLoad, replace: !pushToHistory);
     }
 
     protected async Task ResetBrowserCache()

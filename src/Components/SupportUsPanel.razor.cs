@@ -43,8 +43,8 @@ public partial class SupportUsPanel : BaseViewComponent
     private async Task OpenDonateDialog()
     {
         await CloseSupportUsPanel();
-        await OpenDonateDialog(paymentHeader: "Поддержать проект",
-            paymentDescription: "Спасибо за вашу поддержку! Выберите удобный способ перевода.",
-            paymentStatusMessage: "Выполните оплату самостоятельно, после чего нажмите Я ЗАПЛАТИЛ внизу окна.");
+        await OpenDonateDialog(title: "Поддержать проект",
+            description: "Спасибо за вашу поддержку! Выберите удобный способ перевода.",
+            subDescription: "Выполните оплату самостоятельно, после чего нажмите Я ЗАПЛАТИЛ внизу окна.");
     }
 }

@@ -98,7 +98,7 @@ public class FantasyLeaguePage : BaseViewPage
             // A hidden league is shown only to administrators. Anyone else, including a signed-out
             // visitor, gets an error, and the team lookup is skipped.
             if (currentLeague?.Hidden == true
-                && (CurrentUser is null || CurrentUser.Role != UserRole.Administrator))
+                && (CurrentUser is null || CurrentUser.Role != UserRoles.Administrator))
             {
                 loadError = "Лига недоступна";
                 return;

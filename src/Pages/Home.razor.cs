@@ -54,7 +54,7 @@ namespace CalnoLix.WebUI.Pages
 		/// <summary>
 		/// A new item list is built on every render from the current EloRatings.
 		/// </summary>
-		private List<EloRatingItem> HomeRatingItems => EloRatings.Select(r => new EloRatingItem(r, MafiaEloType.Default)).ToList();
+		private List<EloRatingItem> HomeRatingItems => EloRatings.Select(r => new EloRatingItem(r, MafiaEloType.Default, null)).ToList();
 
 
 		public const string PlayerEloUrlTemplate = "/eloPlayer?playerId=";
@@ -567,7 +567,7 @@ namespace CalnoLix.WebUI.Pages
 
 			if (donateDialogMode == DonateDialogOpenMode.FocusTelegramBotName)
 			{
-				await OpenThemeDialog(openFocusTelegramBotName: true);
+				await OpenThemeDialog(focusTelegramBotNameField: true);
 				return;
 			}
 

@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Text.RegularExpressions;
+using System.Net.Http.Json;
 using CalnoLix.Models;
 using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs;

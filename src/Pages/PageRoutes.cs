@@ -130,7 +130,7 @@ namespace CalnoLix.WebUI.Pages
         /// </summary>
         public static string BuildEloTopUrlWithHighlight(int? playerId, 
             MafiaEloType eloType,
-            Regions? region, 
+            Regions? region = null, 
             int? page = null)
         {
             var url = $"{PageRoutes.EloTop}?eloType={(int)eloType}";
@@ -154,8 +154,8 @@ namespace CalnoLix.WebUI.Pages
         /// at an empty player.
         /// </summary>
         public static string? BuildPlayerEloUrl(int playerId, 
-            MafiaEloType selectedEloType, 
-            Regions? selectedRegion)
+            MafiaEloType selectedEloType = MafiaEloType.Default, 
+            Regions? selectedRegion = null)
         {
             if (playerId == 0) return null;
             

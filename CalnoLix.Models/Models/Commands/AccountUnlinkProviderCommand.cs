@@ -2,4 +2,5 @@ namespace CalnoLix.Models.Commands;
 
 public class AccountUnlinkProviderCommand : ICommand
 {
+    public string Provider { get; set; } = string.Empty;
 }

@@ -2,4 +2,5 @@ namespace CalnoLix.Models.Commands;
 
 public class DeleteIgnoreTournamentPlaceCommand : ICommand
 {
+    public int Id { get; set; }
 }

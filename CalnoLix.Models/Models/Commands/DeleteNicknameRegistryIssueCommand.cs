@@ -2,4 +2,5 @@ namespace CalnoLix.Models.Commands;
 
 public class DeleteNicknameRegistryIssueCommand : ICommand
 {
+    public int Id { get; set; }
 }

@@ -2,4 +2,5 @@ namespace CalnoLix.Models.Commands;
 
 public class ResolveNicknameRegistryIssueCommand : ICommand
 {
+    public int Id { get; set; }
 }

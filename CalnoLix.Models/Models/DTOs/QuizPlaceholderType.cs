@@ -2,4 +2,6 @@ namespace CalnoLix.Models.DTOs;
 
 public enum QuizPlaceholderType
 {
+    Player,
+    Tournament
 }

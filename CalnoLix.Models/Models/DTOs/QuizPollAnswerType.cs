@@ -2,4 +2,8 @@ namespace CalnoLix.Models.DTOs;
 
 public enum QuizPollAnswerType
 {
+    Player,
+    Tournament,
+    Text,
+    Number
 }

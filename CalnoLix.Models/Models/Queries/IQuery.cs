@@ -1,5 +1,8 @@
 namespace CalnoLix.Models.Queries;
 
+/// <summary>
+/// Marker for a request that reads data from the server.
+/// </summary>
 public interface IQuery
 {
 }

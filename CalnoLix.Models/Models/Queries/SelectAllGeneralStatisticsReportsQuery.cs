@@ -1,5 +1,8 @@
 namespace CalnoLix.Models.Queries;
 
+/// <summary>
+/// All published general statistics reports.
+/// </summary>
 public class SelectAllGeneralStatisticsReportsQuery : IQuery
 {
 }

@@ -10,7 +10,7 @@ public class PendingQueryResult
         Pending,
         InProgress,
         Success,
-        Completed,
+        Completed = Success,
         NotOutdated,
         Invalidated,
         Failed,

@@ -1,5 +1,8 @@
+using CalnoLix.Models.DTOs;
+
 namespace CalnoLix.Models.QueryResults;
 
 public class PlayerAchievementsQueryResult
 {
+    public List<TournamentAchievementDto> Achievements { get; set; } = new();
 }

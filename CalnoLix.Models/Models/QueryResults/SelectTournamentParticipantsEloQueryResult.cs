@@ -1,5 +1,8 @@
+using CalnoLix.Models.DTOs;
+
 namespace CalnoLix.Models.QueryResults;
 
 public class SelectTournamentParticipantsEloQueryResult
 {
+    public List<EloRatingByTournamentDto> EloRatings { get; set; } = new();
 }

@@ -1,5 +1,8 @@
+using CalnoLix.Models.DTOs.TournamentSummary;
+
 namespace CalnoLix.Models.QueryResults;
 
-public class TournamentGetClosedTableQueryResult
+/// <summary>The closed standings, ordered by place.</summary>
+public class TournamentGetClosedTableQueryResult : List<ClosedTableTournamentPlaceDto>
 {
 }

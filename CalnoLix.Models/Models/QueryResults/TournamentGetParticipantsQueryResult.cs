@@ -1,5 +1,10 @@
+using CalnoLix.Models.DTOs;
+
 namespace CalnoLix.Models.QueryResults;
 
-public class TournamentGetParticipantsQueryResult
+/// <summary>
+/// The registered participants of a tournament.
+/// </summary>
+public class TournamentGetParticipantsQueryResult : List<MafiaPlayerInfoDto>
 {
 }

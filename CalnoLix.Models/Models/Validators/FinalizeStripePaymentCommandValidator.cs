@@ -5,4 +5,9 @@ namespace CalnoLix.Models.Validators;
 
 public class FinalizeStripePaymentCommandValidator : AbstractValidator<FinalizeStripePaymentCommand>
 {
+    public FinalizeStripePaymentCommandValidator()
+    {
+        RuleFor(c => c.StripeCheckoutSessionId).NotEmpty();
+        RuleFor(c => c.UserEmail).NotEmpty();
+    }
 }

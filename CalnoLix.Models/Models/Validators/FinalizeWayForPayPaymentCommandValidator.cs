@@ -5,4 +5,9 @@ namespace CalnoLix.Models.Validators;
 
 public class FinalizeWayForPayPaymentCommandValidator : AbstractValidator<FinalizeWayForPayPaymentCommand>
 {
+    public FinalizeWayForPayPaymentCommandValidator()
+    {
+        RuleFor(c => c.OrderReference).NotEmpty();
+        RuleFor(c => c.UserEmail).NotEmpty();
+    }
 }

@@ -105,7 +105,7 @@ public partial class BaseSearchGamesComponent : BaseViewComponent
             Count = take
         };
 
-    protected async Task<(List<MafiaGameDto>, int, bool)> SearchGames(int skip, int take)
+    protected async Task<(List<MafiaGameDto> Games, int TotalGamesCount, bool FilterToDefault)> SearchGames(int skip, int take)
     {
         var isFilterChanged = false;
 

@@ -74,7 +74,7 @@ public static class CommonMafiaExtensions
         return null;
     }
     
-    public static async Task<List<EloRatingByTournamentDto>> SelectEloRatingByTournament(this HttpClient httpClient, int tournamentId, int[] playerIds, MafiaEloType eloType)
+    public static async Task<List<EloRatingByTournamentDto>> SelectEloRatingByTournament(this HttpClient httpClient, int tournamentId, int[] playerIds, MafiaEloType eloType = MafiaEloType.Default)
     {
         // Count equals the number of requested ids and Skip is 0, so one page can hold a row for
         // every player asked for; an empty array asks for zero rows.
@@ -426,7 +426,7 @@ public static class CommonMafiaExtensions
         };
     }
     
-    public static string ToShortString(MafiaOrganizations mafiaOrganizations)
+    public static string ToShortString(this MafiaOrganizations mafiaOrganizations)
     {
         return mafiaOrganizations switch
         {

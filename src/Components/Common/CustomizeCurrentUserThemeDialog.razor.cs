@@ -7,6 +7,7 @@ using CalnoLix.Models.QueryResults;
 using CalnoLix.WebUI.Components.Players;
 using CalnoLix.WebUI.Services.Interfaces;
 using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
 using MudBlazor;
 
 namespace CalnoLix.WebUI.Components.Common;

@@ -449,7 +449,7 @@ public class RankPopoverComponent : BaseViewComponent
             ? null
             : PageRoutes.BuildPlayerGeneralStatisticsUrl(
                 playerId: player.PlayerId.ToString(),
-                organizationFilter: player.Organization is null ? null : [player.Organization.Value],
+                organizations: player.Organization is null ? null : [player.Organization.Value],
                 dateFrom: player.DateFrom,
                 dateTo: player.DateTo,
                 tab: PlayerStatisticsTab.RoleStatistics);

@@ -371,11 +371,11 @@ namespace CalnoLix.WebUI.Components.Common
             MudDialog?.Close();
 
             var result = await OpenDonateDialog(
-                price: pricingOptions[selectedOption].Price,
+                priceValue: pricingOptions[selectedOption].Price,
                 title: "Поддержать проект",
-                successMessage: "Спасибо за вашу поддержку! Выберите удобный способ перевода.",
-                manualPaymentPrompt: "Выполните оплату самостоятельно, после чего нажмите Я ЗАПЛАТИЛ внизу окна.",
-                onConfirmPaid: paymentType => SubscribeCurrentUser(paymentType));
+                description: "Спасибо за вашу поддержку! Выберите удобный способ перевода.",
+                subDescription: "Выполните оплату самостоятельно, после чего нажмите Я ЗАПЛАТИЛ внизу окна.",
+                onSubmitAsync: paymentType => SubscribeCurrentUser(paymentType));
 
             if (result is not null && !result.Canceled && result.Data is not null)
             {

@@ -90,17 +90,17 @@ namespace CalnoLix.WebUI.Components.FantasyLeague
                 return;
             }
 
-            // useCache: false on every load, so the picker always reflects the league's current
+            // forceRefresh: true on every load, so the picker always reflects the league's current
             // approved players, artifacts and advisors.
             var approvedPlayers = await SelectLeagueApprovedPlayersQueryHandler.Handle(
                 new SelectLeagueApprovedPlayersQuery(LeagueId),
-                useCache: false)
+                forceRefresh: true)
                 ?? [];
 
             // Load approved artifacts for the league
             approvedArtifacts = (await SelectLeagueApprovedArtifactsQueryHandler.Handle(
                 new SelectLeagueApprovedArtifactsQuery(LeagueId),
-                useCache: false))?
+                forceRefresh: true))?
                 .Where(a => a.Active == true)
                 .OrderBy(a => a.SortOrder ?? int.MaxValue)
                 .ThenBy(a => a.ArtifactName)
@@ -109,7 +109,7 @@ namespace CalnoLix.WebUI.Components.FantasyLeague
             // Load approved advisors for the league
             approvedAdvisors = (await SelectLeagueApprovedAdvisorsQueryHandler.Handle(
                 new SelectLeagueApprovedAdvisorsQuery(LeagueId),
-                useCache: false))?
+                forceRefresh: true))?
                 .Where(a => a.Active == true)
                 .OrderBy(a => a.SortOrder ?? int.MaxValue)
                 .ThenBy(a => a.AdvisorName)
@@ -138,7 +138,7 @@ namespace CalnoLix.WebUI.Components.FantasyLeague
             {
                 var eloRegionResult = await GetPlayerEloRegionQueryHandler.Handle(
                     new GetPlayerEloRegionQuery(playerIds),
-                    useCache: false);
+                    forceRefresh: true);
 
                 AssignEloRegions(eloRegionResult);
             }
@@ -148,7 +148,7 @@ namespace CalnoLix.WebUI.Components.FantasyLeague
                 TeamId = TeamId <= 0 ? (int?)null : TeamId,
                 LeagueId = LeagueId,
                 UserEmail = CurrentUser?.Email ?? string.Empty
-            }, useCache: false);
+            }, forceRefresh: true);
 
             if (userTeam is not null)
             {

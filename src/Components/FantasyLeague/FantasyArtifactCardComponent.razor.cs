@@ -49,7 +49,7 @@ namespace CalnoLix.WebUI.Components.FantasyLeague
             // by the breakpoint rule, so narrow screens below Md always show the description.
             if (!ShowDescription)
             {
-                ShowDescription = CurrentBreakpoint < BreakPoint.Md;
+                ShowDescription = CurrentBreakpoint < Breakpoint.Md;
             }
         }
 

@@ -23,6 +23,7 @@ using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using MudBlazor.Extensions;
+using Severity = MudBlazor.Severity;
 
 namespace CalnoLix.WebUI.Components.GameVideo
 {

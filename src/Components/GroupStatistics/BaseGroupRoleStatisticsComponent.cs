@@ -34,9 +34,9 @@ public class BaseGroupRoleStatisticsComponent : ComponentBase
 
 	public string BuildSearchGamesUrl(
 		int playerId,
-		AddPointsFilterEnum? addPointsFilterEnum,
+		AddPointsFilterEnum? addPointsFilterEnum = null,
 		double addPoints = 0,
-		bool? win = null,
+		bool? gameWon = null,
 		bool? lx = null,
 		bool? sheriffKilled = null)
 	{
@@ -52,7 +52,7 @@ public class BaseGroupRoleStatisticsComponent : ComponentBase
 			addPointsFilterEnum,
 			rolesToAdd.ToList(),
 			addPoints,
-			win,
+			gameWon,
 			lx,
 			sheriffKilled);
 	}

@@ -107,7 +107,7 @@ namespace CalnoLix.WebUI.Components.GroupStatistics
                 // Only players who have a final Elo value are listed. The fallback of 1000 is
                 // never reached through this filter. A player without a name is shown by their id.
                 return AllRolesStatistics
-                    ?.Where(v => v.Elo is { CurrentElo.EloAfter: not null })
+                    ?.Where(v => v.Elo is { CurrentElo: not null })
                     .Select(v => (v.Player.Name ?? v.Player.PlayerId.ToString(), v.Elo?.CurrentElo?.EloAfter ?? 1000))
                     .ToList() ?? new List<(string PlayerName, decimal CurrentRating)>();
             }
@@ -263,20 +263,20 @@ namespace CalnoLix.WebUI.Components.GroupStatistics
                         // RefreshPairsStatistics always clears RoleFilter before it posts. Both
                         // unfiltered resets must therefore run before any role is assigned.
                         queryToClear.RoleFilter = null;
-                        await ResetCache("players_get_group_statistics_by_role_filter", queryToClear, throwIfNoCache: false);
-                        await ResetCache("tournaments_get_best_pairs_promo_for_private_rating", queryToClear, throwIfNoCache: false);
+                        await ResetCache("players_get_group_statistics_by_role_filter", queryToClear, showSnackbar: false);
+                        await ResetCache("tournaments_get_best_pairs_promo_for_private_rating", queryToClear, showSnackbar: false);
 
                         queryToClear.RoleFilter = MafiaRolesEnum.Citizen;
-                        await ResetCache("players_get_group_statistics_by_role_filter", queryToClear, throwIfNoCache: false);
+                        await ResetCache("players_get_group_statistics_by_role_filter", queryToClear, showSnackbar: false);
 
                         queryToClear.RoleFilter = MafiaRolesEnum.Sheriff;
-                        await ResetCache("players_get_group_statistics_by_role_filter", queryToClear, throwIfNoCache: false);
+                        await ResetCache("players_get_group_statistics_by_role_filter", queryToClear, showSnackbar: false);
 
                         queryToClear.RoleFilter = MafiaRolesEnum.Mafia;
-                        await ResetCache("players_get_group_statistics_by_role_filter", queryToClear, throwIfNoCache: false);
+                        await ResetCache("players_get_group_statistics_by_role_filter", queryToClear, showSnackbar: false);
 
                         queryToClear.RoleFilter = MafiaRolesEnum.Don;
-                        await ResetCache("players_get_group_statistics_by_role_filter", queryToClear, throwIfNoCache: false);
+                        await ResetCache("players_get_group_statistics_by_role_filter", queryToClear, showSnackbar: false);
                     };
 
                 }

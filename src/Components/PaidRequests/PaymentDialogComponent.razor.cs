@@ -215,6 +215,13 @@ public partial class PaymentDialogComponent
         return VisiblePaymentTypeSet is null || VisiblePaymentTypeSet.Contains(paymentType);
     }
 
+    /// <summary>
+    /// The tabs the markup draws, in its order.
+    /// </summary>
+    private int GetVisibleTabCount() =>
+        new[] { PaymentType.Revolut, PaymentType.PayPal, PaymentType.Eur, PaymentType.Usdt, PaymentType.Usd, PaymentType.Uah }
+            .Count(IsPaymentTypeVisible);
+
     private async Task Submit(PaymentType paymentType)
     {
         // Ignore repeat clicks while a check is in flight.

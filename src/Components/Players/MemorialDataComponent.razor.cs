@@ -34,7 +34,7 @@ namespace CalnoLix.WebUI.Components.Players
 
                 var response = await MemorialDataQueryHandler.Handle(
                     memorialDataQuery,
-                    bypassCache: false);
+                    forceRefresh: false);
 
                 // A null response becomes an empty list, so the markup shows the "no data" message
                 // instead of an error.

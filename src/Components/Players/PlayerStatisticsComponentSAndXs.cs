@@ -296,7 +296,7 @@ namespace CalnoLix.WebUI.Components.Players
                                 __builder5.AddComponentParameter(192, "Class", "justify-space-around");
                                 __builder5.AddComponentParameter(193, "Spacing", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>(0));
                                 __builder5.AddAttribute(194, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder6) => {
-                                    __builder6.OpenComponent<CalnoLix.WebUI.Components.Common.TopNRefereesComponent>(195);
+                                    __builder6.OpenComponent<CalnoLix.WebUI.Components.Players.TopNRefereesComponent>(195);
                                     // Each referee list receives its array as is, with the title
                                     // fixing the count at three. The array length, not the title,
                                     // decides how many rows show.
@@ -312,7 +312,7 @@ namespace CalnoLix.WebUI.Components.Players
                                 __builder5.AddComponentParameter(202, "Class", "justify-space-around");
                                 __builder5.AddComponentParameter(203, "Spacing", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>(0));
                                 __builder5.AddAttribute(204, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder6) => {
-                                    __builder6.OpenComponent<CalnoLix.WebUI.Components.Common.TopNRefereesComponent>(205);
+                                    __builder6.OpenComponent<CalnoLix.WebUI.Components.Players.TopNRefereesComponent>(205);
                                     // Won and lost referee rankings sit in one row so they can be
                                     // compared side by side.
                                     __builder6.AddComponentParameter(206, "TopN", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<CalnoLix.Models.DTOs.PlayerStatistics.PlayerRefereePairCustomResultDto[]>(Statistics.Top3RefereesGameWon));
@@ -320,7 +320,7 @@ namespace CalnoLix.WebUI.Components.Players
                                     __builder6.AddComponentParameter(208, "TitleTypo", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(Typo.subtitle2));
                                     __builder6.CloseComponent();
                                     __builder6.AddMarkupContent(209, "\n                            ");
-                                    __builder6.OpenComponent<CalnoLix.WebUI.Components.Common.TopNRefereesComponent>(210);
+                                    __builder6.OpenComponent<CalnoLix.WebUI.Components.Players.TopNRefereesComponent>(210);
                                     __builder6.AddComponentParameter(211, "TopN", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<CalnoLix.Models.DTOs.PlayerStatistics.PlayerRefereePairCustomResultDto[]>(Statistics.Top3RefereesGameLost));
                                     __builder6.AddComponentParameter(212, "Title", "ТОП 3 судей по допам при поражении:");
                                     __builder6.AddComponentParameter(213, "TitleTypo", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(Typo.subtitle2));

@@ -2,6 +2,7 @@ using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
+using Microsoft.JSInterop;
 using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.Quiz;

@@ -96,7 +96,7 @@ namespace CalnoLix.WebUI.Components.TournamentPromo
                 promoTextBuilder.AppendLine("Топ состава по:");
                 foreach (var item in top5Metrics)
                 {
-                    promoTextBuilder.AppendLine($"{item.metric} ({item.place})");
+                    promoTextBuilder.AppendLine($"{item.Metric} ({item.Value})");
                 }
             }
 

@@ -441,7 +441,7 @@ public class ClosedTableTab : BaseViewComponent
                 // На часть турниров пользователь может попасть раньше, чем они
                 // успели попасть в общий прогрев. Даем одну повторную попытку,
                 // чтобы таблица не оставалась пустой только из-за порядка подтягивания.
-                result = await TournamentGetClosedTableQueryHandler.Handle(query, forceReload: true);
+                result = await TournamentGetClosedTableQueryHandler.Handle(query, forceRefresh: true);
             }
 
             // Null counts as a failure and shows the retry alert. An empty list counts as success

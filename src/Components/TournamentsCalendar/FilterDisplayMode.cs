@@ -7,5 +7,10 @@ public enum FilterDisplayMode
 {
     Compact,
     ExpandedDesktop,
-    ExpandedMobile
+    ExpandedMobile,
+
+    /// <summary>
+    /// The not-expanded mode under its other name.
+    /// </summary>
+    Standard = Compact
 }

@@ -77,6 +77,9 @@ public static partial class TournamentCalendarShared
         return selectedRegions.ToArray();
     }
 
+    public static bool AllVisibleRegionsSelected(IEnumerable<Regions> regionsFilter)
+        => VisibleRegions.All(regionsFilter.Contains);
+
     /// <summary>
     /// TwentyPlus gives a lower bound of 20; other modes leave it open.
     /// </summary>

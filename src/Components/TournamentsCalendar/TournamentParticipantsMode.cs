@@ -7,5 +7,10 @@ public enum TournamentParticipantsMode
 {
     All,
     Mini,
-    TwentyPlus
+    TwentyPlus,
+
+    /// <summary>
+    /// No participants filter: the same as All.
+    /// </summary>
+    Off = All
 }

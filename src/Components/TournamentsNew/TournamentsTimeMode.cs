@@ -9,5 +9,10 @@ public enum TournamentsTimeMode
     /// Future is the first member, so it is the default mode.
     /// </summary>
     Future,
-    Past
+    Past,
+
+    /// <summary>
+    /// Future under its other name.
+    /// </summary>
+    Upcoming = Future
 }

@@ -2,6 +2,7 @@ using FluentValidation;
 using CalnoLix.Models.Commands;
 using CalnoLix.WebUI.Services.Interfaces;
 using MudBlazor;
+using Severity = MudBlazor.Severity;
 
 namespace CalnoLix.WebUI.Services.Decorators;
 

@@ -2,4 +2,6 @@ namespace CalnoLix.Models.DTOs.GlobalStatistics;
 
 public class CitizenGlobalStatisticsDto : BaseRoleGlobalStatisticsDto
 {
+    public Dictionary<GlobalStatisticsTopEnum, double>? LxGlobalStatistics { get; set; }
+    public Dictionary<GlobalStatisticsTopEnum, double>? FirstBloodGlobalStatistics { get; set; }
 }

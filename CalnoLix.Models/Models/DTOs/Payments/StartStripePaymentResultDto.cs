@@ -2,4 +2,5 @@ namespace CalnoLix.Models.DTOs.Payments;
 
 public class StartStripePaymentResultDto
 {
+    public string? CheckoutUrl { get; set; }
 }

@@ -2,4 +2,6 @@ namespace CalnoLix.Models.Queries.CustomTopRatings;
 
 public enum CustomTopRatingTournamentCardResultFilter
 {
+    WinsOnSelectedCards,
+    LossesOnSelectedCards
 }

@@ -1,5 +1,6 @@
 namespace CalnoLix.Models.Queries.CustomTopRatings;
 
+/// <summary>Lists the saved custom TOP ratings.</summary>
 public class SelectCustomTopRatingsQuery : IQuery
 {
 }

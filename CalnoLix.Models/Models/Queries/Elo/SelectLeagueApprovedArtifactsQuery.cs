@@ -2,4 +2,11 @@ namespace CalnoLix.Models.Queries.Elo;
 
 public class SelectLeagueApprovedArtifactsQuery : IQuery
 {
+    public SelectLeagueApprovedArtifactsQuery()
+    {
+    }
+
+    public SelectLeagueApprovedArtifactsQuery(int leagueId) => LeagueId = leagueId;
+
+    public int LeagueId { get; set; }
 }

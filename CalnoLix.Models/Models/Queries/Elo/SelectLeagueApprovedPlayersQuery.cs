@@ -2,4 +2,11 @@ namespace CalnoLix.Models.Queries.Elo;
 
 public class SelectLeagueApprovedPlayersQuery : IQuery
 {
+    public SelectLeagueApprovedPlayersQuery()
+    {
+    }
+
+    public SelectLeagueApprovedPlayersQuery(int leagueId) => LeagueId = leagueId;
+
+    public int LeagueId { get; set; }
 }

@@ -65,12 +65,12 @@ public class PerOrgGamesTournamentsInfoComponent : ComponentBase
                 // Whitespace markup keeps spacing between the inline elements the same as in the
                 // markup form.
                 headerItem.AddMarkupContent(13, "\n        ");
-                headerItem.OpenComponent<Shared.ChartLegendComponent<Player>>(14);
+                headerItem.OpenComponent<Shared.CLeaderboardComponents.ChartLegendComponent<Player>>(14);
                 // The legend is built from the games list, so an organization that only shows up
                 // in the tournaments chart has no legend entry.
                 headerItem.AddComponentParameter(15, "Items", gamesPerOrgRatings);
-                headerItem.AddComponentParameter(16, "Colors", colorsForOrgsCharts);
-                headerItem.AddComponentParameter(17, "LabelSelector", new Func<Player, string>(item => item.Name));
+                headerItem.AddComponentParameter(16, "SeriesColors", colorsForOrgsCharts);
+                headerItem.AddComponentParameter(17, "NameProperty", new Func<Player, string>(item => item.Name));
                 headerItem.CloseComponent();
                 headerItem.AddMarkupContent(18, "\n        ");
                 headerItem.OpenComponent<MudDivider>(19);

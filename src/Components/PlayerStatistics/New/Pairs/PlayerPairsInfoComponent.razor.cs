@@ -76,7 +76,7 @@ public class PlayerPairsInfoComponent : BaseFilterableComponent
     /// The second player is appended as a raw query fragment, so the built URL must already contain
     /// a query string for "&amp;player2Id=" to be valid.
     /// </summary>
-    protected string CompareUrlTemplate => PageRoutes.BuildComparePlayersUrl(player1Id: PlayerId,
+    protected string CompareUrlTemplate => PageRoutes.BuildComparePlayersUrl(playerId1: PlayerId,
         organizations: OrganizationsFilter,
         dateFrom: DateFromFilter,
         dateTo: DateToFilter,

@@ -1,5 +1,0 @@
-namespace CalnoLix.Models.DTOs;
-
-public enum PaidRequestTypes
-{
-}

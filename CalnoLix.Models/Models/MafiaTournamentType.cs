@@ -1,0 +1,6 @@
+namespace CalnoLix.Models;
+
+public enum MafiaTournamentType
+{
+    NotDefined = 0
+}

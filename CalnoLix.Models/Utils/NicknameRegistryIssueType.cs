@@ -1,5 +1,0 @@
-namespace CalnoLix.Utils;
-
-public enum NicknameRegistryIssueType
-{
-}

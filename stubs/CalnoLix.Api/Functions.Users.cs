@@ -1,0 +1,19 @@
+using CalnoLix.Models;
+using CalnoLix.Models.DTOs.User;
+
+namespace CalnoLix.Api;
+
+public partial class Functions
+{
+    private void AddUserFunctions()
+    {
+        table["get_site_maintenance_state"] = _ => store.Site;
+        table["support_us_open"] = _ => ++store.SupportUsOpenCount;
+        table["log_client_error"] = _ => 0;
+        table["user_get_by_uid"] = request =>
+        {
+            var asked = request.Body<UserDto>();
+            return store.Users.FirstOrDefault(u => u.Uid == asked.Uid) ?? (object)Results.NotFound();
+        };
+    }
+}

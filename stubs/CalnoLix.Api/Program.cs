@@ -1,0 +1,18 @@
+// Stand-in for the site's backend (the HTTP functions at /api/{function}) and its static host:
+// it serves the WebAssembly client and answers every function the client calls from an in-memory
+// store loaded from seed.json. Billing answers unpaid; sign-in accepts the sign-in stand-in's tokens.
+using CalnoLix.Api;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.Services.AddSingleton(_ => Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+builder.Services.AddSingleton<Functions>();
+
+var app = builder.Build();
+app.UseBlazorFrameworkFiles();
+app.UseStaticFiles();
+app.MapMethods("/api/{function}", ["GET", "POST"], (string function, HttpContext context, Functions functions) =>
+    functions.InvokeAsync(function, context));
+app.MapFallbackToFile("index.html");
+app.Run();
+
+public partial class Program;
