@@ -34,6 +34,7 @@ using CalnoLix.WebUI.Services.Tracing;
 using FluentValidation;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
+using MudBlazor;
 using MudBlazor.Services;
 using NetcodeHub.Packages.Extensions.Clipboard;
 
@@ -59,7 +60,19 @@ public class Program
     public static void ConfigureServices(IServiceCollection services, string baseAddress)
     {
         services.AddScoped(_ => new HttpClient { BaseAddress = new Uri(baseAddress) });
-        services.AddMudServices();
+        // Xl starts at 1440 px, where the widest frame (MainLayoutXlPlus) takes over.
+        services.AddMudServices(config =>
+        {
+            config.ResizeOptions.BreakpointDefinitions = new Dictionary<Breakpoint, int>
+            {
+                [Breakpoint.Xxl] = 2560,
+                [Breakpoint.Xl] = 1440,
+                [Breakpoint.Lg] = 1280,
+                [Breakpoint.Md] = 960,
+                [Breakpoint.Sm] = 600,
+                [Breakpoint.Xs] = 0
+            };
+        });
         services.AddBlazoredLocalStorage();
 
         services.AddScoped<ClipboardService>();

@@ -4,6 +4,7 @@
 using CalnoLix.Api;
 
 var builder = WebApplication.CreateBuilder(args);
+builder.WebHost.UseStaticWebAssets();
 builder.Services.AddSingleton(_ => Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
 builder.Services.AddSingleton<Functions>();
 

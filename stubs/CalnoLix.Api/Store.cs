@@ -1,5 +1,7 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using CalnoLix.Models;
+using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.User;
 using CalnoLix.Models.Serialization;
 
@@ -9,11 +11,61 @@ namespace CalnoLix.Api;
 /// The stand-in's in-memory data, loaded once from seed.json; commands change it for the life of
 /// the process.
 /// </summary>
-public class Store
+public partial class Store
 {
     public SiteSettings Site { get; set; } = new();
 
     public List<UserDto> Users { get; set; } = new();
+
+    /// <summary>
+    /// Every account of every player; a player's accounts share PlayerId, one of them IsMain.
+    /// </summary>
+    public List<MafiaPlayerInfoDto> PlayerInfos { get; set; } = new();
+
+    public List<MafiaTournamentDto> Tournaments { get; set; } = new();
+
+    /// <summary>
+    /// Games with each player's slot, role, result and points; the seed names players by PlayerId only.
+    /// </summary>
+    public List<MafiaGameDto> Games { get; set; } = new();
+
+    /// <summary>
+    /// One row per player, tournament and Elo type; the seed names player and tournament by id only.
+    /// </summary>
+    public List<EloRatingByTournamentDto> EloRows { get; set; } = new();
+
+    public MafiaPlayerInfoDto MainInfo(int playerId) =>
+        PlayerInfos.FirstOrDefault(i => i.PlayerId == playerId && i.IsMain == true)
+        ?? PlayerInfos.FirstOrDefault(i => i.PlayerId == playerId)
+        ?? MafiaPlayerInfoDto.NullPlayerDto;
+
+    public MafiaTournamentDto? Tournament(int id) => Tournaments.FirstOrDefault(t => t.Id == id);
+
+    /// <summary>
+    /// Fills the references the seed gives by id, so every answer carries whole objects.
+    /// </summary>
+    private Store Resolve()
+    {
+        foreach (var game in Games)
+        {
+            var tournament = Tournament(game.TournamentId);
+            game.TournamentName = tournament?.Name ?? string.Empty;
+            game.TournamentUrl = tournament?.Url;
+            game.Organization = tournament?.Org ?? MafiaOrganizations.None;
+            foreach (var player in game.Players)
+            {
+                player.Player = MainInfo(player.Player.PlayerId);
+            }
+        }
+
+        foreach (var row in EloRows)
+        {
+            row.PlayerInfo = MainInfo(row.PlayerInfo.PlayerId);
+            row.Tournament = Tournament(row.Tournament.Id) ?? row.Tournament;
+        }
+
+        return this;
+    }
 
     public int SupportUsOpenCount { get; set; }
 
@@ -22,7 +74,7 @@ public class Store
     /// </summary>
     public static Store Load(string path) =>
         JsonSerializer.Deserialize<Store>(File.ReadAllText(path),
-            new JsonSerializerOptions(JsonSerializationOptions.CaseInsensitive) { Converters = { new JsonStringEnumConverter() } }) ?? new Store();
+            new JsonSerializerOptions(JsonSerializationOptions.CaseInsensitive) { Converters = { new JsonStringEnumConverter() } })!.Resolve();
 
     public class SiteSettings
     {

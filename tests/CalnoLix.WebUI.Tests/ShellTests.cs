@@ -4,12 +4,14 @@ using Microsoft.AspNetCore.Components;
 
 namespace CalnoLix.WebUI.Tests;
 
-public class ShellTests : StandInApp
+public class ShellTests
 {
     [Fact]
-    public void MainLayoutShowsTheFrameWithItsMenuOnceTheBackendSaysTheSiteIsUp()
+    public async Task MainLayoutShowsTheFrameWithItsMenuOnceTheBackendSaysTheSiteIsUp()
     {
-        var layout = Render<MainLayout>(p => p.Add(l => l.Body, (RenderFragment)(b => b.AddContent(0, "page body"))));
+        await using var app = new StandInApp();
+
+        var layout = app.Render<MainLayout>(p => p.Add(l => l.Body, (RenderFragment)(b => b.AddContent(0, "page body"))));
 
         layout.WaitForAssertion(() => Assert.Contains("page body", layout.Markup), TimeSpan.FromSeconds(10));
         Assert.Contains("href=\"/eloTop\"", layout.Markup);

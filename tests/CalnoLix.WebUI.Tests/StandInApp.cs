@@ -5,12 +5,12 @@ using Microsoft.Extensions.DependencyInjection;
 namespace CalnoLix.WebUI.Tests;
 
 /// <summary>
-/// A bUnit context with the services the app's Program registers, whose HttpClient goes to the
+/// A bUnit context (dispose it with await using) with the services the app's Program registers, whose HttpClient goes to the
 /// backend stand-in running in-process.
 /// </summary>
 public class StandInApp : BunitContext
 {
-    private static readonly WebApplicationFactory<Program> Backend = new();
+    private static readonly WebApplicationFactory<global::Program> Backend = new();
 
     public StandInApp()
     {

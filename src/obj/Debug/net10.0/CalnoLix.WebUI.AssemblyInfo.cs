@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("CalnoLix.WebUI")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+514c1f1b2c9ac114484a820a525a8444d4e68f75")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+8e9869ee4c9757064bfa0a3fb071bde174cbf586")]
 [assembly: System.Reflection.AssemblyProductAttribute("CalnoLix.WebUI")]
 [assembly: System.Reflection.AssemblyTitleAttribute("CalnoLix.WebUI")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
