@@ -60,6 +60,8 @@ public class Program
     public static void ConfigureServices(IServiceCollection services, string baseAddress)
     {
         services.AddScoped(_ => new HttpClient { BaseAddress = new Uri(baseAddress) });
+        // Radzen's scheduler views (the calendar's year planner) inject its dialog/tooltip services.
+        Radzen.ServiceCollectionExtensions.AddRadzenComponents(services);
         // Xl starts at 1440 px, where the widest frame (MainLayoutXlPlus) takes over.
         services.AddMudServices(config =>
         {
@@ -152,7 +154,7 @@ public class Program
         services.RegisterUniversalCachedQueryHandler<SelectPlayerAchievementsQuery, PlayerAchievementsQueryResult>(cacheDuration, "select_player_achievements");
         services.RegisterUniversalCachedQueryHandler<SelectPlayerInfosByIdsQuery, SelectPlayerInfosByIdsQueryResult>(cacheDuration, "select_player_infos_by_ids");
         services.RegisterUniversalCachedQueryHandler<SelectPlayerPairStatisticsQuery, SelectPlayerPairStatisticsQueryResult>(cacheDuration, "select_player_pair_statistics");
-        services.RegisterUniversalCachedQueryHandler<SelectPlayersGroupSpecificRoleStatisticsQuery, SelectPlayersGroupSpecificRoleStatisticsQueryResult>(cacheDuration, "select_players_group_specific_role_statistics");
+        services.RegisterUniversalCachedQueryHandler<SelectPlayersGroupSpecificRoleStatisticsQuery, SelectPlayersGroupSpecificRoleStatisticsQueryResult>(cacheDuration, "players_get_group_statistics_by_role_filter");
         services.RegisterUniversalCachedQueryHandler<SelectTournamentAchievementsQuery, SelectTournamentAchievementsQueryResult>(cacheDuration, "select_tournament_achievements");
         services.RegisterUniversalCachedQueryHandler<SelectTournamentCityAggregatesQuery, SelectTournamentCityAggregatesQueryResult>(cacheDuration, "select_tournament_city_aggregates");
         services.RegisterUniversalCachedQueryHandler<SelectTournamentParticipantsEloQuery, SelectTournamentParticipantsEloQueryResult>(cacheDuration, "select_tournament_participants_elo");

@@ -9,7 +9,14 @@ public partial class Functions
     {
         table["get_site_maintenance_state"] = _ => store.Site;
         table["support_us_open"] = _ => ++store.SupportUsOpenCount;
-        table["log_client_error"] = _ => 0;
+        table["log_client_error"] = request =>
+        {
+            // Records the client's error report and writes it to the server log.
+            var report = request.Body<System.Text.Json.JsonElement>();
+            store.ClientErrors.Add(report.Clone());
+            Console.WriteLine($"client error #{store.ClientErrors.Count}: {report}");
+            return store.ClientErrors.Count;
+        };
         table["user_get_by_uid"] = request =>
         {
             var asked = request.Body<UserDto>();

@@ -13,6 +13,9 @@ app.UseBlazorFrameworkFiles();
 app.UseStaticFiles();
 app.MapMethods("/api/{function}", ["GET", "POST"], (string function, HttpContext context, Functions functions) =>
     functions.InvokeAsync(function, context));
+// WayForPay's return address: the payment form posts back here; the client's return page finalizes.
+app.MapMethods("/api/wayforpay/return", ["GET", "POST"], (HttpContext context) =>
+    Results.Redirect("/payments/wayforpay/return" + context.Request.QueryString));
 app.MapFallbackToFile("index.html");
 app.Run();
 

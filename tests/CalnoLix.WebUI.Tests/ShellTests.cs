@@ -1,4 +1,5 @@
 using Bunit;
+using CalnoLix.WebUI.Components.MainLayout;
 using CalnoLix.WebUI.Layout;
 using Microsoft.AspNetCore.Components;
 
@@ -16,5 +17,18 @@ public class ShellTests
         layout.WaitForAssertion(() => Assert.Contains("page body", layout.Markup), TimeSpan.FromSeconds(10));
         Assert.Contains("href=\"/eloTop\"", layout.Markup);
         Assert.DoesNotContain("Статистика на сайте обновляется", layout.Markup);
+    }
+
+    [Fact]
+    public async Task AStoredSessionIsRestoredFromTheBackendAndShowsTheAdminInTheUserChip()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+
+        var frame = app.Render<MainLayoutXlPlus>(p => p.Add(l => l.Body, (RenderFragment)(b => b.AddContent(0, "page body"))));
+
+        frame.WaitForAssertion(() => Assert.Contains("dev.admin@mail.example", frame.Find(".mud-chip").TextContent), TimeSpan.FromSeconds(10));
+        Assert.Contains("\"Role\":1", app.Storage["currentUser"]);
+        Assert.DoesNotContain("Вход на сайт", frame.Markup);
     }
 }

@@ -21,7 +21,7 @@ public partial class BaseSearchGamesComponent : BaseViewComponent
     private bool withVideoFitler = false;
     private int lastRatingFilter;
     private string lastFilterRange;
-    private IEnumerable<MafiaOrganizations> lastOrganizationsFilter;
+    private IEnumerable<MafiaOrganizations> lastOrganizationsFilter = [];
     private int? lastRefereeFilter;
 
     [Parameter] public string? CurrentUserEmail { get; set; }
@@ -66,8 +66,8 @@ public partial class BaseSearchGamesComponent : BaseViewComponent
         }
     }
     public int RatingFilter { get; set; }
-    public DateRange FilterRange { get; set; }
-    public IEnumerable<MafiaOrganizations> OrganizationsFilter { get; set; }
+    public DateRange FilterRange { get; set; } = new();
+    public IEnumerable<MafiaOrganizations> OrganizationsFilter { get; set; } = [];
     public int? RefereeFilter { get; set; }
     /// <summary>
     /// Compares the current filters with the last ones seen and stores them as a new baseline on

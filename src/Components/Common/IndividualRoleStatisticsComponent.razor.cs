@@ -15,7 +15,7 @@ public partial class IndividualRoleStatisticsComponent : BaseViewComponent
     /// here, so it must be set before any link is built, or the collection spread on line 42
     /// throws.
     /// </summary>
-    public static MafiaRolesEnum[] AllRoles;
+    public static MafiaRolesEnum[] AllRoles = [MafiaRolesEnum.Citizen, MafiaRolesEnum.Sheriff, MafiaRolesEnum.Mafia, MafiaRolesEnum.Don];
 
     [Parameter]
     public IndividualPlayerRoleStatisticsDto Statistics { get; set; }

@@ -39,17 +39,17 @@ public class SearchGamesUrlParametersInitializer<T>
             // Enum.Parse and the DateTime.Parse and int.Parse calls below throw on malformed
             // values, unlike the TryParse helpers in UrlParametersExtensions.
             baseGamesComponent.OrganizationsFilter = queryParameters["OrganizationsFilter"]
-                .ToString().Split(',').Select(x => Enum.Parse<CalnoLix.Models.MafiaOrganizations>(x));
+                .ToString().Split(',', StringSplitOptions.RemoveEmptyEntries).Select(x => Enum.Parse<CalnoLix.Models.MafiaOrganizations>(x));
         }
 
-        if (queryParameters.ContainsKey("DateFromFilter"))
+        if (!string.IsNullOrEmpty(queryParameters.GetValueOrDefault("DateFromFilter")))
         {
             // Only the start changes, keeping the existing end; the DateToFilter step then keeps
             // this new start.
             baseGamesComponent.FilterRange = new DateRange(DateTime.Parse(queryParameters["DateFromFilter"]), baseGamesComponent.FilterRange.End);
         }
         
-        if (queryParameters.ContainsKey("DateToFilter"))
+        if (!string.IsNullOrEmpty(queryParameters.GetValueOrDefault("DateToFilter")))
         {
             baseGamesComponent.FilterRange = new DateRange(baseGamesComponent.FilterRange.Start, DateTime.Parse(queryParameters["DateToFilter"]));
         }

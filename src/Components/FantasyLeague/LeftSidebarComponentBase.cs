@@ -12,6 +12,11 @@ public class LeftSidebarComponentBase : BaseViewComponent
     public int WinsAsMafia { get; set; } = 15;
     [Parameter]
     public decimal WinRate { get; set; } = 67;
+    // The alternative team page passes these two names; the overall one is the WinRate shown.
+    [Parameter]
+    public int WinrateAsMafia { get; set; } = 67;
+    [Parameter]
+    public int OverallWinrate { get => (int)WinRate; set => WinRate = value; }
     [Parameter]
     public int TotalScore { get; set; } = 12500;
     [Parameter]

@@ -41,7 +41,7 @@ namespace CalnoLix.WebUI.Components.GroupStatistics
         /// </summary>
         protected bool Locked => DataLoaded || Loading;
 
-        protected bool DataLoaded => AllRolesStatistics.Any() || CitizenRolesStatistics.Any() || SheriffRolesStatistics.Any() || MafiaRolesStatistics.Any() || DonRolesStatistics.Any();
+        protected bool DataLoaded => AllRolesStatistics?.Any() == true || CitizenRolesStatistics?.Any() == true || SheriffRolesStatistics?.Any() == true || MafiaRolesStatistics?.Any() == true || DonRolesStatistics?.Any() == true;
 
         protected int ActiveTabIndex => CurrentRoleTab switch
         {
@@ -62,7 +62,7 @@ namespace CalnoLix.WebUI.Components.GroupStatistics
 
         public IEnumerable<MafiaOrganizations> OrganizationsFilter { get; set; }
 
-        public List<MafiaPlayerInfoDto> PlayersToCompare { get; set; }
+        public List<MafiaPlayerInfoDto> PlayersToCompare { get; set; } = new();
         public string Name { get; set; }
         public int? TournamentIdToLoadParticipants { get; set; }
 

@@ -56,7 +56,7 @@ namespace CalnoLix.WebUI.Components.Players
         /// added only when they narrow the result, so a link with no status filter means all
         /// statuses.
         /// </summary>
-        protected string Top3GamesUrlTemplate => $"{NavManager.BaseUri}comparePlayers?PlayerId1={Filter.PlayerId}&PlayerId2=<0>&OrganizationsFilter={string.Join(",", Filter.OrganizationsFilter)}&DateFromFilter={Filter.DateFromFilter:yyyy-MM-dd}&DateToFilter={Filter.DateToFilter:yyyy-MM-dd}" + (Filter.Online.HasValue ? $"&OnlineFilter={Filter.Online.Value}" : string.Empty) + (GetEffectiveGamesStatuses() is { Length: > 0 } gamesStatuses
+        protected string Top3GamesUrlTemplate => $"{NavManager.BaseUri}comparePlayers?playerId={Filter.PlayerId}&player2Id=<0>&OrganizationsFilter={string.Join(",", Filter.OrganizationsFilter)}&DateFromFilter={Filter.DateFromFilter:yyyy-MM-dd}&DateToFilter={Filter.DateToFilter:yyyy-MM-dd}" + (Filter.Online.HasValue ? $"&OnlineFilter={Filter.Online.Value}" : string.Empty) + (GetEffectiveGamesStatuses() is { Length: > 0 } gamesStatuses
                                                                                             ? $"&GamesStatusFilter={string.Join(",", gamesStatuses.Select(status => (int)status))}"
                                                                                             : string.Empty);
         protected string TournamentUrlTemplate => $"{NavManager.BaseUri}tournament?TournamentId=<0>";

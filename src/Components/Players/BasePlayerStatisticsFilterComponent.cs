@@ -20,7 +20,7 @@ namespace CalnoLix.WebUI.Components.Players
         [Parameter]
         public EventCallback<GetPlayerStatisticsFilter> FilterChanged { get; set; }
 
-        private DateRange dateRange;
+        private DateRange dateRange = new();
         public DateRange DateRange
         {
             get => dateRange;

@@ -458,7 +458,7 @@ namespace CalnoLix.WebUI.Components.Players
         /// "ТОП 3". ShowPercentage is only set when given, so null leaves the child component's
         /// default in place.
         /// </summary>
-        private static void RenderTopPlayers(RenderTreeBuilder builder, PlayersPairCustomResultDto[] topN, string title, string clickUrlTemplate, Size[] sizes, bool? showPercentage = null)
+        private void RenderTopPlayers(RenderTreeBuilder builder, PlayersPairCustomResultDto[] topN, string title, string clickUrlTemplate, Size[] sizes, bool? showPercentage = null)
         {
             builder.OpenComponent<TopNPlayersComponent>(0);
             builder.AddComponentParameter(1, "TopN", topN);
@@ -468,6 +468,9 @@ namespace CalnoLix.WebUI.Components.Players
             builder.AddComponentParameter(5, "Sizes", sizes);
             if (showPercentage.HasValue)
                 builder.AddComponentParameter(6, "ShowPercentage", showPercentage.Value);
+            // The pair's common games open in the drawer of TopNPlayersComponent.
+            builder.AddComponentParameter(7, "MainPlayerId", Filter.PlayerId);
+            builder.AddComponentParameter(8, "CompareUrlTemplate", clickUrlTemplate);
             builder.CloseComponent();
         }
 

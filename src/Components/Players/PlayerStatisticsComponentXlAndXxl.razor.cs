@@ -517,7 +517,7 @@ public class PlayerStatisticsComponentXlAndXxl : BasePlayerStatisticsOldComponen
         builder.CloseRegion();
     }
 
-    private static void RenderTopPlayers(RenderTreeBuilder builder, int sequence, PlayersPairCustomResultDto[] topN, string title, string clickUrlTemplate, bool? showPercentage = null)
+    private void RenderTopPlayers(RenderTreeBuilder builder, int sequence, PlayersPairCustomResultDto[] topN, string title, string clickUrlTemplate, bool? showPercentage = null)
     {
         builder.OpenRegion(sequence);
         builder.OpenComponent<TopNPlayersComponent>(0);
@@ -530,6 +530,9 @@ public class PlayerStatisticsComponentXlAndXxl : BasePlayerStatisticsOldComponen
         {
             builder.AddComponentParameter(4, "ShowPercentage", showPercentage.Value);
         }
+        // The pair's common games open in the drawer of TopNPlayersComponent.
+        builder.AddComponentParameter(5, "MainPlayerId", Filter.PlayerId);
+        builder.AddComponentParameter(6, "CompareUrlTemplate", clickUrlTemplate);
         builder.CloseComponent();
         builder.CloseRegion();
     }

@@ -45,7 +45,7 @@ public class BaseTournamentPromoComponent : BaseViewComponent
     public IEnumerable<MafiaOrganizations> Organizations { get; set; } = [];
     public bool Loading { get; set; } = false;
     [Parameter] public required string UserEmail { get; set; }
-    public DateRange FilterRange { get; set; } = null!;
+    public DateRange FilterRange { get; set; } = new(DateTime.Today.AddYears(-1), DateTime.Today);
     public bool? OnlineFilter { get; set; } = null;
     /// <summary>
     /// Game-search links inherit the page's organization filter as comma-separated enum numbers.

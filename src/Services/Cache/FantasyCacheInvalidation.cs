@@ -14,7 +14,9 @@ internal static class FantasyCacheInvalidation
         CacheKeyPrefixResolver.Resolve("fantasy_select_league_teams"),
         CacheKeyPrefixResolver.Resolve("fantasy_select_league_user_team"),
         CacheKeyPrefixResolver.Resolve("fantasy_get_league"),
-        CacheKeyPrefixResolver.Resolve("fantasy_search_league_team_by_name")
+        CacheKeyPrefixResolver.Resolve("fantasy_search_league_team_by_name"),
+        // A registration or a deleted league user changes the count the admin's pager reads.
+        CacheKeyPrefixResolver.Resolve("select_league_teams_count")
     };
 
     public static async Task ResetAsync(ICacheCleaner cacheCleaner)

@@ -18,7 +18,8 @@ public class UniversalPendingBrowserQueryHandler <TQuery, TResult>(
     where TResult : PendingQueryResult, new()
 {
     /// <summary>
-    /// Polls the wrapped handler until the result is Success, calling intermediateCallback with
+    /// Polls the wrapped handler until the result is final (Success, Failed, PremiumRequired or
+    /// LimitReached), calling intermediateCallback with
     /// every non-final result. Returns null only after cancellation.
     /// </summary>
     public async Task<TResult?> Handle(TQuery query, Action<TResult> intermediateCallback, bool forceRefresh = false, CancellationToken? token = null)
@@ -35,7 +36,9 @@ public class UniversalPendingBrowserQueryHandler <TQuery, TResult>(
                 {
                     throw new ApplicationException($"Не удалось получить Pending обьект.");
                 }
-                if (result.ObjectStatus == PendingQueryResult.PendingObjectStatus.Success)
+                // Failed, PremiumRequired and LimitReached are final too: polling them again cannot change them.
+                if (result.ObjectStatus is PendingQueryResult.PendingObjectStatus.Success or PendingQueryResult.PendingObjectStatus.Failed
+                    or PendingQueryResult.PendingObjectStatus.PremiumRequired or PendingQueryResult.PendingObjectStatus.LimitReached)
                 {
                     return result;
                 }

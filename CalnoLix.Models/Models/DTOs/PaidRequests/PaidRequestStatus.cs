@@ -1,11 +1,14 @@
 namespace CalnoLix.Models.DTOs.PaidRequests;
 
+/// <summary>
+/// The request list knows four states; a new request (New) and an unpaid one (NotPaid) are pending.
+/// </summary>
 public enum PaidRequestStatus
 {
-    New = 0,
-    NotPaid = 1,
-    Pending = 2,
-    InProgress = 3,
-    Completed = 4,
-    Failed = 5
+    Pending = 0,
+    New = Pending,
+    NotPaid = Pending,
+    InProgress = 1,
+    Completed = 2,
+    Failed = 3
 }

@@ -46,4 +46,7 @@ public class ClosedTableTournamentPlaceDto
     public int? GamesAsDon { get; set; }
 
     public int? WinsAsDon { get; set; }
+
+    /// <summary>The player's games at the tournament, in play order.</summary>
+    public List<ClosedTablePlayerGameDto> Games { get; set; } = new();
 }

@@ -55,7 +55,7 @@ public class ComparePlayersRolesContainerComponent : BaseViewComponent
         // left out rather than rendered with empty input.
         if (Player1Statistics is not null && Player2Statistics is not null)
         {
-            builder.OpenComponent<NonRoleComparisonComponent>(2);
+            builder.OpenComponent<ReusableCompareNonRoleStatisticsComponent>(2);
             builder.AddComponentParameter(3, "Player1Statistics", Player1Statistics);
             builder.AddComponentParameter(4, "Player2Statistics", Player2Statistics);
             builder.AddComponentParameter(5, "GlobalStatistics", GlobalStatistics);

@@ -27,6 +27,17 @@ public class BaseStatComparisonComponent<TNumber> : ComponentBase where TNumber 
         ];
 
         [Parameter] public bool ShowProgressLine { get; set; } = false;
+        // Names the role statistics callers pass for the parameters of this class; other names they
+        // pass are captured so that rendering doesn't throw on them.
+        [Parameter] public Dictionary<GlobalStatisticsTopEnum, TNumber>? GlobalStatistics { get => GlobalStats; set => GlobalStats = value; }
+        [Parameter] public Func<TNumber, string>? ValueFormatter { get => DisplayValueSelector; set => DisplayValueSelector = value; }
+        [Parameter] public Func<TNumber, string>? RankDescriptionModal { get => DisplayValueSelector; set => DisplayValueSelector = value; }
+        [Parameter] public TNumber SelfPercentileRank { get => Value; set => Value = value; }
+        [Parameter] public bool ShowProgress { get => ShowProgressLine; set => ShowProgressLine = value; }
+        [Parameter] public bool ShowRankButton { get => ShowHistoryButton; set => ShowHistoryButton = value; }
+        [Parameter] public string? SeriesColor { get => ChartColor; set => ChartColor = value; }
+        [Parameter] public string? MetricKey { get => PercentileRankRandomPlayersKey; set => PercentileRankRandomPlayersKey = value; }
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object>? UnmatchedParameters { get; set; }
         [Parameter] public string? Icon { get; set; }
         [Parameter] public MafiaIcon? MafiaIcon { get; set; }
         [Parameter] public MafiaColor? MafiaColor { get; set; }

@@ -1,0 +1,39 @@
+using CalnoLix.Models.DTOs;
+using CalnoLix.Models.DTOs.PaidRequests;
+
+namespace CalnoLix.Api;
+
+/// <summary>
+/// The stand-in's tournament-page data (area Tournament): registrations and published seatings of
+/// upcoming tournaments, tournaments whose places are not published yet, promos already built and
+/// excused tournament places.
+/// </summary>
+public partial class Store
+{
+    /// <summary>
+    /// Players (by PlayerId) registered for a tournament that has no games yet.
+    /// </summary>
+    public Dictionary<int, List<int>> TournamentRegistrations { get; set; } = new();
+
+    /// <summary>
+    /// Published seating of a tournament that has no games yet: per game, the ten players by PlayerId
+    /// in slot order (tables of two games each, in order).
+    /// </summary>
+    public Dictionary<int, List<List<int>>> TournamentSeatings { get; set; } = new();
+
+    /// <summary>
+    /// Past tournaments whose organiser has not published the places: the page shows the closed table
+    /// built from their games instead of the results.
+    /// </summary>
+    public List<int> UnpublishedPlacesTournamentIds { get; set; } = new();
+
+    /// <summary>
+    /// Tournament promos that are already built (anyone may open them; building a new one is paid).
+    /// </summary>
+    public List<MafiaTournamentPromoFilterDto> TournamentPromos { get; set; } = new();
+
+    /// <summary>
+    /// Excused places; the seed names tournament by Id and player account by Id only.
+    /// </summary>
+    public List<IgnoreTournamentPlaceDto> IgnoreTournamentPlaces { get; set; } = new();
+}

@@ -1,0 +1,86 @@
+using System.Net.Http.Json;
+using Bunit;
+using CalnoLix.Models;
+using CalnoLix.Models.DTOs;
+using CalnoLix.Models.Queries;
+using CalnoLix.WebUI.Components.Games;
+using CalnoLix.WebUI.Pages;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace CalnoLix.WebUI.Tests;
+
+/// <summary>
+/// The games and video pages (/games, /gameVideo, /videos) and the game search rules of the
+/// stand-in they rest on.
+/// </summary>
+public class GameTests
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+    private static IRenderedComponent<TPage> Open<TPage>(StandInApp app, string url, Action<ComponentParameterCollectionBuilder<TPage>>? parameters = null) where TPage : IComponent
+    {
+        app.Render<MudBlazor.MudPopoverProvider>();
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo(url);
+        return app.Render<TPage>(parameters);
+    }
+
+    private static async Task<int> Count(SelectGamesQuery query)
+    {
+        var response = await StandInApp.NewBackendClient().PostAsJsonAsync("api/games_select_count_by_filter", query);
+        return await response.Content.ReadFromJsonAsync<int>();
+    }
+
+    private static PlayerFilterDto Player(int id, params MafiaRolesEnum[] roles) =>
+        new() { PlayerInfo = new MafiaPlayerInfoDto { PlayerId = id }, Roles = roles };
+
+    [Fact]
+    public async Task GamesSearchShowsThePlayersGamesAndTheirCount()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+        var expected = await Count(new SelectGamesQuery { PlayersFilter = [Player(1)] });
+
+        var page = Open<GamesComponentDesktopXlAndXxl>(app, "/games?Player1Id=1", p => p.Add(x => x.CurrentUserEmail, "anna@mail.example"));
+
+        page.WaitForAssertion(() => Assert.Contains($"Найдено игр: {expected}", page.Markup), Wait);
+        Assert.Equal(Math.Min(expected, 20), page.FindAll(".gg-card").Count);
+    }
+
+    [Fact]
+    public async Task RoleOrganizationAndVideoFiltersNarrowAPlayersGames()
+    {
+        var all = await Count(new SelectGamesQuery { PlayersFilter = [Player(1)] });
+        var asSheriff = await Count(new SelectGamesQuery { PlayersFilter = [Player(1, MafiaRolesEnum.Sheriff)] });
+        var inFiim = await Count(new SelectGamesQuery { PlayersFilter = [Player(1)], Organizations = [MafiaOrganizations.FIIM] });
+        var withVideo = await Count(new SelectGamesQuery { PlayersFilter = [Player(1)], WithVideo = true });
+        var twoPlayers = await Count(new SelectGamesQuery { PlayersFilter = [Player(1), Player(2)] });
+
+        Assert.All(new[] { asSheriff, inFiim, withVideo, twoPlayers }, n => Assert.InRange(n, 1, all - 1));
+    }
+
+    [Fact]
+    public async Task GameVideoPageShowsTheParticipantsAndTheRating()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+
+        var page = Open<GameVideo>(app, "/gameVideo?gameVideoId=1");
+
+        page.WaitForAssertion(() => Assert.Contains("Кубок Весны 2026. Стол 1. Игра 1.", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("(2 оценки)", page.Markup), Wait);
+        Assert.Contains("Граф", page.Markup);
+    }
+
+    [Fact]
+    public async Task VideoArchiveFiltersByTournament()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+
+        var page = Open<Videos>(app, "/videos?TournamentId=102&DateFromFilter=2026-01-01&DateToFilter=2026-12-31");
+
+        page.WaitForAssertion(() => Assert.Contains("Турнир Лета 2026", page.Markup), Wait);
+        Assert.DoesNotContain("Кубок Весны 2026", page.Markup);
+    }
+}

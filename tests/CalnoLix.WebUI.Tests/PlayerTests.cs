@@ -1,0 +1,129 @@
+using System.Net.Http.Json;
+using System.Text.Json;
+using Bunit;
+using CalnoLix.Models;
+using CalnoLix.Models.DTOs;
+using CalnoLix.Models.DTOs.PlayerStatistics;
+using CalnoLix.Models.DTOs.User;
+using CalnoLix.WebUI.Components.Players;
+using CalnoLix.WebUI.Pages;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace CalnoLix.WebUI.Tests;
+
+/// <summary>Player pages (/playerStatistics, /player-old, /comparePlayers) against the stand-in.</summary>
+public class PlayerTests
+{
+    private static readonly UserDto Admin = new() { Email = "dev.admin@mail.example", Role = UserRoles.Admin };
+
+    /// <summary>Games of a player in seed.json, optionally of one organization, counted from the file itself.</summary>
+    private static string SeedPath([System.Runtime.CompilerServices.CallerFilePath] string here = "") =>
+        Path.Combine(Path.GetDirectoryName(here)!, "../../stubs/CalnoLix.Api/seed.json");
+
+    private static (int Games, int Wins) SeedCount(int playerId, int? org = null)
+    {
+        using var seed = JsonDocument.Parse(File.ReadAllText(SeedPath()));
+        var orgs = seed.RootElement.GetProperty("tournaments").EnumerateArray()
+            .ToDictionary(t => t.GetProperty("id").GetInt32(), t => t.GetProperty("org").GetInt32());
+        var mine = seed.RootElement.GetProperty("games").EnumerateArray()
+            .Where(g => org is null || orgs[g.GetProperty("tournamentId").GetInt32()] == org)
+            .SelectMany(g => g.GetProperty("players").EnumerateArray())
+            .Where(p => p.GetProperty("player").GetProperty("playerId").GetInt32() == playerId).ToList();
+        return (mine.Count, mine.Count(p => p.GetProperty("win").GetBoolean()));
+    }
+
+    /// <summary>MudBlazor's popovers need the provider the layout normally holds.</summary>
+    private static RenderFragment WithPopovers(RenderFragment page) => b =>
+    {
+        b.OpenComponent<MudBlazor.MudPopoverProvider>(0);
+        b.CloseComponent();
+        b.AddContent(1, page);
+    };
+
+    [Fact]
+    public async Task PlayerStatisticsOpensOnTheGeneralTabWithTheNameAndGamesCountedFromTheSeed()
+    {
+        await using var app = new StandInApp();
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/playerStatistics?playerId=1");
+        var (games, wins) = SeedCount(1);
+
+        var page = app.Render(WithPopovers(b => { b.OpenComponent<PlayerStatistics>(0); b.CloseComponent(); }));
+
+        page.WaitForAssertion(() => Assert.Contains($"Всего: {games} игр, {wins} побед", page.Markup), TimeSpan.FromSeconds(15));
+        Assert.Contains("Граф", page.Markup);
+        Assert.Contains("Общее", page.Markup);
+    }
+
+    [Fact]
+    public async Task PlayerStatisticsOfAnUnknownPlayerShowsItsNotFoundState()
+    {
+        await using var app = new StandInApp();
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/playerStatistics?playerId=999");
+
+        var page = app.Render<PlayerStatistics>();
+
+        page.WaitForAssertion(() => Assert.Contains("Игрок не найден", page.Markup), TimeSpan.FromSeconds(15));
+    }
+
+    [Fact]
+    public async Task OldPlayerPageShowsTheStatisticsAndTopPartners()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/player-old?PlayerId=1&DateFromFilter=2025-01-01");
+
+        var page = app.Render(WithPopovers(b =>
+        {
+            b.OpenComponent<PlayerStatisticsComponentXlAndXxl>(0);
+            b.AddComponentParameter(1, "LoggedIn", true);
+            b.AddComponentParameter(2, "CurrentUser", Admin);
+            b.CloseComponent();
+        }));
+
+        page.WaitForAssertion(() => Assert.Contains("topn-root", page.Markup), TimeSpan.FromSeconds(15));
+        Assert.Contains("Граф", page.Markup);
+    }
+
+    [Fact]
+    public async Task ComparePlayersShowsBothPlayersSideBySide()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/comparePlayers?playerId=1&player2Id=2");
+
+        var page = app.Render(WithPopovers(b => { b.OpenComponent<ComparePlayers>(0); b.CloseComponent(); }));
+
+        page.WaitForAssertion(() => Assert.Contains("Граф", page.Markup), TimeSpan.FromSeconds(15));
+        page.WaitForAssertion(() => Assert.Contains("Лиса", page.Markup), TimeSpan.FromSeconds(15));
+    }
+
+    [Fact]
+    public async Task StandInCountsOnlyTheGamesOfTheChosenOrganization()
+    {
+        using var client = StandInApp.NewBackendClient();
+        var (games, wins) = SeedCount(1, org: 1);
+
+        var response = await client.PostAsJsonAsync("api/players_get_individual_statistics_by_id",
+            new GetPlayerStatisticsFilter { PlayerId = 1, OrganizationsFilter = [MafiaOrganizations.IMafia] });
+        var stats = await response.Content.ReadFromJsonAsync<IndividualPlayerStatisticsDto>();
+
+        Assert.Equal(games, stats!.AllRoleStatistics.GamesCount);
+        Assert.Equal(wins, stats.AllRoleStatistics.Wins);
+        Assert.True(games < SeedCount(1).Games);
+    }
+
+    [Fact]
+    public void PairGamesDrawerKeepsOnlyGamesWhereThePairFitsTheRolesMode()
+    {
+        static MafiaPlayerInGameDto P(int id, MafiaRolesEnum role, bool win) => new() { Player = new MafiaPlayerInfoDto { PlayerId = id }, Role = role, Win = win };
+        var redBlack = new MafiaGameDto { Players = [P(1, MafiaRolesEnum.Sheriff, true), P(2, MafiaRolesEnum.Don, false)] };
+        var redRed = new MafiaGameDto { Players = [P(1, MafiaRolesEnum.Citizen, false), P(2, MafiaRolesEnum.Citizen, false)] };
+
+        Assert.True(PairGamesDrawerComponent.Matches(redBlack, 1, 2, null, PairGamesRolesMode.DifferentTeam, null, null));
+        Assert.False(PairGamesDrawerComponent.Matches(redRed, 1, 2, null, PairGamesRolesMode.DifferentTeam, null, null));
+        Assert.True(PairGamesDrawerComponent.Matches(redRed, 1, 2, null, PairGamesRolesMode.SameTeam, null, null));
+        Assert.False(PairGamesDrawerComponent.Matches(redRed, 1, 2, [GamesStatus.Won], PairGamesRolesMode.None, null, null));
+        Assert.False(PairGamesDrawerComponent.Matches(redBlack, 1, 2, null, PairGamesRolesMode.Explicit, [MafiaRolesEnum.Citizen], null));
+    }
+}

@@ -1,0 +1,128 @@
+using System.Net.Http.Json;
+using Bunit;
+using CalnoLix.Models.DTOs;
+using CalnoLix.Models.Queries.Tournaments;
+using CalnoLix.Models.QueryResults;
+using CalnoLix.Utils;
+using CalnoLix.WebUI.Dialogs;
+using CalnoLix.WebUI.Pages;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
+
+namespace CalnoLix.WebUI.Tests;
+
+/// <summary>
+/// The tournament lists (/tournaments, /tournaments_old, /calendar) and the tournament dialog
+/// through the app's registrations and the stand-in (seed: upcoming tournaments 114-120).
+/// </summary>
+public class TournamentListTests
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+    private static IRenderedComponent<TPage> Open<TPage>(StandInApp app, string url) where TPage : IComponent
+    {
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo(url);
+        return app.Render<TPage>();
+    }
+
+    private static async Task<T> Post<T>(string function, object body)
+    {
+        using var client = StandInApp.NewBackendClient();
+        var response = await client.PostAsJsonAsync("api/" + function, body);
+        response.EnsureSuccessStatusCode();
+        return (await response.Content.ReadFromJsonAsync<T>())!;
+    }
+
+    [Fact]
+    public async Task TournamentsPageListsUpcomingTournamentsAndTheTwentyPlusFilterNarrowsThem()
+    {
+        await using var app = new StandInApp();
+
+        var all = Open<TournamentsNew>(app, "/tournaments");
+        all.WaitForAssertion(() => Assert.Contains("Найдено: 7", all.Markup), Wait);
+        Assert.Contains("Лига Осени 2027", all.Markup);
+
+        var big = Open<TournamentsNew>(app, "/tournaments?p=2");
+        big.WaitForAssertion(() => Assert.Contains("Найдено: 4", big.Markup), Wait);
+        Assert.Contains("Чемпионат Тбилиси 2027", big.Markup);
+        Assert.DoesNotContain("Лига Осени 2027", big.Markup);
+    }
+
+    [Fact]
+    public async Task OldTournamentsPageFiltersByYearAndOrganizationFromTheAddress()
+    {
+        await using var app = new StandInApp();
+
+        app.Render<MudPopoverProvider>();
+        var page = Open<Tournaments>(app, "/tournaments_old?Years=2027&Orgs=1");
+
+        page.WaitForAssertion(() => Assert.Contains("Чемпионат Тбилиси 2027", page.Markup), Wait);
+        Assert.Contains("Онлайн-кубок iMafia 2027", page.Markup);
+        Assert.DoesNotContain("Кубок Киева 2027", page.Markup);
+        Assert.DoesNotContain("Кубок Весны 2026", page.Markup);
+    }
+
+    [Fact]
+    public async Task CalendarPutsTheSeededTournamentsOnTheYearPlanner()
+    {
+        await using var app = new StandInApp();
+        // Radzen's scheduler measures itself through its script.
+        app.JSInterop.Setup<Radzen.Blazor.Rendering.Rect>("Radzen.createResizable", _ => true)
+            .SetResult(new Radzen.Blazor.Rendering.Rect { Width = 1200, Height = 900 });
+
+        app.Render<MudPopoverProvider>();
+        var page = Open<TournamentsCalendar>(app, "/calendar");
+
+        page.WaitForAssertion(() => Assert.Contains("Кубок Киева 2027", page.Markup), Wait);
+        Assert.Contains("rz-scheduler", page.Markup);
+    }
+
+    [Fact]
+    public async Task TournamentDialogShowsTheDatesPlaceAndLinkOfTheTournament()
+    {
+        await using var app = new StandInApp();
+        var tournament = await Post<MafiaTournamentDto>("tournaments_get_by_id", 119);
+        var provider = app.Render<MudDialogProvider>();
+
+        await provider.InvokeAsync(() => app.Services.GetRequiredService<IDialogService>().ShowAsync<TournamentViewDialog>(
+            tournament.Name, new DialogParameters<TournamentViewDialog> { { d => d.Tournament, tournament }, { d => d.LoggedIn, true } }));
+
+        provider.WaitForAssertion(() => Assert.Contains("13.03.2027 – 15.03.2027", provider.Markup), Wait);
+        Assert.Contains("Тбилиси", provider.Markup);
+        Assert.Contains("/tournament?TournamentId=119", provider.Markup);
+    }
+
+    [Fact]
+    public async Task OnlineRegionAndCityAggregatesCountTheOnlineTournamentsApart()
+    {
+        var online = await Post<List<MafiaTournamentDto>>("select_city_tournaments", new SelectCityTournamentsQuery { Regions = [Regions.Online] });
+        var aggregates = await Post<SelectTournamentCityAggregatesQueryResult>("select_tournament_city_aggregates", new SelectTournamentCityAggregatesQuery());
+
+        Assert.NotEmpty(online);
+        Assert.All(online, t => Assert.False(t.Offline));
+        var onlineBubble = Assert.Single(aggregates.Aggregates, a => a.IsOnline);
+        Assert.Equal(online.Count, onlineBubble.TournamentCount);
+        Assert.DoesNotContain(aggregates.Aggregates, a => !a.IsOnline && a.CityCode == Cities.Online);
+    }
+
+    [Fact]
+    public async Task WeekTournamentsAreThoseOverlappingTheWeekNotOnlyStartingInIt()
+    {
+        var week = await Post<List<MafiaTournamentDto>>("select_actual_week_tournaments",
+            new SelectActualWeekTournamentsQuery(new DateTime(2026, 12, 15), new DateTime(2026, 12, 21)));
+
+        Assert.Equal([114], week.Select(t => t.Id));
+    }
+
+    [Fact]
+    public async Task CancellingATournamentIsKeptUntilItIsSwitchedBack()
+    {
+        await Post<object?>("tournaments_set_canceled_by_id", new MafiaTournamentDto { Id = 117, Canceled = true, HardCanceled = true }).ContinueWith(_ => 0);
+        var cancelled = await Post<MafiaTournamentDto>("tournaments_get_by_id", 117);
+        await Post<object?>("tournaments_set_canceled_by_id", new MafiaTournamentDto { Id = 117, Canceled = false, HardCanceled = false }).ContinueWith(_ => 0);
+
+        Assert.True(cancelled.Canceled);
+        Assert.False((await Post<MafiaTournamentDto>("tournaments_get_by_id", 117)).Canceled);
+    }
+}
