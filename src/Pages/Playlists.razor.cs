@@ -90,7 +90,7 @@ namespace CalnoLix.WebUI.Pages
 
                     columnsBuilder.OpenComponent<PropertyColumn<MafiaPlaylistDto, int>>(43);
                     columnsBuilder.AddComponentParameter(44, "Property", (Expression<Func<MafiaPlaylistDto, int>>)(x => x.Id));
-                    columnsBuilder.AddAttribute(45, "IsEditable", "false");
+                    columnsBuilder.AddComponentParameter(45, "Editable", false);
                     columnsBuilder.CloseComponent();
 
                     columnsBuilder.OpenComponent<PropertyColumn<MafiaPlaylistDto, string>>(47);
@@ -109,9 +109,11 @@ namespace CalnoLix.WebUI.Pages
                     columnsBuilder.OpenComponent<PropertyColumn<MafiaPlaylistDto, int?>>(57);
                     columnsBuilder.AddComponentParameter(58, "Property", (Expression<Func<MafiaPlaylistDto, int?>>)(x => x.TournamentId));
                     columnsBuilder.AddComponentParameter(59, "Editable", false);
+                    columnsBuilder.AddComponentParameter(60, "Required", false);
                     columnsBuilder.CloseComponent();
 
                     columnsBuilder.OpenComponent<TemplateColumn<MafiaPlaylistDto>>(61);
+                    columnsBuilder.AddComponentParameter(66, "Editable", false);
                     columnsBuilder.AddComponentParameter(62, "CellTemplate", (RenderFragment<CellContext<MafiaPlaylistDto>>)(context => cellBuilder =>
                     {
                         cellBuilder.AddContent(63, context.Item.GamesParsed);
@@ -122,7 +124,7 @@ namespace CalnoLix.WebUI.Pages
 
                     columnsBuilder.OpenComponent<PropertyColumn<MafiaPlaylistDto, bool?>>(67);
                     columnsBuilder.AddComponentParameter(68, "Property", (Expression<Func<MafiaPlaylistDto, bool?>>)(x => x.Approved));
-                    columnsBuilder.AddAttribute(69, "IsEditable", "false");
+                    columnsBuilder.AddComponentParameter(69, "Editable", false);
                     columnsBuilder.AddComponentParameter(70, "CellTemplate", (RenderFragment<CellContext<MafiaPlaylistDto>>)(context => cellBuilder =>
                     {
                         cellBuilder.OpenComponent<MudCheckBox<bool?>>(71);
@@ -130,7 +132,7 @@ namespace CalnoLix.WebUI.Pages
                         cellBuilder.AddComponentParameter(73, "Color", Color.Success);
                         cellBuilder.AddComponentParameter(74, "CheckedIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 2C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm-2 15-5-5 1.41-1.41L10 14.17l7.59-7.59L19 8l-9 9z\"/>");
                         cellBuilder.AddComponentParameter(75, "UncheckedIcon", "<path d=\"M0 0h24v24H0V0zm0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M16.59 7.58L10 14.17l-3.59-3.58L5 12l5 5 8-8zM12 2C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm0 18c-4.42 0-8-3.58-8-8s3.58-8 8-8 8 3.58 8 8-3.58 8-8 8z\"/>");
-                        cellBuilder.AddAttribute(76, "UnCheckedColor", "Color.Dark");
+                        cellBuilder.AddComponentParameter(76, "UncheckedColor", Color.Dark);
                         cellBuilder.AddComponentParameter(77, "IndeterminateIcon", "<path d=\"M0 0h24v24H0V0zm0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M16.59 7.58L10 14.17l-3.59-3.58L5 12l5 5 8-8zM12 2C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm0 18c-4.42 0-8-3.58-8-8s3.58-8 8-8 8 3.58 8 8-3.58 8-8 8z\"/>");
                         // The checkbox is driven by Value alone. Approval changes go straight to
                         // the server through ApprovePlaylist and not through the grid's commit
@@ -141,6 +143,7 @@ namespace CalnoLix.WebUI.Pages
                     columnsBuilder.CloseComponent();
 
                     columnsBuilder.OpenComponent<TemplateColumn<MafiaPlaylistDto>>(80);
+                    columnsBuilder.AddComponentParameter(79, "Editable", false);
                     columnsBuilder.AddComponentParameter(81, "CellClass", "d-flex justify-end");
                     columnsBuilder.AddComponentParameter(82, "CellTemplate", (RenderFragment<CellContext<MafiaPlaylistDto>>)(editingContext => cellBuilder =>
                     {
@@ -293,7 +296,9 @@ namespace CalnoLix.WebUI.Pages
         {
             // The reload after saving runs whether or not the save succeeded, because the response
             // is not checked. The grid then shows what the server holds.
-            await HttpClient.PostAsJsonAsync("/api/playlist_add_or_update", playlist);
+            var response = await HttpClient.PostAsJsonAsync("/api/playlist_add_or_update", playlist);
+            // A new row learns its id, so the next field committed updates it instead of adding another.
+            if (playlist.Id == 0 && response.IsSuccessStatusCode) playlist.Id = await response.Content.ReadFromJsonAsync<int>();
             await dataGrid!.ReloadServerData();
         }
 

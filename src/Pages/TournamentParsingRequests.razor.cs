@@ -128,6 +128,7 @@ public class TournamentParsingRequests : BaseViewPage
 
         builder.OpenComponent<TemplateColumn<MafiaTournamentParsingRequestDto>>(60);
         builder.AddAttribute(61, "CellClass", "d-flex justify-end");
+        builder.AddAttribute(63, "Editable", false);
         builder.AddAttribute(62, "CellTemplate", (RenderFragment<CellContext<MafiaTournamentParsingRequestDto>>)(editingContext =>
             cell => BuildRowActions(cell, editingContext)));
         builder.CloseComponent();
@@ -224,7 +225,9 @@ public class TournamentParsingRequests : BaseViewPage
     
     async Task CommitEditing(MafiaTournamentParsingRequestDto parsingRequestDto)
     {
-        await httpClient.PostAsJsonAsync("/api/parsing_requests_add_or_update", parsingRequestDto);
+        var response = await httpClient.PostAsJsonAsync("/api/parsing_requests_add_or_update", parsingRequestDto);
+        // A new request learns its id, so the next field committed updates it instead of adding another.
+        if (parsingRequestDto.Id == 0 && response.IsSuccessStatusCode) parsingRequestDto.Id = await response.Content.ReadFromJsonAsync<int>();
         await dataGrid.ReloadServerData();
     }
 

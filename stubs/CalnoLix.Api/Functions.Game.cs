@@ -410,6 +410,8 @@ public partial class Functions
             }
 
             store.PlayerNames[player.PlayerId] = player.PlayerName;
+            // The player's name is its main account's name in this store, so searches show the rename.
+            if (store.PlayerInfos.FirstOrDefault(i => i.PlayerId == player.PlayerId && i.IsMain == true) is { } main) main.Name = player.PlayerName;
             return player.PlayerId;
         };
         table["player_delete_by_id"] = request =>

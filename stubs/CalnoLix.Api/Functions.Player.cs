@@ -336,6 +336,7 @@ public partial class Functions
                 Top3PlacementRateGlobalStatistics = PsThresholds(placed.Select(s => s.Top3Rate / 100)),
                 Top10PlacementRateGlobalStatistics = PsThresholds(placed.Select(s => s.Top10Rate / 100)),
                 TournamentsCountGlobalStatistics = PsIntThresholds(individual.Select(s => (double)s.TotalTournamentsCount)),
+                GamesCountGlobalStatistics = PsIntThresholds(individual.Select(s => (double)s.AllRoleStatistics.GamesCount)),
                 YearStartedGlobalStatistics = PsIntThresholds(individual.Where(s => s.FirstGameDate is not null).Select(s => (double)s.FirstGameDate!.Value.Year), ascending: true),
             },
             PercentileRankRandomPlayers = new(),

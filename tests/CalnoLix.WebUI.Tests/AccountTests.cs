@@ -19,7 +19,7 @@ public class AccountTests
 
     /// <summary>The last value the app wrote to local storage under the key.</summary>
     private static string? Stored(StandInApp app, string key) =>
-        app.JSInterop.Invocations.LastOrDefault(i => i.Identifier == "localStorage.setItem" && (string?)i.Arguments[0] == key).Arguments?[1] as string;
+        app.Storage.GetValueOrDefault(key);
 
     [Fact]
     public async Task HomeShowsTheLatestTournamentOfEachOrganizationAndTheEloTop()

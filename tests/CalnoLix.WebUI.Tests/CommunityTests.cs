@@ -46,6 +46,7 @@ public class CommunityTests
         var details = app.Services.GetRequiredService<IBrowserQueryHandler<GetPairwisePollDetailsQuery, PairwisePollDetailsDto>>();
         var before = (await details.Handle(new GetPairwisePollDetailsQuery { PollId = 1 })).Leaderboard.Sum(e => e.WinsCount);
 
+        app.Render<MudBlazor.MudPopoverProvider>();
         var page = app.Render<PairwiseComparison>();
         page.WaitForAssertion(() => Assert.Equal(2, page.FindAll(".pairwise-card").Count), Wait);
         page.FindAll(".pairwise-card")[0].Click();

@@ -73,6 +73,7 @@ public class FantasyTests
     public async Task TeamDetailsPageShowsTheRosterWithPointsFromTheGames()
     {
         await using var app = new StandInApp();
+        app.Render<MudBlazor.MudPopoverProvider>();
         var page = app.Render<FantasyTeamDetailsPage>(p => p.Add(x => x.LeagueId, 1).Add(x => x.TeamId, 1));
         page.WaitForAssertion(() => Assert.Contains("Северный ветер", page.Markup), Wait);
         Assert.Contains("очков", page.Markup);

@@ -83,4 +83,52 @@ public class GameTests
         page.WaitForAssertion(() => Assert.Contains("Турнир Лета 2026", page.Markup), Wait);
         Assert.DoesNotContain("Кубок Весны 2026", page.Markup);
     }
+
+    [Fact]
+    public async Task PlaylistsAdminFindsPlaylistsAfterSearch()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+
+        var page = Open<Playlists>(app, "/playlists");
+        page.WaitForElement(".mud-fab", Wait).Click();
+
+        page.WaitForAssertion(() => Assert.Contains("Кубок Весны 2026 — видео", page.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task ParsingRequestsListTheSeededRequests()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+
+        var page = Open<TournamentParsingRequests>(app, "/parsing_requests");
+        page.WaitForElement(".mud-fab", Wait).Click();
+
+        page.WaitForAssertion(() => Assert.Contains("https://mafiaworldtour.com/tournament/106", page.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task NicknameRegisterShowsIssuesToTheAdminOnly()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+
+        var page = Open<NicknameRegister>(app, "/nicknameRegister");
+
+        page.WaitForAssertion(() => Assert.Contains("https://imafia.org/player/9003", page.Markup), Wait);
+        Assert.Contains("https://emotion.games/player/2001", page.Markup);
+    }
+
+    [Fact]
+    public async Task PlayersGroupOpensTheGroupStatisticsOfThePlayersInTheUrl()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+
+        var page = Open<PlayersGroup>(app, "/playersGroup?PlayersToCompare=1,2,3");
+
+        page.WaitForAssertion(() => Assert.Contains("Групповая статистика", page.Markup), Wait);
+        Assert.Contains("Шторм", page.Markup);
+    }
 }

@@ -27,8 +27,11 @@ public class ShellTests
 
         var frame = app.Render<MainLayoutXlPlus>(p => p.Add(l => l.Body, (RenderFragment)(b => b.AddContent(0, "page body"))));
 
-        frame.WaitForAssertion(() => Assert.Contains("dev.admin@mail.example", frame.Find(".mud-chip").TextContent), TimeSpan.FromSeconds(10));
-        Assert.Contains("\"Role\":1", app.Storage["currentUser"]);
+        frame.WaitForAssertion(() =>
+        {
+            Assert.Contains("dev.admin@mail.example", frame.Find(".mud-chip").TextContent);
+            Assert.Contains("\"Role\":1", app.Storage.GetValueOrDefault("currentUser"));
+        }, TimeSpan.FromSeconds(10));
         Assert.DoesNotContain("Вход на сайт", frame.Markup);
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using Bunit;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
@@ -14,7 +15,7 @@ public class StandInApp : BunitContext
 {
     private static readonly WebApplicationFactory<global::Program> Backend = new();
 
-    public Dictionary<string, string> Storage { get; } = new();
+    public ConcurrentDictionary<string, string> Storage { get; } = new();
 
     public StandInApp()
     {
@@ -22,7 +23,7 @@ public class StandInApp : BunitContext
         JSInterop.AddInvocationHandler(new StorageHandler<string?>("localStorage.getItem", (s, a) => s.GetValueOrDefault((string)a[0]!), Storage));
         JSInterop.AddInvocationHandler(new StorageHandler<bool>("localStorage.hasOwnProperty", (s, a) => s.ContainsKey((string)a[0]!), Storage));
         JSInterop.AddInvocationHandler(new StorageHandler<IJSVoidResult>("localStorage.setItem", (s, a) => s[(string)a[0]!] = (string)a[1]!, Storage));
-        JSInterop.AddInvocationHandler(new StorageHandler<IJSVoidResult>("localStorage.removeItem", (s, a) => s.Remove((string)a[0]!), Storage));
+        JSInterop.AddInvocationHandler(new StorageHandler<IJSVoidResult>("localStorage.removeItem", (s, a) => s.TryRemove((string)a[0]!, out _), Storage));
         CalnoLix.WebUI.Program.ConfigureServices(Services, "http://127.0.0.1/");
         Services.AddScoped(_ => NewBackendClient());
     }
@@ -43,7 +44,7 @@ public class StandInApp : BunitContext
         return client;
     }
 
-    private sealed class StorageHandler<TResult>(string identifier, Func<Dictionary<string, string>, object?[], object?> action, Dictionary<string, string> storage)
+    private sealed class StorageHandler<TResult>(string identifier, Func<ConcurrentDictionary<string, string>, object?[], object?> action, ConcurrentDictionary<string, string> storage)
         : JSRuntimeInvocationHandlerBase<TResult>(InvocationMatcher(identifier), false)
     {
         private static Bunit.InvocationMatcher InvocationMatcher(string identifier) => invocation => invocation.Identifier == identifier;

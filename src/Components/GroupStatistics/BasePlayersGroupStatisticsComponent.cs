@@ -66,15 +66,15 @@ namespace CalnoLix.WebUI.Components.GroupStatistics
         public string Name { get; set; }
         public int? TournamentIdToLoadParticipants { get; set; }
 
-        protected List<IndividualPlayerRoleStatisticsDto>? AllRolesStatistics { get; set; }
+        protected List<IndividualPlayerRoleStatisticsDto>? AllRolesStatistics { get; set; } = new();
 
-        protected List<IndividualPlayerRoleStatisticsDto>? CitizenRolesStatistics { get; set; }
+        protected List<IndividualPlayerRoleStatisticsDto>? CitizenRolesStatistics { get; set; } = new();
 
-        protected List<IndividualPlayerRoleStatisticsDto>? SheriffRolesStatistics { get; set; }
+        protected List<IndividualPlayerRoleStatisticsDto>? SheriffRolesStatistics { get; set; } = new();
 
-        protected List<IndividualPlayerRoleStatisticsDto>? MafiaRolesStatistics { get; set; }
+        protected List<IndividualPlayerRoleStatisticsDto>? MafiaRolesStatistics { get; set; } = new();
 
-        protected List<IndividualPlayerRoleStatisticsDto>? DonRolesStatistics { get; set; }
+        protected List<IndividualPlayerRoleStatisticsDto>? DonRolesStatistics { get; set; } = new();
 
         public MafiaTournamentPromoBestPairsDto? MafiaTournamentPromoBestPairs { get; set; }
 

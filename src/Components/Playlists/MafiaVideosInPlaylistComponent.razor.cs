@@ -67,8 +67,10 @@ namespace CalnoLix.WebUI.Components.Playlists
 
         private async Task CommitEditing(MafiaVideoDto video)
         {
-            await httpClient.PostAsJsonAsync(
+            var response = await httpClient.PostAsJsonAsync(
                 "/api/video_add_or_update", video);
+            // A new row learns its id, so the next field committed updates it instead of adding another.
+            if (video.Id == 0 && response.IsSuccessStatusCode) video.Id = await response.Content.ReadFromJsonAsync<int>();
 
             // Reload after saving so server-assigned values such as a new Id show up in the grid.
             await dataGrid.ReloadServerData();

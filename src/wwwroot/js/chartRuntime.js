@@ -108,7 +108,9 @@ function radialOptions(chartId, mainValue, mainLabel, additionalValues, addition
     const labels = [mainLabel].concat(additionalLabels || []);
     const suffix = valueSuffix == null ? '%' : valueSuffix;
     return {
-        chart: baseChart('radialBar', theme, { height: semicircle ? 240 : 300 }),
+        // Transparent like the page: the components pass a white bg with light text.
+        // Height follows the component's square box, so the legend stays inside it.
+        chart: baseChart('radialBar', null, { height: semicircle ? 240 : (target(chartId)?.clientHeight || 300) }),
         series,
         labels,
         colors,
@@ -118,7 +120,7 @@ function radialOptions(chartId, mainValue, mainLabel, additionalValues, addition
                 startAngle: semicircle ? -90 : 0,
                 endAngle: semicircle ? 90 : 360,
                 hollow: { size: '35%' },
-                track: { background: theme && theme.border || undefined },
+                track: { background: theme && theme.border || undefined, margin: 1 },
                 dataLabels: {
                     name: { color: textColor(theme) },
                     value: { color: textColor(theme), formatter: v => `${v}${suffix}` },
@@ -136,7 +138,7 @@ window.RadialChartService = {
         const colors = [mainColor1 || '#008FFB'].concat(additionalColors || []);
         const options = radialOptions(chartId, mainValue, mainLabel, additionalValues, additionalLabels, theme, title, colors, dashSize, valueSuffix, false);
         if (mainColor2) {
-            options.fill = { type: 'gradient', gradient: { shade: 'dark', type: 'horizontal', gradientToColors: [mainColor2], stops: [0, 100] } };
+            options.fill = { type: 'gradient', gradient: { shade: 'dark', type: 'horizontal', gradientToColors: [mainColor2].concat(additionalColors || []), stops: [0, 100] } };
         }
         return render(chartId, options);
     },

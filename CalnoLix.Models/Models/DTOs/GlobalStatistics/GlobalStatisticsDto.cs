@@ -25,6 +25,7 @@ public class GlobalStatisticsDto
     public Dictionary<GlobalStatisticsTopEnum, double>? Top3PlacementRateGlobalStatistics { get; set; }
     public Dictionary<GlobalStatisticsTopEnum, double>? Top10PlacementRateGlobalStatistics { get; set; }
     public Dictionary<GlobalStatisticsTopEnum, int>? TournamentsCountGlobalStatistics { get; set; }
+    public Dictionary<GlobalStatisticsTopEnum, int>? GamesCountGlobalStatistics { get; set; }
     public Dictionary<GlobalStatisticsTopEnum, int>? YearStartedGlobalStatistics { get; set; }
 
     public List<TournamentPreviewEloMetricStatisticsByEloTypeDto> TournamentPreviewStatisticsByEloType { get; set; } = new();
