@@ -141,7 +141,7 @@ public class Program
         services.RegisterUniversalCachedQueryHandler<SelectEloBucketsQuery, SelectEloBucketsQueryResult>(cacheDuration, "select_elo_buckets");
         services.RegisterUniversalQueryHandler<SelectFantasyLeaguesQuery, List<FantasyLeagueDto>>("select_fantasy_leagues");
         services.RegisterUniversalQueryHandler<SelectFavoritePlayersQuery, SelectFavoritePlayersQueryResult>("select_favorite_players");
-        services.RegisterUniversalCachedQueryHandler<SelectGamesQuery, SelectGamesQueryResult>(cacheDuration, "select_games");
+        services.RegisterUniversalQueryHandler<SelectGamesQuery, SelectGamesQueryResult>("select_games");
         services.RegisterUniversalQueryHandler<SelectIgnoreTournamentPlacesQuery, SelectIgnoreTournamentPlacesQueryResult>("select_ignore_tournament_places");
         services.RegisterUniversalCachedQueryHandler<SelectLeagueApprovedAdvisorsQuery, List<FantasyLeagueAdvisorDto>>(cacheDuration, "select_league_approved_advisors");
         services.RegisterUniversalCachedQueryHandler<SelectLeagueApprovedArtifactsQuery, List<FantasyLeagueArtifactDto>>(cacheDuration, "select_league_approved_artifacts");
