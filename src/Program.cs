@@ -62,19 +62,7 @@ public class Program
         services.AddScoped(_ => new HttpClient { BaseAddress = new Uri(baseAddress) });
         // Radzen's scheduler views (the calendar's year planner) inject its dialog/tooltip services.
         Radzen.ServiceCollectionExtensions.AddRadzenComponents(services);
-        // Xl starts at 1440 px, where the widest frame (MainLayoutXlPlus) takes over.
-        services.AddMudServices(config =>
-        {
-            config.ResizeOptions.BreakpointDefinitions = new Dictionary<Breakpoint, int>
-            {
-                [Breakpoint.Xxl] = 2560,
-                [Breakpoint.Xl] = 1440,
-                [Breakpoint.Lg] = 1280,
-                [Breakpoint.Md] = 960,
-                [Breakpoint.Sm] = 600,
-                [Breakpoint.Xs] = 0
-            };
-        });
+        services.AddMudServices();
         services.AddBlazoredLocalStorage();
 
         services.AddScoped<ClipboardService>();
