@@ -288,8 +288,9 @@ public partial class Functions
     }
 
     /// <summary>
-    /// Keeps one of the two accounts: it gets the provider account and the other's links and data;
-    /// the other account is removed (an admin account is never removed).
+    /// Keeps one of the two accounts: it gets the provider account and the other's links; the other
+    /// account is removed with its site data, as the merge dialog warns (an admin account is never
+    /// removed).
     /// </summary>
     private object ConfirmMerge(Request request, AccountConfirmMergeCommand command)
     {
@@ -314,9 +315,12 @@ public partial class Functions
         }
 
         AddLink(kept, provider, command.ProviderUserId, command.ProviderUsername ?? link?.Username);
-        foreach (var paid in store.PaidRequests.Where(p => string.Equals(p.Author, dropped.Email, StringComparison.OrdinalIgnoreCase)))
-            paid.Author = kept.Email;
-        if (dropped.Role != UserRoles.Admin) store.Users.Remove(dropped);
+        if (dropped.Role == UserRoles.Admin) return kept;
+        store.Users.Remove(dropped);
+        store.FantasyTeams.RemoveAll(t => SameFantasyEmail(t.UserEmail, dropped.Email));
+        store.FavoritePlayers.Remove(store.FavoritePlayers.Keys.FirstOrDefault(k => string.Equals(k, dropped.Email, StringComparison.OrdinalIgnoreCase)) ?? dropped.Email);
+        store.CreditWallets.RemoveAll(w => string.Equals(w.UserEmail, dropped.Email, StringComparison.OrdinalIgnoreCase));
+        store.PaidRequests.RemoveAll(p => string.Equals(p.Author, dropped.Email, StringComparison.OrdinalIgnoreCase));
         return kept;
     }
 
@@ -326,6 +330,7 @@ public partial class Functions
         return new List<AccountDataItemDto>
         {
             new() { Storage = "dyn.MafiaPlayerFavourites", Count = FavoritePlayerIds(user.Email).Count },
+            new() { Storage = "fantasy.FantasyLeagueUser", Count = store.FantasyTeams.Count(t => SameFantasyEmail(t.UserEmail, user.Email)) },
             new() { Storage = "dyn.UserCreditLedger", Count = wallet?.Entries.Count ?? 0 },
             new() { Storage = "PaidRequests", Count = store.PaidRequests.Count(p => string.Equals(p.Author, user.Email, StringComparison.OrdinalIgnoreCase)) },
         }.Where(i => i.Count > 0).ToList();

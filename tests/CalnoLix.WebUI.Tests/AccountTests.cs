@@ -1,5 +1,10 @@
+using System.Net.Http.Json;
 using Bunit;
+using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs.PaidRequests;
+using CalnoLix.Models.DTOs.User;
+using CalnoLix.Models.Queries.Fantasy;
+using CalnoLix.Models.Queries.Players;
 using CalnoLix.WebUI.Components.Common;
 using CalnoLix.WebUI.Layout;
 using CalnoLix.WebUI.Pages;
@@ -65,6 +70,42 @@ public class AccountTests
         dialogs.WaitForAssertion(() => Assert.Contains("На сайте найдено два профиля", dialogs.Markup), Wait);
         Assert.Contains("@boris_tg", dialogs.Markup);
         Assert.Contains("anna@mail.example", dialogs.Markup);
+        Assert.Contains("Фэнтези-лиги: <b>2</b>", dialogs.Markup); // boris's two seeded teams
+    }
+
+    [Fact]
+    public async Task ConfirmingTheMergeKeepsTheChosenAccountAndDeletesTheOthersSiteData()
+    {
+        await using var app = new StandInApp();
+        var backend = StandInApp.NewBackendClient();
+        var id = Guid.NewGuid().ToString("N")[..8];
+        string kept = $"kept.{id}@mail.example", other = $"other.{id}@mail.example";
+        async Task<HttpResponseMessage> Post(string function, object body) => await backend.PostAsJsonAsync("api/" + function, body);
+        var keptUser = await (await Post("google_sign_in", new GoogleSignInCommand { IdToken = "stub-google:" + kept })).Content.ReadFromJsonAsync<UserDto>();
+        await Post("telegram_sign_in", new TelegramSignInCommand { IdToken = "stub-telegram:" + other });
+        foreach (var email in new[] { kept, other })
+        {
+            await Post("fantasy_register_user_and_team", new FantasyRegisterUserAndTeamCommand { FantasyLeagueId = 2, UserEmail = email, TeamName = "Team " + email[..4] });
+            await Post("add_favorite_player", new AddFavoritePlayerCommand { Email = email, FavouritePlayerId = 1 });
+        }
+
+        app.SignIn(kept, keptUser!.Uid);
+        app.JSInterop.Setup<string>("signInTelegram").SetResult("stub-telegram:" + other);
+        app.Services.GetRequiredService<HttpClient>().DefaultRequestHeaders.Add("email", kept);
+        var dialogs = app.Render<MudDialogProvider>();
+        _ = app.Renderer.Dispatcher.InvokeAsync(app.Services.GetRequiredService<IProviderLinkingService>().LinkTelegramAsync);
+        dialogs.WaitForAssertion(() => dialogs.FindAll("button").First(b => b.TextContent.Contains("Оставить этот")).Click(), Wait);
+        dialogs.WaitForAssertion(() => dialogs.FindAll("button").First(b => b.TextContent.Contains("Подтвердить объединение")).Click(), Wait);
+        for (var i = 0; i < 100 && Stored(app, "currentUser") is null; i++) await Task.Delay(100);
+
+        async Task<string> Team(string email) => await (await Post("fantasy_select_league_user_team", new SelectLeagueUserTeamQuery(2, email))).Content.ReadAsStringAsync();
+        async Task<string> Favourites(string email) => await (await Post("select_favorite_players", new SelectFavoritePlayersQuery { Email = email })).Content.ReadAsStringAsync();
+        Assert.Contains("Team kept", await Team(kept));
+        Assert.Equal("null", await Team(other));
+        Assert.Contains("\"PlayerId\":1", await Favourites(kept));
+        Assert.DoesNotContain("PlayerId", await Favourites(other));
+        // The other account's Telegram now signs in the kept account.
+        Assert.Contains(keptUser.Uid, await (await Post("telegram_sign_in", new TelegramSignInCommand { IdToken = "stub-telegram:" + other })).Content.ReadAsStringAsync());
     }
 
     [Fact]
