@@ -104,8 +104,8 @@ public partial class Functions
         {
             var paid = request.Body<PaidRequestModelDto>();
             if (string.IsNullOrWhiteSpace(paid.Author)) return Results.BadRequest("Не указан автор запроса.");
-            // An order stays unpaid until an admin confirms the transfer.
-            if (paid.Status == PaidRequestStatus.New) paid.Status = PaidRequestStatus.NotPaid;
+            // An order stays unpaid until an admin confirms the transfer, whatever status it is sent with.
+            paid.Status = PaidRequestStatus.NotPaid;
             store.PaidRequests.Add(paid);
             return paid;
         };

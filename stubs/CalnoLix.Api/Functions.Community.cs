@@ -405,7 +405,7 @@ public partial class Functions
                     IsReliable = comparisons >= Math.Max(1, record.Poll.MinComparisonsForReliable)
                 };
             })
-            .OrderByDescending(e => e.DisplayRating ?? -1).ThenByDescending(e => e.WinsCount).ThenBy(e => e.Player.Name)
+            .OrderByDescending(e => e.DisplayRating ?? -1).ThenByDescending(e => e.WinsCount).ThenBy(e => record.PlayerIds.IndexOf(e.Player.PlayerId))
             .Select((e, index) => { e.Rank = index + 1; return e; })
             .ToList();
 
@@ -499,15 +499,14 @@ public partial class Functions
             for (var i = 0; i < round.Count; i += 2)
             {
                 int? top = round[i], bottom = round[i + 1], winner = null;
-                var walkover = top is null ^ bottom is null;
-                if (walkover) winner = top ?? bottom;
-                else if (top is not null && bottom is not null)
+                // An empty slot is a match not yet played: no winner until both are known and voted on.
+                if (top is not null && bottom is not null)
                 {
                     var vote = votes.LastOrDefault(v => (v.WinnerPlayerId == top && v.LoserPlayerId == bottom) || (v.WinnerPlayerId == bottom && v.LoserPlayerId == top));
                     if (vote is not null) { winner = vote.WinnerPlayerId; played++; }
                     else if (next.Item1 is null) { next = (top, bottom); stage = label; matchNumber = played + 1; }
                 }
-                bracketRound.Matches.Add(new PairwiseBracketMatchDto { Top = CommunitySlot(top, winner, players), Bottom = CommunitySlot(bottom, winner, players), IsWalkover = walkover });
+                bracketRound.Matches.Add(new PairwiseBracketMatchDto { Top = CommunitySlot(top, winner, players), Bottom = CommunitySlot(bottom, winner, players) });
                 winners.Add(winner);
             }
             bracket.Rounds.Add(bracketRound);

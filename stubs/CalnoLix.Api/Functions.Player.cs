@@ -433,49 +433,54 @@ public partial class Functions
         table["compare_players"] = request =>
         {
             var q = request.Body<ComparePlayersQuery>();
-            var f = new PsGameFilter(q.OrganizationsFilter, q.DateFromFilter, q.DateToFilter, q.Online, q.GamesStatusFilter);
-            var p1Games = PsPlayerGames(q.PlayerId1, f);
-            var together = p1Games
-                .Select(x => (x.Game, P1: x.Me, P2: x.Game.Players.FirstOrDefault(p => p.Player.PlayerId == q.PlayerId2)))
-                .Where(x => x.P2 is not null).ToList();
-            List<MafiaGameDto> Of(bool p1Red, bool p2Red) => together.Where(x => PsIsRed(x.P1.Role) == p1Red && PsIsRed(x.P2!.Role) == p2Red).Select(x => x.Game).ToList();
-            double WinRate(bool p1Red, bool p2Red)
-            {
-                var games = together.Where(x => PsIsRed(x.P1.Role) == p1Red && PsIsRed(x.P2!.Role) == p2Red).ToList();
-                return Math.Round(PsRate(games.Count(x => x.P1.Win == true), games.Count), 2);
-            }
+            return PsCompare(q.PlayerId1, q.PlayerId2, new PsGameFilter(q.OrganizationsFilter, q.DateFromFilter, q.DateToFilter, q.Online, q.GamesStatusFilter));
+        };
+    }
 
-            int Lx(bool p1Red, bool p2Red, bool first) =>
-                together.Count(x => PsIsRed(x.P1.Role) == p1Red && PsIsRed(x.P2!.Role) == p2Red && PsFirstBlood(first ? x.P1 : x.P2!));
-            var redRed = Of(true, true).Count;
-            var redBlack = Of(true, false).Count;
-            var blackRed = Of(false, true).Count;
-            return new PlayersComparisonResultDto
-            {
-                Player1 = store.MainInfo(q.PlayerId1),
-                Player2 = store.MainInfo(q.PlayerId2),
-                Player1Statistics = PsIndividualStats(q.PlayerId1, f),
-                Player2Statistics = PsIndividualStats(q.PlayerId2, f),
-                Player1Wins = together.Count(x => x.P1.Win == true),
-                Player2Wins = together.Count(x => x.P2!.Win == true),
-                GamesTogether = together.Select(x => x.Game).ToList(),
-                GamesRedRed = Of(true, true),
-                GamesBlackBlack = Of(false, false),
-                GamesRedBlack = Of(true, false),
-                GamesBlackRed = Of(false, true),
-                WinRateRedRed = WinRate(true, true),
-                WinRateBlackBlack = WinRate(false, false),
-                WinRateRedBlack = WinRate(true, false),
-                WinRateBlackRed = WinRate(false, true),
-                Player1RedRedLX = Lx(true, true, true),
-                Player1RedRedLXRate = PsRate(Lx(true, true, true), redRed),
-                Player2RedRedLX = Lx(true, true, false),
-                Player2RedRedLXRate = PsRate(Lx(true, true, false), redRed),
-                Player1RedBlackLX = Lx(true, false, true),
-                Player1RedBlackLXRate = PsRate(Lx(true, false, true), redBlack),
-                Player2BlackRedLX = Lx(false, true, false),
-                Player2BlackRedLXRate = PsRate(Lx(false, true, false), blackRed),
-            };
+    /// <summary>Two players compared over the games the filter selects: the games they shared, by team.</summary>
+    private PlayersComparisonResultDto PsCompare(int playerId1, int playerId2, PsGameFilter f)
+    {
+        var p1Games = PsPlayerGames(playerId1, f);
+        var together = p1Games
+            .Select(x => (x.Game, P1: x.Me, P2: x.Game.Players.FirstOrDefault(p => p.Player.PlayerId == playerId2)))
+            .Where(x => x.P2 is not null).ToList();
+        List<MafiaGameDto> Of(bool p1Red, bool p2Red) => together.Where(x => PsIsRed(x.P1.Role) == p1Red && PsIsRed(x.P2!.Role) == p2Red).Select(x => x.Game).ToList();
+        double WinRate(bool p1Red, bool p2Red)
+        {
+            var games = together.Where(x => PsIsRed(x.P1.Role) == p1Red && PsIsRed(x.P2!.Role) == p2Red).ToList();
+            return Math.Round(PsRate(games.Count(x => x.P1.Win == true), games.Count), 2);
+        }
+
+        int Lx(bool p1Red, bool p2Red, bool first) =>
+            together.Count(x => PsIsRed(x.P1.Role) == p1Red && PsIsRed(x.P2!.Role) == p2Red && PsFirstBlood(first ? x.P1 : x.P2!));
+        var redRed = Of(true, true).Count;
+        var redBlack = Of(true, false).Count;
+        var blackRed = Of(false, true).Count;
+        return new PlayersComparisonResultDto
+        {
+            Player1 = store.MainInfo(playerId1),
+            Player2 = store.MainInfo(playerId2),
+            Player1Statistics = PsIndividualStats(playerId1, f),
+            Player2Statistics = PsIndividualStats(playerId2, f),
+            Player1Wins = together.Count(x => x.P1.Win == true),
+            Player2Wins = together.Count(x => x.P2!.Win == true),
+            GamesTogether = together.Select(x => x.Game).ToList(),
+            GamesRedRed = Of(true, true),
+            GamesBlackBlack = Of(false, false),
+            GamesRedBlack = Of(true, false),
+            GamesBlackRed = Of(false, true),
+            WinRateRedRed = WinRate(true, true),
+            WinRateBlackBlack = WinRate(false, false),
+            WinRateRedBlack = WinRate(true, false),
+            WinRateBlackRed = WinRate(false, true),
+            Player1RedRedLX = Lx(true, true, true),
+            Player1RedRedLXRate = PsRate(Lx(true, true, true), redRed),
+            Player2RedRedLX = Lx(true, true, false),
+            Player2RedRedLXRate = PsRate(Lx(true, true, false), redRed),
+            Player1RedBlackLX = Lx(true, false, true),
+            Player1RedBlackLXRate = PsRate(Lx(true, false, true), redBlack),
+            Player2BlackRedLX = Lx(false, true, false),
+            Player2BlackRedLXRate = PsRate(Lx(false, true, false), blackRed),
         };
     }
 }

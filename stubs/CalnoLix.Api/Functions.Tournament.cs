@@ -3,7 +3,9 @@ using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.Base;
 using CalnoLix.Models.DTOs.ComparePlayers;
+using CalnoLix.Models.DTOs.GlobalStatistics;
 using CalnoLix.Models.DTOs.PaidRequests;
+using CalnoLix.Models.DTOs.PlayerAssistent;
 using CalnoLix.Models.DTOs.PlayerStatistics;
 using CalnoLix.Models.DTOs.TournamentPromo;
 using CalnoLix.Models.DTOs.TournamentSummary;
@@ -70,6 +72,7 @@ public partial class Functions
         };
 
         TrAddTournamentPromoFunctions();
+        TrAddPlayerAssistantFunctions();
         TrAddIgnorePlaceFunctions();
         table["get_org_statistics_by_filter"] = request => TrOrgStatistics(request.Body<GetMafiaOrgStatisticsFilter>());
     }
@@ -370,6 +373,44 @@ public partial class Functions
             WeakestBlackPairs = black.OrderBy(p => p.WinRateBlackBlack).ThenByDescending(p => p.GamesBlackBlack).Take(5).ToList(),
             TheMostGamesTogetherPairs = pairs.OrderByDescending(p => p.TotalGames).Take(5).ToList(),
             TheLeastGamesTogetherPairs = pairs.OrderBy(p => p.TotalGames).Take(5).ToList(),
+        };
+    }
+
+    // ---- player assistant ----
+
+    private void TrAddPlayerAssistantFunctions()
+    {
+        // A paid feature: admins and premium users, or the author of a completed order for it.
+        table["tournament_get_player_assistant_by_filter"] = request =>
+        {
+            var f = request.Body<TournamentAssistantFilterDto>();
+            var tournament = store.Tournament(f.TournamentId);
+            var ordered = store.PaidRequests
+                .Where(p => p.RequestType == PaidRequestTypes.AssistFullTournament && p.Status == PaidRequestStatus.Completed
+                    && string.Equals(p.Author, request.Email, StringComparison.OrdinalIgnoreCase))
+                .Select(p => TournamentAssistantFilterDto.FromString(p.RequestFilter))
+                .Any(o => o.PlayerId == f.PlayerId && o.TournamentId == f.TournamentId);
+            if (tournament is null || !(CtrMayUsePremium(request.Email) || ordered)) return Results.Unauthorized();
+            // The player's coming games are the seating's games with the player; the figures come
+            // from the games played before the tournament.
+            var filter = new PsGameFilter(null, null, tournament.Date?.AddDays(-1), null, null);
+            var games = TrSeating(f.TournamentId).Where(g => g.Players.Any(p => p.PlayerId == f.PlayerId)).ToList();
+            MainPlayerPairStatisticsDto Pair(int id)
+            {
+                if (id == f.PlayerId) return new MainPlayerPairStatisticsDto(0, PsIndividualStats(id, filter), null);
+                var vs = PsCompare(id, f.PlayerId, filter);
+                return new MainPlayerPairStatisticsDto(vs.GamesTogether.Count, vs.Player1Statistics, vs);
+            }
+
+            return new TournamentAssistantDto
+            {
+                ParticipantsStatistics = games.SelectMany(g => g.Players.Select(p => p.PlayerId)).Distinct().Select(Pair).ToList(),
+                FutureGamesInsights = games.Select(g => new FutureGameInsightsDto
+                {
+                    Game = g,
+                    GamesBestPairs = TrBestPairs(g.Players.Select(p => p.PlayerId).ToHashSet(), filter),
+                }).ToList(),
+            };
         };
     }
 

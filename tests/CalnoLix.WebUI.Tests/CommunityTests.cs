@@ -7,7 +7,6 @@ using CalnoLix.Models.Pairwise;
 using CalnoLix.Models.Serialization;
 using CalnoLix.Models.Queries.Pairwise;
 using CalnoLix.Utils;
-using CalnoLix.WebUI.Components.Common;
 using CalnoLix.WebUI.Components.TierList;
 using CalnoLix.WebUI.Pages;
 using CalnoLix.WebUI.Services.Interfaces;
@@ -78,18 +77,33 @@ public class CommunityTests
     }
 
     [Fact]
-    public async Task PlayerAssistantShowsTheChosenPlayersSeatWithTheirGames()
+    public async Task PlayerAssistantFromTheAddressShowsEachComingGameWithTheGamesTogether()
     {
         await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/playerAssistant?TournamentId=115&PlayerId=15");
         app.Render<MudBlazor.MudPopoverProvider>();
+
         var page = app.Render<PlayerAssistant>();
-        var search = page.FindComponent<SearchPlayerComponent>();
 
-        await search.InvokeAsync(() => search.Instance.PlayerChanged.InvokeAsync(new MafiaPlayerInfoDto { PlayerId = 1, Name = "Граф" }));
+        // Барон is seated in three of the seating's four games.
+        page.WaitForAssertion(() => Assert.Equal(3, page.FindAll(".game-insights-component").Count), Wait);
+        Assert.Contains("Игра 2 · стол 1", page.Markup);
+        Assert.Contains("Игр вместе", page.Markup);
+    }
 
-        page.WaitForAssertion(() => Assert.Contains("game-insight-player-card", page.Markup), Wait);
-        page.WaitForAssertion(() => Assert.Contains("Винрейт", page.Markup), Wait);
-        Assert.Contains("1. Граф", page.Markup);
+    [Fact]
+    public async Task PlayerAssistantOffersAPlainUserTheOrderInsteadOfTheGames()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/playerAssistant?TournamentId=115&PlayerId=15");
+        app.Render<MudBlazor.MudPopoverProvider>();
+
+        var page = app.Render<PlayerAssistant>();
+
+        page.WaitForAssertion(() => Assert.Contains("Заказать помощника", page.Markup), Wait);
+        Assert.Empty(page.FindAll(".game-insights-component"));
     }
 
     [Fact]
@@ -107,6 +121,14 @@ public class CommunityTests
         // Five players are cut to four: 1–4 and 2–3, then the final. The lower id always wins.
         var session = await Session(client, "pairwise_get_session", pollId, 0);
         Assert.Equal("Полуфинал", session.Pair.StageLabel);
+        // Before any vote the pool's seeds are the bracket's (pool order, not names).
+        var pool = (await (await client.PostAsJsonAsync("api/get_pairwise_poll_details", new { PollId = pollId }))
+            .Content.ReadFromJsonAsync<PairwisePollDetailsDto>(JsonSerializationOptions.CaseInsensitive))!.Leaderboard;
+        Assert.Equal([1, 2, 3, 4, 5], pool.Select(e => e.Player.PlayerId));
+        // One semi-final vote: its winner waits for the other semi-final, no champion yet.
+        session = await Session(client, "pairwise_vote", pollId, Math.Min(session.Pair.PlayerA!.PlayerId, session.Pair.PlayerB!.PlayerId));
+        Assert.Null(session.Bracket!.ChampionPlayerId);
+        Assert.Single(session.Bracket.Rounds.SelectMany(r => r.Matches).SelectMany(m => new[] { m.Top, m.Bottom }), s => s.IsWinner);
         while (session.Pair.HasPair)
         {
             session = await Session(client, "pairwise_vote", pollId, Math.Min(session.Pair.PlayerA!.PlayerId, session.Pair.PlayerB!.PlayerId));
