@@ -326,7 +326,7 @@ public partial class EloTop : BaseViewPage
             if (playerIndex == 0)
             {
                 Snackbar.Add("Игрок не найден", Severity.Error);
-
+                await LoadEloRatings(1);
                 return;
             }
 

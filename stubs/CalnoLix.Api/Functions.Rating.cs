@@ -16,7 +16,7 @@ namespace CalnoLix.Api;
 
 /// <summary>
 /// Rating functions of the stand-in: Elo tops, ranks and tournament tables, player search and
-/// infos, customizations (nobody is premium, so none), the memorial and the custom TOP ratings,
+/// infos, the users' customizations and main accounts, the memorial and the custom TOP ratings,
 /// which are counted from the seeded games.
 /// </summary>
 public partial class Functions
@@ -120,8 +120,50 @@ public partial class Functions
             return new SelectPlayerInfosByIdsQueryResult { PlayerInfos = infos };
         };
 
-        // Customizations are premium looks; nobody is premium, so there are none to return.
-        table["get_player_customization"] = _ => new List<GetPlayerCustomizationQueryResult>();
+        // Those of the given players, or the one of the user with CurrentUserEmail.
+        table["get_player_customization"] = request =>
+        {
+            var q = request.Body<GetPlayerCustomizationQuery>();
+            return store.PlayerCustomizations
+                .Where(c => q.PlayerIds?.Contains(c.PlayerId) == true
+                            || string.Equals(c.CurrentUserEmail, q.CurrentUserEmail, StringComparison.OrdinalIgnoreCase))
+                .Select(c => new GetPlayerCustomizationQueryResult
+                {
+                    PlayerId = c.PlayerId,
+                    AvatarBorderVariant = c.PremiumAvatarBorderVariant,
+                    PremiumBackgroundVariant = c.PremiumBackgroundVariant,
+                    RatingBarVariant = c.PremiumRatingLineVariant,
+                    Telegram = c.Telegram,
+                    Twitch = c.Twitch,
+                    Instagram = c.Instagram,
+                    YouTube = c.YouTube
+                })
+                .ToList();
+        };
+
+        // One customization per user: the command as sent replaces the user's earlier one.
+        table["set_player_for_current_user"] = request =>
+        {
+            var c = request.Body<SetPlayerForCurrentUserCommand>();
+            store.PlayerCustomizations.RemoveAll(e => string.Equals(e.CurrentUserEmail, c.CurrentUserEmail, StringComparison.OrdinalIgnoreCase));
+            store.PlayerCustomizations.Add(c);
+            return c.PlayerId;
+        };
+
+        // The chosen account becomes the player's main one, the player's other accounts not; 0 when
+        // there is no such account.
+        table["set_main_player_info"] = request =>
+        {
+            var c = request.Body<SetMainPlayerInfoCommand>();
+            var account = store.PlayerInfos.FirstOrDefault(i => i.Id == c.PlayerInfoId);
+            if (account is null) return 0;
+            foreach (var info in store.PlayerInfos.Where(i => i.PlayerId == account.PlayerId))
+            {
+                info.IsMain = info.Id == account.Id;
+            }
+
+            return account.Id;
+        };
     }
 
     private void AddRatingEloFunctions()

@@ -17,6 +17,9 @@ public partial class Functions
             Console.WriteLine($"client error #{store.ClientErrors.Count}: {report}");
             return store.ClientErrors.Count;
         };
+        // The stand-in answers from its store and keeps no cache, so a reset has nothing to drop.
+        table["reset_cache"] = _ => Results.Ok();
+        table["reset_cache_for_function"] = _ => Results.Ok();
         table["user_get_by_uid"] = request =>
         {
             var asked = request.Body<UserDto>();

@@ -1,4 +1,5 @@
 using CalnoLix.Models;
+using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.Queries.CustomTopRatings;
 using CalnoLix.Utils;
@@ -17,6 +18,9 @@ public partial class Store
 
     /// <summary>Saved custom TOP ratings; creating one through the viewer adds an entry.</summary>
     public List<CustomTopRatingEntry> CustomTopRatings { get; set; } = new();
+
+    /// <summary>The users' player customizations as SetPlayerForCurrentUserCommand sent them, one per CurrentUserEmail.</summary>
+    public List<SetPlayerForCurrentUserCommand> PlayerCustomizations { get; set; } = new();
 
     private readonly Dictionary<MafiaEloType, List<EloRatingByTournamentDto>> eloTables = new();
 

@@ -1,5 +1,6 @@
 using Bunit;
 using CalnoLix.Models.DTOs.PaidRequests;
+using CalnoLix.WebUI.Components;
 using CalnoLix.WebUI.Components.Common;
 using CalnoLix.WebUI.Layout;
 using CalnoLix.WebUI.Pages;
@@ -131,6 +132,31 @@ public class AccountTests
         if (signedIn) app.SignIn("anna@mail.example", "USER_ANNA_UID");
         var page = app.Render<WalletPage>();
         page.WaitForAssertion(() => Assert.Contains(expected, page.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task AnAdminsCacheResetReportsSuccess()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+
+        var reset = app.Render<CacheReset>();
+
+        var shown = app.Services.GetRequiredService<ISnackbar>().ShownSnackbars;
+        reset.WaitForAssertion(() => Assert.Contains(shown, s => s.Message == "Кеш сброшен для get_elo_top. Обновите страницу по необходимости."), Wait);
+        Assert.Contains(shown, s => s.Message == "Кеш get_elo_top сброшен. Обновите страницу по необходимости.");
+        Assert.DoesNotContain(shown, s => s.Severity == Severity.Error);
+    }
+
+    /// <summary>The admins' refresh of BaseViewComponent: one key, then a whole function.</summary>
+    private sealed class CacheReset : BaseViewComponent
+    {
+        protected override async Task OnInitializedAsync()
+        {
+            await base.OnInitializedAsync();
+            await ResetCache("get_elo_top", 10);
+            await ResetCacheForFunction("get_elo_top");
+        }
     }
 
     [Fact]

@@ -2,11 +2,13 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using Bunit;
 using CalnoLix.Models;
+using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.PlayerStatistics;
 using CalnoLix.Models.DTOs.User;
 using CalnoLix.WebUI.Components.Players;
 using CalnoLix.WebUI.Pages;
+using CalnoLix.WebUI.Services.Interfaces;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -96,6 +98,35 @@ public class PlayerTests
 
         page.WaitForAssertion(() => Assert.Contains("Граф", page.Markup), TimeSpan.FromSeconds(15));
         page.WaitForAssertion(() => Assert.Contains("Лиса", page.Markup), TimeSpan.FromSeconds(15));
+    }
+
+    [Fact]
+    public async Task SetMainInTheAccountsTabIsKeptWhenThePageOpensAgain()
+    {
+        // Player 17 has two accounts; the user who linked him may choose the main one.
+        await using var app = new StandInApp();
+        app.SignIn("boris@mail.example", "USER_BORIS_UID");
+        await app.Services.GetRequiredService<IBrowserCommandHandler<SetPlayerForCurrentUserCommand, int>>()
+            .Handle(new SetPlayerForCurrentUserCommand { CurrentUserEmail = "boris@mail.example", PlayerId = 17 });
+        var page = OpenAccounts(app);
+        page.WaitForAssertion(() => Assert.Single(Cards(page), c => c.TextContent.Contains("Сделать основным")), TimeSpan.FromSeconds(15));
+        var other = Cards(page).Single(c => c.TextContent.Contains("Сделать основным")).QuerySelector("a")!.GetAttribute("href");
+
+        await page.InvokeAsync(() => page.FindAll("button").Single(b => b.TextContent.Contains("Сделать основным")).Click());
+        page.WaitForAssertion(() => Assert.Contains(app.Services.GetRequiredService<MudBlazor.ISnackbar>().ShownSnackbars, s => s.Message.StartsWith("Основной аккаунт успешно установлен")), TimeSpan.FromSeconds(15));
+
+        await using var again = new StandInApp();
+        again.SignIn("boris@mail.example", "USER_BORIS_UID");
+        var reopened = OpenAccounts(again);
+        reopened.WaitForAssertion(() => Assert.Equal(other, Cards(reopened).Single(c => c.TextContent.Contains("Основной")).QuerySelector("a")!.GetAttribute("href")), TimeSpan.FromSeconds(15));
+
+        static IRenderedComponent<IComponent> OpenAccounts(StandInApp app)
+        {
+            app.Services.GetRequiredService<NavigationManager>().NavigateTo("/playerStatistics?playerId=17&tab=PlayerAccounts");
+            return app.Render(WithPopovers(b => { b.OpenComponent<PlayerStatistics>(0); b.CloseComponent(); }));
+        }
+
+        static IEnumerable<AngleSharp.Dom.IElement> Cards(IRenderedComponent<IComponent> page) => page.FindAll(".player-account-card-stack");
     }
 
     [Fact]

@@ -3,10 +3,12 @@ using Bunit;
 using CalnoLix.Models;
 using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs;
+using CalnoLix.Models.DTOs.User;
 using CalnoLix.Models.Queries.CustomTopRatings;
 using CalnoLix.Models.Queries.Elo;
 using CalnoLix.Models.QueryResults;
 using CalnoLix.Utils;
+using CalnoLix.WebUI.Components.Common;
 using CalnoLix.WebUI.Pages;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
@@ -52,6 +54,59 @@ public class RatingTests
         page.WaitForAssertion(() => Assert.Single(page.FindAll(".top-rating__row--highlighted")), Wait);
         Assert.Contains(twelfth.PlayerInfo.Name, page.Find(".top-rating__row--highlighted").TextContent);
         Assert.Contains(">12<", page.Find(".top-rating__row--highlighted").InnerHtml);
+    }
+
+    [Fact]
+    public async Task EloTopFormulaPopoverShowsTheCalloutAndTheWeightDescription()
+    {
+        await using var app = new StandInApp();
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/eloTop");
+        var popovers = app.Render<MudBlazor.MudPopoverProvider>();
+        var page = app.Render<EloTop>();
+
+        await page.InvokeAsync(() => page.Find(".mobile-popover-trigger").Click());
+
+        popovers.WaitForAssertion(() => Assert.NotEmpty(popovers.FindAll(".mud-popover-open .elo-top-hint-callout")), Wait);
+        Assert.Contains("Как в целом считается ELO 2.0", popovers.Find(".mud-popover-open").TextContent);
+    }
+
+    [Fact]
+    public async Task APlayerMissingFromTheChosenRegionGivesTheRegionsFirstPageAndSaysSo()
+    {
+        await using var app = new StandInApp();
+        var count = await Post<int>("get_elo_top_count", new GetEloTopCountQuery(MafiaEloType.AllTimeV2, Regions.Ukraine));
+
+        // Player 1 plays outside Ukraine, so he has no rank in its rating.
+        var page = Open<EloTop>(app, $"/eloTop?region={(int)Regions.Ukraine}&playerId=1");
+
+        page.WaitForAssertion(() => Assert.Contains($"Всего игроков: {count}", page.Markup), Wait);
+        Assert.Equal(Math.Min(count, 10), page.FindAll(".top-rating__row").Count);
+        Assert.Contains(app.Services.GetRequiredService<MudBlazor.ISnackbar>().ShownSnackbars, s => s.Message == "Игрок не найден");
+    }
+
+    [Fact]
+    public async Task APlayerLinkedInTheProfileDialogShowsTheirTelegramOnEloTop()
+    {
+        await using var app = new StandInApp();
+        var leader = (await Post<List<EloRatingByTournamentDto>>("get_elo_top", new GetEloTopQuery(MafiaEloType.AllTimeV2, null, null, 0, 1)))[0].PlayerInfo;
+        app.Render<MudBlazor.MudPopoverProvider>();
+        var dialogs = app.Render<MudBlazor.MudDialogProvider>();
+        await dialogs.InvokeAsync(() => app.Services.GetRequiredService<MudBlazor.IDialogService>().ShowAsync<CustomizeCurrentUserThemeDialog>(null, new MudBlazor.DialogParameters
+        {
+            { "CurrentUser", new UserDto("USER_ANNA_UID", "anna@mail.example", UserRoles.User) },
+            { "InitialSelectedPlayer", leader }
+        }));
+
+        dialogs.WaitForAssertion(() => Assert.False(SaveButton().HasAttribute("disabled")), Wait);
+        await dialogs.InvokeAsync(() => dialogs.Find("input[placeholder='ссылка на тг']").Change("https://t.me/anna_link"));
+        await dialogs.InvokeAsync(() => SaveButton().Click());
+        dialogs.WaitForAssertion(() => Assert.Empty(dialogs.FindAll(".mud-dialog")), Wait);
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/eloTop");
+        var page = app.Render<EloTop>();
+
+        page.WaitForAssertion(() => Assert.NotNull(page.FindAll(".top-rating__row").Single(r => r.TextContent.Contains(leader.Name)).QuerySelector("a[href='https://t.me/anna_link']")), Wait);
+
+        AngleSharp.Dom.IElement SaveButton() => dialogs.FindAll("button").Single(b => b.TextContent.Contains("Сохранить"));
     }
 
     [Fact]
