@@ -320,6 +320,7 @@ public partial class Functions
         store.FantasyTeams.RemoveAll(t => SameFantasyEmail(t.UserEmail, dropped.Email));
         store.FavoritePlayers.Remove(store.FavoritePlayers.Keys.FirstOrDefault(k => string.Equals(k, dropped.Email, StringComparison.OrdinalIgnoreCase)) ?? dropped.Email);
         store.CreditWallets.RemoveAll(w => string.Equals(w.UserEmail, dropped.Email, StringComparison.OrdinalIgnoreCase));
+        store.PlayerCustomizations.RemoveAll(c => string.Equals(c.CurrentUserEmail, dropped.Email, StringComparison.OrdinalIgnoreCase));
         store.PaidRequests.RemoveAll(p => string.Equals(p.Author, dropped.Email, StringComparison.OrdinalIgnoreCase));
         return kept;
     }
@@ -331,6 +332,7 @@ public partial class Functions
         {
             new() { Storage = "dyn.MafiaPlayerFavourites", Count = FavoritePlayerIds(user.Email).Count },
             new() { Storage = "fantasy.FantasyLeagueUser", Count = store.FantasyTeams.Count(t => SameFantasyEmail(t.UserEmail, user.Email)) },
+            new() { Storage = "dyn.MafiaPlayerCustomization", Count = store.PlayerCustomizations.Count(c => string.Equals(c.CurrentUserEmail, user.Email, StringComparison.OrdinalIgnoreCase)) },
             new() { Storage = "dyn.UserCreditLedger", Count = wallet?.Entries.Count ?? 0 },
             new() { Storage = "PaidRequests", Count = store.PaidRequests.Count(p => string.Equals(p.Author, user.Email, StringComparison.OrdinalIgnoreCase)) },
         }.Where(i => i.Count > 0).ToList();
