@@ -120,8 +120,8 @@ public partial class Functions
     }
 
     private decimal? TrEloBefore(int playerId, MafiaEloType type, DateTime date) =>
-        store.EloRows.Where(r => r.PlayerInfo.PlayerId == playerId && r.EloType == type && r.Tournament.Date < date)
-            .OrderBy(r => r.Tournament.Date).Select(r => (decimal?)r.EloAfter).LastOrDefault();
+        store.EloTable(type).Where(r => r.PlayerInfo.PlayerId == playerId && r.Tournament.Date < date)
+            .Select(r => (decimal?)r.EloAfter).LastOrDefault();
 
     private static double TrMedian(List<double> values)
     {
@@ -404,6 +404,7 @@ public partial class Functions
             if (store.Tournament(c.TournamentId) is null || store.PlayerInfos.All(i => i.Id != c.PlayerInfoId))
                 return Results.BadRequest("Турнир или игрок не найден.");
             var id = store.IgnoreTournamentPlaces.Select(p => p.Id).DefaultIfEmpty().Max() + 1;
+            var fileUrl = $"/files/ignore-places/{id}-{c.FileName}";
             store.IgnoreTournamentPlaces.Add(new IgnoreTournamentPlaceDto
             {
                 Id = id,
@@ -412,8 +413,9 @@ public partial class Functions
                 Author = string.IsNullOrEmpty(c.Author) ? request.Email ?? string.Empty : c.Author,
                 Reason = c.Reason ?? string.Empty,
                 DateCreated = c.DateCreated == default ? DateTime.UtcNow : c.DateCreated,
-                FileUrl = $"/files/ignore-places/{id}-{c.FileName}",
+                FileUrl = fileUrl,
             });
+            store.IgnoreTournamentPlaceFiles[fileUrl] = c.FileContent;
             return id;
         };
         table["delete_ignore_tournament_place"] = request =>

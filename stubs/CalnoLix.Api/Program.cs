@@ -16,6 +16,16 @@ app.MapMethods("/api/{function}", ["GET", "POST"], (string function, HttpContext
 // WayForPay's return address: the payment form posts back here; the client's return page finalizes.
 app.MapMethods("/api/wayforpay/return", ["GET", "POST"], (HttpContext context) =>
     Results.Redirect("/payments/wayforpay/return" + context.Request.QueryString));
+// Proof files of excused places, at the address create_ignore_tournament_place gives out.
+app.MapGet("/files/ignore-places/{name}", (string name, Store store) =>
+{
+    lock (store)
+    {
+        return store.IgnoreTournamentPlaceFiles.TryGetValue("/files/ignore-places/" + name, out var file)
+            ? Results.File(file, "application/octet-stream", name)
+            : Results.NotFound();
+    }
+});
 app.MapFallbackToFile("index.html");
 app.Run();
 

@@ -36,4 +36,9 @@ public partial class Store
     /// Excused places; the seed names tournament by Id and player account by Id only.
     /// </summary>
     public List<IgnoreTournamentPlaceDto> IgnoreTournamentPlaces { get; set; } = new();
+
+    /// <summary>
+    /// Proof files uploaded with excused places, by the address the entry gives out (its FileUrl).
+    /// </summary>
+    public Dictionary<string, byte[]> IgnoreTournamentPlaceFiles { get; } = new();
 }

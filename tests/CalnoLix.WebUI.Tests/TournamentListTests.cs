@@ -4,6 +4,7 @@ using CalnoLix.Models.DTOs;
 using CalnoLix.Models.Queries.Tournaments;
 using CalnoLix.Models.QueryResults;
 using CalnoLix.Utils;
+using CalnoLix.WebUI.Components.TournamentsNew;
 using CalnoLix.WebUI.Dialogs;
 using CalnoLix.WebUI.Pages;
 using Microsoft.AspNetCore.Components;
@@ -91,6 +92,20 @@ public class TournamentListTests
         provider.WaitForAssertion(() => Assert.Contains("13.03.2027 – 15.03.2027", provider.Markup), Wait);
         Assert.Contains("Тбилиси", provider.Markup);
         Assert.Contains("/tournament?TournamentId=119", provider.Markup);
+    }
+
+    [Fact]
+    public async Task MapRedrawsWhenTheCitiesChangeEvenIfTheirCountStaysTheSame()
+    {
+        await using var app = new StandInApp();
+        app.JSInterop.Setup<bool>("eval", _ => true).SetResult(true);
+        var kyiv = new TournamentCityAggregateDto { CityCode = Cities.Kyiv, CityName = "Киев", TournamentCount = 1 };
+        var odesa = new TournamentCityAggregateDto { CityCode = Cities.Odesa, CityName = "Одесса", TournamentCount = 1 };
+
+        var map = app.Render<TournamentsNewMap>(p => p.Add(m => m.CityAggregates, [kyiv]));
+        map.Render(p => p.Add(m => m.CityAggregates, [odesa]));
+
+        map.WaitForAssertion(() => Assert.Equal(2, app.JSInterop.Invocations["tournamentsMap.updateData"].Count), Wait);
     }
 
     [Fact]

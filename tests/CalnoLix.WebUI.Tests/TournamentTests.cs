@@ -1,13 +1,17 @@
 using System.Net.Http.Json;
 using Bunit;
+using CalnoLix.Models;
 using CalnoLix.Models.Commands;
+using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.Base;
 using CalnoLix.Models.DTOs.TournamentSummary;
 using CalnoLix.Models.Queries.Tournaments;
 using CalnoLix.Models.QueryResults;
 using CalnoLix.WebUI.Pages;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
 
 namespace CalnoLix.WebUI.Tests;
 
@@ -51,6 +55,35 @@ public class TournamentTests
     }
 
     [Fact]
+    public async Task TournamentHeaderNamesTheCityAndOrganizationAsTheSiteDoesElsewhere()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+
+        var page = Open<TournamentSummary>(app, "/tournament?TournamentId=103");
+
+        page.WaitForAssertion(() => Assert.Contains("Лига Осени 2026", page.Markup), Wait);
+        var header = page.Find(".ts-header-meta").TextContent;
+        Assert.Contains("Одесса", header);
+        Assert.Contains("EG", header);
+        Assert.DoesNotContain("EmotionGames", header);
+    }
+
+    [Fact]
+    public async Task PreviewShowsTheParticipantsWithTheEloTheEloTabShowsForTheChosenRating()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+        var page = Open<TournamentSummary>(app, "/tournament?TournamentId=108&tab=Preview");
+
+        page.WaitForAssertion(() => page.FindAll(".mud-toggle-item").First(b => b.TextContent.Trim() == "2026").Click(), Wait);
+
+        // The Elo tab shows Дюна at 1013.71 before this tournament in the 2026 rating.
+        page.WaitForAssertion(() => Assert.Contains(1013.71m.ToString("F1"), page.Markup), Wait);
+        Assert.All(page.FindAll(".ts-col-elo"), elo => Assert.NotEqual("—", elo.TextContent.Trim()));
+    }
+
+    [Fact]
     public async Task ASubscriberOnlyTabShowsTheSubscribePromptToAPlainUser()
     {
         await using var app = new StandInApp();
@@ -73,6 +106,38 @@ public class TournamentTests
     }
 
     [Fact]
+    public async Task PromoOrderThroughTheDialogsTournamentSearchConfirmsTheParticipants()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+        var page = Open<TournamentPromo>(app, "/tournamentPromo");
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Заказать промо")).Click(), Wait);
+
+        var search = page.WaitForComponent<MudAutocomplete<MafiaTournamentDto>>();
+        var found = await search.InvokeAsync(() => search.Instance.SearchFunc!("Турнир Лета 2026", CancellationToken.None));
+        await search.InvokeAsync(() => search.Instance.ValueChanged.InvokeAsync(found.First()));
+
+        page.WaitForAssertion(() => Assert.Contains("Можно переходить дальше", page.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task TheReadyPromoLinkOpensThePromoAndItsIconsDraw()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+        var list = Open<TournamentPromo>(app, "/tournamentPromo");
+        list.WaitForAssertion(() => Assert.Contains("Готовое промо для", list.Markup), Wait);
+        var link = list.FindAll("a").First(a => a.TextContent.Contains("Готовое промо для")).GetAttribute("href")!;
+
+        await using var viewer = new StandInApp();
+        viewer.SignIn("anna@mail.example", "USER_ANNA_UID");
+        var promo = Open<TournamentPromo>(viewer, link);
+
+        promo.WaitForAssertion(() => Assert.NotEmpty(promo.FindAll("svg.tournament-promo-text path")), Wait);
+        Assert.All(promo.FindAll("svg.tournament-promo-text path"), path => Assert.StartsWith("M", path.GetAttribute("d")));
+    }
+
+    [Fact]
     public async Task IgnorePlacesPageListsTheSeededPlaceForTheAdmin()
     {
         await using var app = new StandInApp();
@@ -81,6 +146,30 @@ public class TournamentTests
         var page = Open<IgnoreTournamentPlaces>(app, "/ignore-tournament-places");
 
         page.WaitForAssertion(() => Assert.Contains("Снялся по болезни", page.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task AnExcusedPlaceCreatedWithAProofFileServesTheUploadedBytesAtItsLink()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+        var page = Open<IgnoreTournamentPlaces>(app, "/ignore-tournament-places");
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Добавить причину")).Click(), Wait);
+        byte[] proof = [0x25, 0x50, 0x44, 0x46, 0x00, 0xff, 0x80];
+
+        var tournament = page.WaitForComponent<MudAutocomplete<MafiaTournamentDto>>();
+        var found = await tournament.InvokeAsync(() => tournament.Instance.SearchFunc!("Турнир Лета 2026", CancellationToken.None));
+        await tournament.InvokeAsync(() => tournament.Instance.ValueChanged.InvokeAsync(found.First()));
+        var player = page.FindComponent<MudAutocomplete<MafiaPlayerInfoDto>>();
+        var players = await player.InvokeAsync(() => player.Instance.SearchFunc!(string.Empty, CancellationToken.None));
+        await player.InvokeAsync(() => player.Instance.ValueChanged.InvokeAsync(players.First()));
+        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(proof, "proof test.pdf"));
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Trim() == "Создать").Click(), Wait);
+
+        page.WaitForAssertion(() => Assert.Contains("proof test.pdf", page.Markup), Wait);
+        var href = page.FindAll("a").First(a => a.GetAttribute("href")?.Contains("proof test.pdf") == true).GetAttribute("href")!;
+        using var browser = StandInApp.NewBackendClient();
+        Assert.Equal(proof, await browser.GetByteArrayAsync(href));
     }
 
     [Fact]

@@ -47,8 +47,8 @@ public class SelectTournamentsFilterDto
     public List<string> IgnoreFields { get; set; } = new();
 
     /// <summary>
-    /// The tournament grid: the page shows neither links nor participant lists, so both are left
-    /// out of the answer.
+    /// The tournament grid and the tournament searches: the participant lists are left out of the
+    /// answer; the links stay, as the grid, the search's logos and the promo order read them.
     /// </summary>
     public static SelectTournamentsFilterDto CreateDefaultForGrid(
         string? nameFilter,
@@ -75,7 +75,7 @@ public class SelectTournamentsFilterDto
             Count = count,
             Cities = cities,
             Regions = regions,
-            IgnoreFields = ["Url", nameof(MafiaTournamentDto.Participants)]
+            IgnoreFields = [nameof(MafiaTournamentDto.Participants)]
         };
 
     /// <summary>

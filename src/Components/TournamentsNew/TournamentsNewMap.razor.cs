@@ -34,9 +34,10 @@ public partial class TournamentsNewMap : ComponentBase, IDisposable
             await SetupMapCallbacksAsync();
         }
 
-        // Only the item count is compared, so new aggregates with the same count as before do not
-        // refresh the map.
-        var currentHash = CityAggregates.Count;
+        // Cities, counts and per-organisation counts are hashed, so any change of the aggregates
+        // refreshes the map.
+        var currentHash = CityAggregates.Aggregate(CityAggregates.Count, (hash, a) => HashCode.Combine(hash, a.CityCode,
+            a.IsOnline, a.TournamentCount, a.OrgBreakdown.Aggregate(0, (h, o) => HashCode.Combine(h, o.Key, o.Value))));
         if (currentHash != lastAggregatesHash)
         {
             lastAggregatesHash = currentHash;
