@@ -1,12 +1,14 @@
 using System.Net.Http.Json;
 using Bunit;
-using CalnoLix.Models;
 using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.Base;
+using CalnoLix.Models.DTOs.PaidRequests;
+using CalnoLix.Models.DTOs.PlayerStatistics;
 using CalnoLix.Models.DTOs.TournamentSummary;
 using CalnoLix.Models.Queries.Tournaments;
 using CalnoLix.Models.QueryResults;
+using CalnoLix.WebUI.Components.TournamentPromo;
 using CalnoLix.WebUI.Pages;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -121,7 +123,7 @@ public class TournamentTests
     }
 
     [Fact]
-    public async Task TheReadyPromoLinkOpensThePromoAndItsIconsDraw()
+    public async Task TheReadyPromoLinkOpensThePromo()
     {
         await using var app = new StandInApp();
         app.SignIn("anna@mail.example", "USER_ANNA_UID");
@@ -133,8 +135,20 @@ public class TournamentTests
         viewer.SignIn("anna@mail.example", "USER_ANNA_UID");
         var promo = Open<TournamentPromo>(viewer, link);
 
-        promo.WaitForAssertion(() => Assert.NotEmpty(promo.FindAll("svg.tournament-promo-text path")), Wait);
-        Assert.All(promo.FindAll("svg.tournament-promo-text path"), path => Assert.StartsWith("M", path.GetAttribute("d")));
+        promo.WaitForAssertion(() => Assert.Contains("Промо для Лига Осени 2027", promo.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task WideScreenPromoCardsDrawTheirIcons()
+    {
+        await using var app = new StandInApp();
+        var promo = await Post<MafiaTournamentPromoDto>("tournaments_get_promo_by_id", new MafiaTournamentPromoFilterDto { TournamentId = 115 });
+
+        app.Render<MudPopoverProvider>();
+        var cards = app.Render<IndividualStatisticsPromoComponent>(p => p.Add(c => c.MafiaTournamentPromo, promo));
+
+        Assert.NotEmpty(cards.FindAll("svg.tournament-promo-text"));
+        Assert.All(cards.FindAll("svg path"), path => Assert.StartsWith("M", path.GetAttribute("d")));
     }
 
     [Fact]
