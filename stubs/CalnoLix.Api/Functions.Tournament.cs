@@ -277,8 +277,8 @@ public partial class Functions
         return (store.TournamentSeatings.GetValueOrDefault(tournamentId) ?? new())
             .Select((players, i) => new MafiaTournamentPromoGameDto
             {
-                TableNumber = i / 2 + 1,
-                GameNumber = i % 2 + 1,
+                TableNumber = 1,
+                GameNumber = i + 1,
                 Players = players.Select(store.MainInfo).ToList(),
             }).ToList();
     }

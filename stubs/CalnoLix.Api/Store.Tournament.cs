@@ -17,7 +17,7 @@ public partial class Store
 
     /// <summary>
     /// Published seating of a tournament that has no games yet: per game, the ten players by PlayerId
-    /// in slot order (tables of two games each, in order).
+    /// in slot order (the games of one table, in order).
     /// </summary>
     public Dictionary<int, List<List<int>>> TournamentSeatings { get; set; } = new();
 

@@ -115,7 +115,7 @@ public class TournamentTests
         var page = Open<TournamentPromo>(app, "/tournamentPromo");
         page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Заказать промо")).Click(), Wait);
 
-        var search = page.WaitForComponent<MudAutocomplete<MafiaTournamentDto>>();
+        var search = page.WaitForComponent<MudAutocomplete<MafiaTournamentDto>>(Wait);
         var found = await search.InvokeAsync(() => search.Instance.SearchFunc!("Турнир Лета 2026", CancellationToken.None));
         await search.InvokeAsync(() => search.Instance.ValueChanged.InvokeAsync(found.First()));
 
@@ -171,7 +171,7 @@ public class TournamentTests
         page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Добавить причину")).Click(), Wait);
         byte[] proof = [0x25, 0x50, 0x44, 0x46, 0x00, 0xff, 0x80];
 
-        var tournament = page.WaitForComponent<MudAutocomplete<MafiaTournamentDto>>();
+        var tournament = page.WaitForComponent<MudAutocomplete<MafiaTournamentDto>>(Wait);
         var found = await tournament.InvokeAsync(() => tournament.Instance.SearchFunc!("Турнир Лета 2026", CancellationToken.None));
         await tournament.InvokeAsync(() => tournament.Instance.ValueChanged.InvokeAsync(found.First()));
         var player = page.FindComponent<MudAutocomplete<MafiaPlayerInfoDto>>();
