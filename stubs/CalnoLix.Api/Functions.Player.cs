@@ -156,8 +156,9 @@ public partial class Functions
         var games = PsPlayerGames(playerId, f);
         var tournaments = PsTournamentStats(playerId, games);
         var placed = tournaments.Where(t => t.Place > 0 && t.PlayersCount > 0).ToList();
+        // A best game lists the player's own seat first: the views read Players[0].
         var best = (Func<PsPlayerGame, bool> pick) => games.Where(pick).Where(x => x.Me.Win == true)
-            .OrderByDescending(x => x.Me.TotalAddPoints).Select(x => x.Game).FirstOrDefault();
+            .OrderByDescending(x => x.Me.TotalAddPoints).Select(PsSeatFirst).FirstOrDefault();
         var pairs = PsPairRows(playerId, games);
         return new IndividualPlayerStatisticsDto
         {
@@ -192,6 +193,26 @@ public partial class Functions
         };
     }
 
+    private MafiaGameDto PsSeatFirst(PsPlayerGame x)
+    {
+        var game = GameAnswer(x.Game, false);
+        game.Players = game.Players.OrderBy(p => p != x.Me).ToList();
+        return game;
+    }
+
+    /// <summary>The referees of the player's games, the highest average extra points first.</summary>
+    private PlayerRefereePairCustomResultDto[] PsTopReferees(IEnumerable<PsPlayerGame> games) =>
+        games.Where(x => x.Game.Referee is not null).GroupBy(x => x.Game.Referee!.PlayerId)
+            .Select(g => new PlayerRefereePairCustomResultDto
+            {
+                Referee = store.MainInfo(g.Key),
+                GamesCount = g.Count(),
+                AveragePoints = PsAvg(g.Select(x => x.Me.AddPoints ?? 0)),
+            })
+            .OrderByDescending(r => r.AveragePoints).ThenByDescending(r => r.GamesCount).ThenBy(r => r.Referee.Name)
+            .Take(3)
+            .ToArray();
+
     // ---- pairs: one row per (game, other player) ----
 
     private sealed record PsPairRow(int OtherId, MafiaRolesEnum MyRole, MafiaRolesEnum OtherRole, bool Same, bool Win);
@@ -200,7 +221,11 @@ public partial class Functions
         games.SelectMany(x => x.Game.Players.Where(p => p.Player.PlayerId != playerId)
             .Select(p => new PsPairRow(p.Player.PlayerId, x.Me.Role, p.Role, PsIsRed(p.Role) == PsIsRed(x.Me.Role), x.Me.Win == true))).ToList();
 
-    private PlayersPairCustomResultDto[] PsTopPairs(IEnumerable<PsPairRow> rows, bool? byWins, int top, int? minGames = null) =>
+    /// <summary>
+    /// Pairs with at least minGames shared games, the most wins (byWins true), losses (false) or
+    /// games (null) first; byRate puts the highest win (or loss) rate first instead.
+    /// </summary>
+    private PlayersPairCustomResultDto[] PsTopPairs(IEnumerable<PsPairRow> rows, bool? byWins, int top, int? minGames = null, bool byRate = false) =>
         rows.GroupBy(r => r.OtherId)
             .Select(g => new PlayersPairCustomResultDto
             {
@@ -212,7 +237,7 @@ public partial class Functions
             })
             .Where(p => minGames is null || p.TotalGamesCount >= minGames)
             .Where(p => byWins switch { true => p.WinsCount > 0, false => p.LoosesCount > 0, _ => true })
-            .OrderByDescending(p => byWins switch { true => p.WinsCount, false => p.LoosesCount, _ => p.TotalGamesCount })
+            .OrderByDescending(p => byRate ? (byWins == false ? 100 - p.WinRate : p.WinRate) : byWins switch { true => p.WinsCount, false => p.LoosesCount, _ => p.TotalGamesCount })
             .ThenByDescending(p => p.TotalGamesCount)
             .ThenBy(p => p.OpponentPlayer.Name)
             .Take(top <= 0 ? 3 : top)
@@ -221,7 +246,9 @@ public partial class Functions
     private SelectPlayerPairsOverviewQueryResult PsPairsOverview(int playerId, PsGameFilter f, int top, int? minGames = null)
     {
         var rows = PsPairRows(playerId, PsPlayerGames(playerId, f));
-        PlayersPairCustomResultDto[] T(Func<PsPairRow, bool> pick, bool? wins) => PsTopPairs(rows.Where(pick), wins, top, minGames);
+        // Without a minimum asked for, each tile takes PlayerPairsInfoComponent's: 10 shared games,
+        // 5 for black-black; the role tiles ("по % побед") rank by rate.
+        PlayersPairCustomResultDto[] T(Func<PsPairRow, bool> pick, bool? wins, int min = 10, bool byRate = false) => PsTopPairs(rows.Where(pick), wins, top, minGames ?? min, byRate);
         return new SelectPlayerPairsOverviewQueryResult
         {
             Top3Games = T(_ => true, null),
@@ -231,14 +258,14 @@ public partial class Functions
             Top3LooseSameTeam = T(r => r.Same, false),
             Top3WinDifTeam = T(r => !r.Same, true),
             Top3LooseDifTeam = T(r => !r.Same, false),
-            Top3RedRedWin = T(r => PsIsRed(r.MyRole) && PsIsRed(r.OtherRole), true),
-            Top3RedRedLoose = T(r => PsIsRed(r.MyRole) && PsIsRed(r.OtherRole), false),
-            Top3RedBlackWin = T(r => PsIsRed(r.MyRole) && !PsIsRed(r.OtherRole), true),
-            Top3RedBlackLoose = T(r => PsIsRed(r.MyRole) && !PsIsRed(r.OtherRole), false),
-            Top3BlackBlackWin = T(r => !PsIsRed(r.MyRole) && !PsIsRed(r.OtherRole), true),
-            Top3BlackBlackLoose = T(r => !PsIsRed(r.MyRole) && !PsIsRed(r.OtherRole), false),
-            Top3BlackRedWin = T(r => !PsIsRed(r.MyRole) && PsIsRed(r.OtherRole), true),
-            Top3BlackRedLoose = T(r => !PsIsRed(r.MyRole) && PsIsRed(r.OtherRole), false),
+            Top3RedRedWin = T(r => PsIsRed(r.MyRole) && PsIsRed(r.OtherRole), true, byRate: true),
+            Top3RedRedLoose = T(r => PsIsRed(r.MyRole) && PsIsRed(r.OtherRole), false, byRate: true),
+            Top3RedBlackWin = T(r => PsIsRed(r.MyRole) && !PsIsRed(r.OtherRole), true, byRate: true),
+            Top3RedBlackLoose = T(r => PsIsRed(r.MyRole) && !PsIsRed(r.OtherRole), false, byRate: true),
+            Top3BlackBlackWin = T(r => !PsIsRed(r.MyRole) && !PsIsRed(r.OtherRole), true, 5, true),
+            Top3BlackBlackLoose = T(r => !PsIsRed(r.MyRole) && !PsIsRed(r.OtherRole), false, 5, true),
+            Top3BlackRedWin = T(r => !PsIsRed(r.MyRole) && PsIsRed(r.OtherRole), true, byRate: true),
+            Top3BlackRedLoose = T(r => !PsIsRed(r.MyRole) && PsIsRed(r.OtherRole), false, byRate: true),
         };
     }
 
@@ -359,6 +386,7 @@ public partial class Functions
             if (!store.PlayerInfos.Any(i => i.PlayerId == q.PlayerId)) return Results.NotFound();
             var f = new PsGameFilter(q.OrganizationsFilter, q.DateFromFilter, q.DateToFilter, q.Online, q.GamesStatusFilter);
             var pairs = PsPairsOverview(q.PlayerId, f, 10, q.MinGamesPlayed);
+            var games = PsPlayerGames(q.PlayerId, f);
             return new PlayerStatisticsDto
             {
                 Player = store.MainInfo(q.PlayerId),
@@ -370,6 +398,9 @@ public partial class Functions
                 Top3RedBlackWin = pairs.Top3RedBlackWin, Top3RedBlackLoose = pairs.Top3RedBlackLoose,
                 Top3BlackBlackWin = pairs.Top3BlackBlackWin, Top3BlackBlackLoose = pairs.Top3BlackBlackLoose,
                 Top3BlackRedWin = pairs.Top3BlackRedWin, Top3BlackRedLoose = pairs.Top3BlackRedLoose,
+                Top3Referees = PsTopReferees(games),
+                Top3RefereesGameWon = PsTopReferees(games.Where(x => x.Me.Win == true)),
+                Top3RefereesGameLost = PsTopReferees(games.Where(x => x.Me.Win != true)),
             };
         };
 
@@ -468,13 +499,13 @@ public partial class Functions
                 WinRateRedBlack = WinRate(true, false),
                 WinRateBlackRed = WinRate(false, true),
                 Player1RedRedLX = Lx(true, true, true),
-                Player1RedRedLXRate = PsRate(Lx(true, true, true), redRed),
+                Player1RedRedLXRate = Math.Round(PsRate(Lx(true, true, true), redRed), 2),
                 Player2RedRedLX = Lx(true, true, false),
-                Player2RedRedLXRate = PsRate(Lx(true, true, false), redRed),
+                Player2RedRedLXRate = Math.Round(PsRate(Lx(true, true, false), redRed), 2),
                 Player1RedBlackLX = Lx(true, false, true),
-                Player1RedBlackLXRate = PsRate(Lx(true, false, true), redBlack),
+                Player1RedBlackLXRate = Math.Round(PsRate(Lx(true, false, true), redBlack), 2),
                 Player2BlackRedLX = Lx(false, true, false),
-                Player2BlackRedLXRate = PsRate(Lx(false, true, false), blackRed),
+                Player2BlackRedLXRate = Math.Round(PsRate(Lx(false, true, false), blackRed), 2),
             };
         };
     }

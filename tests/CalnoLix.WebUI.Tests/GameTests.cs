@@ -2,8 +2,10 @@ using System.Net.Http.Json;
 using Bunit;
 using CalnoLix.Models;
 using CalnoLix.Models.DTOs;
+using CalnoLix.Models.DTOs.PaidRequests;
 using CalnoLix.Models.Queries;
 using CalnoLix.WebUI.Components.Games;
+using CalnoLix.WebUI.Components.GroupStatistics;
 using CalnoLix.WebUI.Pages;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
@@ -130,5 +132,32 @@ public class GameTests
 
         page.WaitForAssertion(() => Assert.Contains("Групповая статистика", page.Markup), Wait);
         Assert.Contains("Шторм", page.Markup);
+    }
+
+    [Fact]
+    public async Task PlayersGroupRoleTabsEnableWhenLoadingEnds()
+    {
+        await using var app = new StandInApp();
+        var tabs = app.Render<PlayersGroupStatisticsTabsComponent>(p => p.Add(c => c.Loading, true));
+        Assert.Contains("mud-disabled", tabs.FindAll(".mud-tab").Single(t => t.TextContent.Contains("Мирный")).ClassName);
+
+        tabs.Render(p => p.Add(c => c.Loading, false));
+
+        Assert.DoesNotContain("mud-disabled", tabs.FindAll(".mud-tab").Single(t => t.TextContent.Contains("Мирный")).ClassName);
+    }
+
+    [Fact]
+    public async Task PlayersGroupListsAGroupOrderWithItsNameAndPlayerCount()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("boris@mail.example", "USER_BORIS_UID");
+        var order = new SelectPlayersGroupSpecificRoleStatisticsQuery { Name = "Друзья Бориса", Players = [1, 2, 3] };
+        await StandInApp.NewBackendClient().PostAsJsonAsync("api/create_paid_request", new PaidRequestModelDto("boris@mail.example", order.ToString(),
+            PaidRequestTypes.PlayersGroupStatisticsRequest, PaidRequestStatus.New, DateTime.Now, PaymentType.Revolut, 3));
+
+        var page = Open<PlayersGroup>(app, "/playersGroup");
+
+        page.WaitForAssertion(() => Assert.Contains("Друзья Бориса", page.Markup), Wait);
+        Assert.Contains("3 игроков", page.Markup);
     }
 }

@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.Net.Http.Json;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using Bunit;
 using CalnoLix.Models;
 using CalnoLix.Models.DTOs;
@@ -86,6 +88,53 @@ public class PlayerTests
     }
 
     [Fact]
+    public async Task PairsTabListsNoPairUnderItsTilesMinimumAndRanksRateTilesByRate()
+    {
+        await using var app = new StandInApp();
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/playerStatistics?playerId=9&tab=PairStatistics");
+
+        var page = app.Render(WithPopovers(b => { b.OpenComponent<PlayerStatistics>(0); b.CloseComponent(); }));
+
+        page.WaitForAssertion(() => Assert.Contains("по % побед", page.Markup), TimeSpan.FromSeconds(15));
+        foreach (var tile in page.FindAll(".topn-current"))
+        {
+            var min = int.Parse(Regex.Match(tile.TextContent, @"мин\. (\d+)").Groups[1].Value);
+            var pairs = Regex.Matches(tile.TextContent, @"WR: ([\d.,]+)%\s*(\d+)\s*:\s*(\d+)")
+                .Select(m => (Rate: double.Parse(m.Groups[1].Value.Replace(',', '.'), CultureInfo.InvariantCulture), Games: int.Parse(m.Groups[2].Value) + int.Parse(m.Groups[3].Value))).ToList();
+            Assert.All(pairs, p => Assert.True(p.Games >= min, tile.TextContent));
+            var rates = pairs.Select(p => p.Rate).ToList();
+            if (tile.TextContent.Contains("% побед")) Assert.Equal(rates.OrderByDescending(r => r), rates);
+            if (tile.TextContent.Contains("% поражений")) Assert.Equal(rates.OrderBy(r => r), rates);
+        }
+    }
+
+    [Fact]
+    public async Task OldPlayerPageShowsTheBestGameWithThePlayersOwnExtraPointsAndTopReferees()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/player-old?PlayerId=9&DateFromFilter=2025-01-01");
+        using var seed = JsonDocument.Parse(File.ReadAllText(SeedPath()));
+        var won = seed.RootElement.GetProperty("games").EnumerateArray().SelectMany(g => g.GetProperty("players").EnumerateArray())
+            .Where(p => p.GetProperty("player").GetProperty("playerId").GetInt32() == 9 && p.GetProperty("role").GetInt32() == 0 && p.GetProperty("win").GetBoolean())
+            .Select(p => (Add: p.GetProperty("addPoints").GetDouble(), Total: p.GetProperty("addPoints").GetDouble() + p.GetProperty("lxPoints").GetDouble()
+                + (p.GetProperty("negativePoints").ValueKind == JsonValueKind.Number ? p.GetProperty("negativePoints").GetDouble() : 0))).ToList();
+
+        var page = app.Render(WithPopovers(b =>
+        {
+            b.OpenComponent<PlayerStatisticsComponentXlAndXxl>(0);
+            b.AddComponentParameter(1, "LoggedIn", true);
+            b.AddComponentParameter(2, "CurrentUser", Admin);
+            b.CloseComponent();
+        }));
+
+        page.WaitForAssertion(() => Assert.Contains("Лучшая игра мирным (Доп", page.Markup), TimeSpan.FromSeconds(15));
+        var shown = double.Parse(Regex.Match(page.Markup, @"Лучшая игра мирным \(Доп ([\d.,]+)\)").Groups[1].Value.Replace(',', '.'), CultureInfo.InvariantCulture);
+        Assert.Contains(shown, won.Where(s => s.Total == won.Max(w => w.Total)).Select(s => s.Add));
+        Assert.DoesNotContain("Мало данных", page.Markup);
+    }
+
+    [Fact]
     public async Task ComparePlayersShowsBothPlayersSideBySide()
     {
         await using var app = new StandInApp();
@@ -96,6 +145,24 @@ public class PlayerTests
 
         page.WaitForAssertion(() => Assert.Contains("Граф", page.Markup), TimeSpan.FromSeconds(15));
         page.WaitForAssertion(() => Assert.Contains("Лиса", page.Markup), TimeSpan.FromSeconds(15));
+    }
+
+    [Fact]
+    public async Task ComparePlayersLxFilterFindsTheGamesTheMatchupCardsCountWithRoundedRates()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/comparePlayers?playerId=9&player2Id=1");
+
+        var page = app.Render(WithPopovers(b => { b.OpenComponent<ComparePlayers>(0); b.CloseComponent(); }));
+
+        page.WaitForAssertion(() => page.FindAll(".mud-tab").Single(t => t.TextContent.Contains("Совместные игры")).Click(), TimeSpan.FromSeconds(15));
+        page.WaitForAssertion(() => page.FindAll(".sort-btn").Single(b => b.TextContent.Contains("ПУ Маэстро")).Click(), TimeSpan.FromSeconds(15));
+        var counted = page.FindAll(".lx-stats > div").Where(l => l.TextContent.StartsWith("Маэстро"))
+            .Sum(l => int.Parse(Regex.Match(l.TextContent, @"ПУ: (\d+)").Groups[1].Value));
+        Assert.True(counted > 0);
+        Assert.Equal(counted, page.FindAll(".games-grid-v2 .gg-card").Count);
+        Assert.DoesNotMatch(@"\d[.,]\d{3,}%", page.Find(".matchups-grid").TextContent);
     }
 
     [Fact]

@@ -17,6 +17,7 @@ namespace CalnoLix.WebUI.Components.GroupStatistics
         public EventCallback<int> ActivePanelIndexChanged { get; set; }
         [Parameter]
         public bool Loading { get; set; } = false;
+        private bool renderedLoading;
         private async Task OnActiveTabChanged(int index)
         {
             // Set the local value before notifying, so a re-render during the callback already
@@ -82,6 +83,19 @@ namespace CalnoLix.WebUI.Components.GroupStatistics
                     Color.Info, "Дон", DonRolesStatistics);
             }));
             builder.CloseComponent();
+        }
+
+        /// <summary>
+        /// MudTabs draws the tab headers before its panels take the new Disabled, so once Loading
+        /// has changed the tabs are drawn again to enable (or disable) them.
+        /// </summary>
+        protected override void OnAfterRender(bool firstRender)
+        {
+            if (renderedLoading != Loading)
+            {
+                renderedLoading = Loading;
+                StateHasChanged();
+            }
         }
 
         private void RenderTabPanel(RenderTreeBuilder builder, string? text, string icon, Color color, string title, List<IndividualPlayerRoleStatisticsDto> statistics)
