@@ -20,7 +20,7 @@ public partial class Functions
         table["select_games"] = request =>
         {
             var query = request.Body<SelectGamesQuery>();
-            var games = SortGames(FilterGames(query), query.SortingFields);
+            var games = SortGames(FilterGames(query, request.Email), query.SortingFields);
             if (query.Offset > 0)
             {
                 games = games.Skip(query.Offset);
@@ -33,7 +33,7 @@ public partial class Functions
 
             return new SelectGamesQueryResult { Games = games.Select(g => GameAnswer(g, query.WithParticipants)).ToList() };
         };
-        table["games_select_count_by_filter"] = request => FilterGames(request.Body<SelectGamesQuery>()).Count();
+        table["games_select_count_by_filter"] = request => FilterGames(request.Body<SelectGamesQuery>(), request.Email).Count();
 
         AddGameReviewFunctions();
         AddVideoFunctions();
@@ -42,7 +42,11 @@ public partial class Functions
         AddPlayersGroupFunctions();
     }
 
-    private IEnumerable<MafiaGameDto> FilterGames(SelectGamesQuery q)
+    /// <summary>
+    /// The stored games matching the query; Viewed keeps (or leaves out) the games the signed-in
+    /// user (email) rated.
+    /// </summary>
+    private IEnumerable<MafiaGameDto> FilterGames(SelectGamesQuery q, string? email)
     {
         IEnumerable<MafiaGameDto> games = store.Games;
         if (q.TournamentId is { } tournamentId) games = games.Where(g => g.TournamentId == tournamentId);
@@ -54,6 +58,8 @@ public partial class Functions
         if (q.WithVideo == true) games = games.Where(g => !string.IsNullOrEmpty(g.Url));
         if (q.InterestingGame == true) games = games.Where(g => g.Players.Any(p => p.AddPoints >= 0.5) || GameReviewRating(g.Id) >= 7);
         if (q.RatingFilter is { } minRating && minRating > 0) games = games.Where(g => GameReviewRating(g.Id) >= minRating);
+        if (q.RefereeFilter is { } refereeId) games = games.Where(g => g.Referee?.PlayerId == refereeId);
+        if (q.Viewed is { } viewed) games = games.Where(g => store.GameReviews.Any(r => r.GameId == g.Id && r.ReviewAuthor == email) == viewed);
         foreach (var filter in q.PlayersFilter ?? [])
         {
             games = games.Where(g => g.Players.Any(p => SeatMatches(g, p, filter)));
@@ -132,6 +138,7 @@ public partial class Functions
             GameNumber = g.GameNumber,
             TableNumber = g.TableNumber,
             GameResult = g.GameResult,
+            Referee = g.Referee,
             Url = g.Url,
             GameStartSeconds = g.GameStartSeconds,
             GameEndSeconds = g.GameEndSeconds,
@@ -388,6 +395,13 @@ public partial class Functions
             }
 
             store.PlayerInfos[store.PlayerInfos.IndexOf(stored)] = info;
+            // Seats and referees hold the account itself, so its games follow it to the new player.
+            foreach (var game in store.Games)
+            {
+                game.Players.Where(p => p.Player == stored).ToList().ForEach(p => p.Player = info);
+                if (game.Referee == stored) game.Referee = info;
+            }
+
             var left = store.PlayerInfos.Where(i => i.PlayerId == oldPlayerId).ToList();
             if (left.Count > 0 && left.All(i => i.IsMain != true))
             {
@@ -430,7 +444,7 @@ public partial class Functions
             var info = store.PlayerInfos.FirstOrDefault(i => i.Id == request.Body<int>());
             var last = info == null
                 ? null
-                : store.Games.Where(g => g.Organization == info.Organization && g.Players.Any(p => p.Player.PlayerId == info.PlayerId))
+                : store.Games.Where(g => g.Players.Any(p => p.Player.Id == info.Id))
                     .OrderByDescending(g => g.Date).Select(g => store.Tournament(g.TournamentId)).FirstOrDefault();
             return last ?? (object)Results.NotFound();
         };

@@ -25,7 +25,10 @@ public partial class Store
     public List<MafiaTournamentDto> Tournaments { get; set; } = new();
 
     /// <summary>
-    /// Games with each player's slot, role, result and points; the seed names players by PlayerId only.
+    /// Games with each player's slot, role, result and points, and the referee; the seed names each
+    /// seat's and referee's account by Id (the one the game was played under) beside its PlayerId.
+    /// Seats and referees hold the same account objects as PlayerInfos, so a moved account takes its
+    /// games along.
     /// </summary>
     public List<MafiaGameDto> Games { get; set; } = new();
 
@@ -42,6 +45,12 @@ public partial class Store
     public MafiaTournamentDto? Tournament(int id) => Tournaments.FirstOrDefault(t => t.Id == id);
 
     /// <summary>
+    /// The stored account a seed reference names by Id, else its player's main account.
+    /// </summary>
+    private MafiaPlayerInfoDto Account(MafiaPlayerInfoDto seeded) =>
+        PlayerInfos.FirstOrDefault(i => i.Id == seeded.Id) ?? MainInfo(seeded.PlayerId);
+
+    /// <summary>
     /// Fills the references the seed gives by id, so every answer carries whole objects.
     /// </summary>
     private Store Resolve()
@@ -54,7 +63,12 @@ public partial class Store
             game.Organization = tournament?.Org ?? MafiaOrganizations.None;
             foreach (var player in game.Players)
             {
-                player.Player = MainInfo(player.Player.PlayerId);
+                player.Player = Account(player.Player);
+            }
+
+            if (game.Referee != null)
+            {
+                game.Referee = Account(game.Referee);
             }
         }
 

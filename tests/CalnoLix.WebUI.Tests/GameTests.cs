@@ -2,7 +2,9 @@ using System.Net.Http.Json;
 using Bunit;
 using CalnoLix.Models;
 using CalnoLix.Models.DTOs;
+using CalnoLix.Models.DTOs.GameRating;
 using CalnoLix.Models.Queries;
+using CalnoLix.WebUI.Components.GameVideo;
 using CalnoLix.WebUI.Components.Games;
 using CalnoLix.WebUI.Pages;
 using Microsoft.AspNetCore.Components;
@@ -28,6 +30,14 @@ public class GameTests
     private static async Task<int> Count(SelectGamesQuery query)
     {
         var response = await StandInApp.NewBackendClient().PostAsJsonAsync("api/games_select_count_by_filter", query);
+        return await response.Content.ReadFromJsonAsync<int>();
+    }
+
+    private static async Task<int> Count(SelectGamesQuery query, string email)
+    {
+        var client = StandInApp.NewBackendClient();
+        client.DefaultRequestHeaders.Add("email", email);
+        var response = await client.PostAsJsonAsync("api/games_select_count_by_filter", query);
         return await response.Content.ReadFromJsonAsync<int>();
     }
 
@@ -73,6 +83,35 @@ public class GameTests
     }
 
     [Fact]
+    public async Task GameVideoPageShowsEverySeatsPoints()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+
+        var page = Open<GameVideoComponentLg>(app, "/gameVideo?gameVideoId=22");
+        page.WaitForAssertion(() => Assert.Contains("Кубок Весны 2026. Стол 1. Игра 1.", page.Markup), Wait);
+        page.FindAll(".mud-fab").Last().Click();
+
+        var points = page.FindAll(".mud-badge-bottom .mud-badge").Select(b => b.TextContent.Trim()).ToList();
+        Assert.Equal(10, points.Count);
+        Assert.All(points, p => Assert.Matches(@"^-?\d+\.\d\d$", p));
+    }
+
+    [Fact]
+    public async Task GameVideoNextLinkOpensTheFollowingVideo()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+        var page = Open<GameVideoComponentLg>(app, "/gameVideo?gameVideoId=4");
+        page.WaitForAssertion(() => Assert.Contains("Открытый чемпионат Зимы 2026. Стол 1. Игра 1.", page.Markup), Wait);
+
+        page.Find("a[href$='gameVideoId=5']");
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/gameVideo?gameVideoId=5");
+
+        page.WaitForAssertion(() => Assert.Contains("Кубок Столицы 2026. Стол 1. Игра 1.", page.Markup), Wait);
+    }
+
+    [Fact]
     public async Task VideoArchiveFiltersByTournament()
     {
         await using var app = new StandInApp();
@@ -82,6 +121,64 @@ public class GameTests
 
         page.WaitForAssertion(() => Assert.Contains("Турнир Лета 2026", page.Markup), Wait);
         Assert.DoesNotContain("Кубок Весны 2026", page.Markup);
+    }
+
+    [Fact]
+    public async Task VideoArchiveViewedFilterListsTheGamesTheUserRated()
+    {
+        const string email = "viewer@mail.example";
+        foreach (var gameId in new[] { 19, 34 })
+        {
+            await StandInApp.NewBackendClient().PostAsJsonAsync("api/add_game_review", new MafiaGameReviewDto { GameId = gameId, Rating = 5, ReviewAuthor = email });
+        }
+
+        await using var app = new StandInApp();
+        app.SignIn(email, "VIEWER_UID");
+        var page = Open<Videos>(app, "/videos?ViewedFilter=True&DateFromFilter=2026-01-01&DateToFilter=2026-12-31");
+
+        page.WaitForAssertion(() => Assert.Contains("Всего игр: 2", page.Markup), Wait);
+        Assert.Equal(2, page.FindAll(".game-video-card").Count);
+    }
+
+    [Fact]
+    public async Task ViewedKeepsOrLeavesOutOnlyTheSignedInUsersRatedGames()
+    {
+        var all = await Count(new SelectGamesQuery { WithVideo = true });
+        var annaViewed = await Count(new SelectGamesQuery { WithVideo = true, Viewed = true }, "anna@mail.example");
+        var annaNotViewed = await Count(new SelectGamesQuery { WithVideo = true, Viewed = false }, "anna@mail.example");
+        var strangerViewed = await Count(new SelectGamesQuery { WithVideo = true, Viewed = true }, "nobody@mail.example");
+
+        Assert.InRange(annaViewed, 1, all - 1);
+        Assert.Equal(all, annaViewed + annaNotViewed);
+        Assert.Equal(0, strangerViewed);
+    }
+
+    [Fact]
+    public async Task VideoArchiveFiltersByReferee()
+    {
+        var all = await Count(new SelectGamesQuery { WithVideo = true });
+        var judged = await Count(new SelectGamesQuery { WithVideo = true, RefereeFilter = 12 });
+        Assert.InRange(judged, 1, all - 1);
+
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+        var page = Open<Videos>(app, "/videos?RefereeFilter=12&DateFromFilter=2025-01-01&DateToFilter=2027-12-31");
+
+        page.WaitForAssertion(() => Assert.Contains($"Всего игр: {judged}", page.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task VideoArchiveTurnsToItsSecondPage()
+    {
+        var all = await Count(new SelectGamesQuery { WithVideo = true });
+        await using var app = new StandInApp();
+        app.SignIn("anna@mail.example", "USER_ANNA_UID");
+        var page = Open<Videos>(app, "/videos?DateFromFilter=2025-01-01&DateToFilter=2027-12-31");
+        page.WaitForAssertion(() => Assert.Equal(12, page.FindAll(".game-video-card").Count), Wait);
+
+        page.FindAll(".mud-pagination-item button").First(b => b.TextContent.Trim() == "2").Click();
+
+        page.WaitForAssertion(() => Assert.Equal(all - 12, page.FindAll(".game-video-card").Count), Wait);
     }
 
     [Fact]
@@ -116,8 +213,52 @@ public class GameTests
 
         var page = Open<NicknameRegister>(app, "/nicknameRegister");
 
-        page.WaitForAssertion(() => Assert.Contains("https://imafia.org/player/9003", page.Markup), Wait);
-        Assert.Contains("https://emotion.games/player/2001", page.Markup);
+        page.WaitForAssertion(() => Assert.Contains("https://imafia.org/u/1007", page.Markup), Wait);
+        Assert.Contains("https://tournament.emotion.games/players/2001", page.Markup);
+    }
+
+    [Fact]
+    public async Task NicknameRegisterRequestLoadsBothPlayers()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+        var page = Open<NicknameRegister>(app, "/nicknameRegister");
+        page.WaitForAssertion(() => Assert.Contains("https://imafia.org/u/1007", page.Markup), Wait);
+
+        page.FindAll(".nickname-issue-item-add").First().Click();
+
+        page.WaitForAssertion(() => Assert.Contains("Шторм", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Вектор", page.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task MovedAccountsTakeTheirGamesSoTheEmptiedPlayerCanBeDeleted()
+    {
+        var client = StandInApp.NewBackendClient();
+        async Task<List<MafiaPlayerInfoDto>> Accounts(int playerId) =>
+            (await (await client.PostAsJsonAsync("api/players_select_infos_by_player_id", new { PlayerId = playerId })).Content.ReadFromJsonAsync<List<MafiaPlayerInfoDto>>())!;
+        var kometa = await Accounts(17);
+        var either = await Count(new SelectGamesQuery { PlayersFilter = [Player(2)] }) + await Count(new SelectGamesQuery { PlayersFilter = [Player(17)] })
+                     - await Count(new SelectGamesQuery { PlayersFilter = [Player(2), Player(17)] });
+        try
+        {
+            Assert.False((await client.PostAsJsonAsync("api/player_delete_by_id", 17)).IsSuccessStatusCode);
+            foreach (var account in await Accounts(17))
+            {
+                account.PlayerId = 2;
+                await client.PostAsJsonAsync("api/player_info_add_or_update", account);
+            }
+
+            Assert.True((await client.PostAsJsonAsync("api/player_delete_by_id", 17)).IsSuccessStatusCode);
+            Assert.Equal(either, await Count(new SelectGamesQuery { PlayersFilter = [Player(2)] }));
+        }
+        finally
+        {
+            foreach (var account in kometa)
+            {
+                await client.PostAsJsonAsync("api/player_info_add_or_update", account);
+            }
+        }
     }
 
     [Fact]

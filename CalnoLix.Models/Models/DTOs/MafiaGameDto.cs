@@ -34,6 +34,11 @@ public class MafiaGameDto
     public MafiaGameResult GameResult { get; set; }
 
     /// <summary>
+    /// The account of the player who refereed the game; null when unknown.
+    /// </summary>
+    public MafiaPlayerInfoDto? Referee { get; set; }
+
+    /// <summary>
     /// Video of the game.
     /// </summary>
     public string? Url { get; set; }

@@ -29,6 +29,11 @@ public class SelectGamesQuery : IQuery
     public int? RefereeFilter { get; set; }
 
     /// <summary>
+    /// True keeps only the games the signed-in user rated, false leaves them out.
+    /// </summary>
+    public bool? Viewed { get; set; }
+
+    /// <summary>
     /// Minimum game rating (stars).
     /// </summary>
     public byte? RatingFilter { get; set; }

@@ -19,6 +19,7 @@ using CalnoLix.WebUI.Components.Common;
 using CalnoLix.WebUI.Pages;
 using CalnoLix.WebUI.Services.Interfaces;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
@@ -31,7 +32,7 @@ namespace CalnoLix.WebUI.Components.GameVideo
     /// Page logic for a single game video: reads gameVideoId from the query string, loads the game
     /// with its participants and their ratings, and builds the video links.
     /// </summary>
-    public class BaseGameVideoComponent : BaseViewComponent
+    public class BaseGameVideoComponent : BaseViewComponent, IDisposable
     {
         protected bool visible;
         protected List<EloRatingByTournamentDto> EloRatings = new();
@@ -97,6 +98,7 @@ namespace CalnoLix.WebUI.Components.GameVideo
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
+            NavManager.LocationChanged += OnLocationChanged;
             // Waits for the auth headers before any query, so the handler and HttpClient calls
             // below go out with them.
             await WaitForAuthHeadersAsync();
@@ -120,6 +122,18 @@ namespace CalnoLix.WebUI.Components.GameVideo
                 await GetGameVideo(gameVideoId);
             }
         }
+
+        /// <summary>
+        /// The Lg view's previous/next buttons are links that keep this component, so the video of
+        /// the new address is loaded here.
+        /// </summary>
+        private void OnLocationChanged(object? sender, LocationChangedEventArgs e)
+        {
+            if (int.TryParse(QueryHelpers.ParseQuery(new Uri(e.Location).Query).GetValueOrDefault("gameVideoId"), out var gameVideoId))
+                _ = InvokeAsync(() => GetGameVideo(gameVideoId));
+        }
+
+        public void Dispose() => NavManager.LocationChanged -= OnLocationChanged;
 
         protected async Task GetGameVideo(int gameVideoId)
         {

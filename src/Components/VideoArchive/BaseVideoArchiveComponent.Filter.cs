@@ -5,8 +5,9 @@ namespace CalnoLix.WebUI.Components.VideoArchive;
 
 /// <summary>
 /// The archive's own filters in the games query: the chosen tournament and players (any role,
-/// any seat), only games that have a video, with their participants. Without this the archive
-/// sent only the base filters, so choosing a player or a tournament changed nothing.
+/// any seat), the viewed (rated) toggle, only games that have a video, with their participants.
+/// Without this the archive sent only the base filters, so choosing a player, a tournament or
+/// the viewed toggle changed nothing.
 /// </summary>
 public partial class BaseVideoArchiveComponent
 {
@@ -14,6 +15,7 @@ public partial class BaseVideoArchiveComponent
     {
         var query = base.BuildDtoFilter(skip, take);
         query.TournamentId = TournamentId;
+        query.Viewed = Viewed;
         query.WithVideo = true;
         query.WithParticipants = true;
         query.PlayersFilter = PlayersToFilter
