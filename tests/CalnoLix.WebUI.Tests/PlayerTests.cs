@@ -126,4 +126,44 @@ public class PlayerTests
         Assert.False(PairGamesDrawerComponent.Matches(redRed, 1, 2, [GamesStatus.Won], PairGamesRolesMode.None, null, null));
         Assert.False(PairGamesDrawerComponent.Matches(redBlack, 1, 2, null, PairGamesRolesMode.Explicit, [MafiaRolesEnum.Citizen], null));
     }
+
+    [Fact]
+    public async Task GamesTabLoadsItsGamesAgainUnderAChangedFilterWithTheGamesStatus()
+    {
+        await using var app = new StandInApp();
+        var nav = app.Services.GetRequiredService<NavigationManager>();
+        nav.NavigateTo("/playerStatistics?playerId=1&tab=Games");
+        var (games, wins) = SeedCount(1);
+        Assert.True(games > 12 && wins < 12);
+
+        var page = app.Render(WithPopovers(b => { b.OpenComponent<PlayerStatistics>(0); b.CloseComponent(); }));
+        page.WaitForAssertion(() => Assert.Equal(12, page.FindAll(".gg-card").Count), TimeSpan.FromSeconds(15));
+
+        // Another tab's filter keeps only won games (GamesStatus.Won = 0).
+        nav.NavigateTo("/playerStatistics?playerId=1&gamesStatus=0&tab=Games");
+
+        page.WaitForAssertion(() => Assert.Equal(wins, page.FindAll(".gg-card").Count), TimeSpan.FromSeconds(15));
+    }
+
+    [Fact]
+    public async Task RolesTabLxValueOpensTheLxDialogAndMetricValuesLinkToTheGamesSearch()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+        app.JSInterop.Setup<string>("getCssVariableValue", _ => true).SetResult("#e53935");
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/playerStatistics?playerId=1&tab=RoleStatistics");
+
+        var page = app.Render(WithPopovers(b =>
+        {
+            b.OpenComponent<MudBlazor.MudDialogProvider>(2);
+            b.CloseComponent();
+            b.OpenComponent<PlayerStatistics>(3);
+            b.CloseComponent();
+        }));
+
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("p").Where(p => p.TextContent == "Средний ЛХ")), TimeSpan.FromSeconds(15));
+        Assert.NotEmpty(page.FindAll("a[href^='/games?'][href*='Player1AddPoints=0.01']"));
+        await page.InvokeAsync(() => page.FindAll("p").First(p => p.TextContent == "Средний ЛХ").ParentElement!.QuerySelector("a.mud-link")!.Click());
+        page.WaitForAssertion(() => Assert.Contains("Статистика по ЛХ", page.Markup), TimeSpan.FromSeconds(5));
+    }
 }

@@ -39,10 +39,11 @@ function render(chartId, options) {
     return chart;
 }
 
-function baseChart(type, theme, extra) {
+/** The components' light text and legends are meant for the site's dark page, so no chart paints a background of its own. */
+function baseChart(type, extra) {
     return Object.assign({
         type,
-        background: (theme && (theme.bg || theme.backgroundColor)) || 'transparent',
+        background: 'transparent',
         fontFamily,
         toolbar: { show: false },
         animations: { enabled: false },
@@ -66,15 +67,17 @@ function nonEmpty(colors) {
 }
 
 // ---- Pie / Polar area ----
+// Both fill the component's square box, and their callers draw the legend beside it
+// (ChartLegendComponent, a legend row), so the chart shows none of its own.
 window.PieChartService = {
     createChart(chartId, values, labels, theme, title, colors) {
         return render(chartId, {
-            chart: baseChart('pie', theme, { height: 260 }),
+            chart: baseChart('pie', { height: target(chartId)?.clientHeight || 260 }),
             series: values || [],
             labels: labels || [],
             colors: nonEmpty(colors),
             title: titleOf(title, theme),
-            legend: { position: 'bottom', labels: { colors: textColor(theme) } },
+            legend: { show: false },
             stroke: { colors: [theme && theme.border || '#fff'] },
             tooltip: { theme: 'dark' },
         });
@@ -88,7 +91,7 @@ window.PieChartService = {
 window.PolarAreaChartService = {
     createChart(chartId, values, labels, theme, title, colors) {
         return render(chartId, {
-            chart: baseChart('polarArea', theme, { height: 280 }),
+            chart: baseChart('polarArea', { height: target(chartId)?.clientHeight || 280 }),
             series: values || [],
             labels: labels || [],
             colors: nonEmpty(colors),
@@ -96,7 +99,7 @@ window.PolarAreaChartService = {
             fill: { opacity: 0.85 },
             stroke: { colors: [theme && theme.border || '#fff'] },
             yaxis: { show: false },
-            legend: { position: 'bottom', labels: { colors: textColor(theme) } },
+            legend: { show: false },
             plotOptions: { polarArea: { rings: { strokeWidth: 0 }, spokes: { strokeWidth: 0 } } },
         });
     },
@@ -108,9 +111,8 @@ function radialOptions(chartId, mainValue, mainLabel, additionalValues, addition
     const labels = [mainLabel].concat(additionalLabels || []);
     const suffix = valueSuffix == null ? '%' : valueSuffix;
     return {
-        // Transparent like the page: the components pass a white bg with light text.
         // Height follows the component's square box, so the legend stays inside it.
-        chart: baseChart('radialBar', null, { height: semicircle ? 240 : (target(chartId)?.clientHeight || 300) }),
+        chart: baseChart('radialBar', { height: semicircle ? 240 : (target(chartId)?.clientHeight || 300) }),
         series,
         labels,
         colors,
@@ -158,7 +160,7 @@ window.RadarChartService = {
             // Old form: (chartId, series, categories, theme {backgroundColor,titleColor,labelsColor,legendColor}, title, seriesColors)
             const theme = a4;
             return render(chartId, {
-                chart: baseChart('radar', theme, { height: 320 }),
+                chart: baseChart('radar', { height: 320 }),
                 series: series || [],
                 xaxis: { categories: categories || [], labels: { style: { colors: theme.labelsColor ? (categories || []).map(() => theme.labelsColor) : undefined } } },
                 yaxis: { show: false, min: 0, max: 100 },
@@ -184,7 +186,8 @@ window.RadarChartService = {
             return (n < 0 ? negativeFormat : tooltipFormat).replace('{0}', n);
         };
         return render(chartId, {
-            chart: baseChart('radar', theme, { height: mobileLayout ? 280 : (largeLayout ? 420 : 340) }),
+            // No taller than the component's square box is wide, so the labels stay inside it.
+            chart: baseChart('radar', { height: Math.min(mobileLayout ? 280 : (largeLayout ? 420 : 340), target(chartId)?.clientWidth || Infinity) }),
             series: (series || []).map(s => ({ name: s.name, data: (s.data || []).map(v => Math.round((v || 0) * 100) / 100) })),
             xaxis: {
                 categories: categories || [],
@@ -210,7 +213,7 @@ window.EloAreaChartService = {
     createChart(chartId, points, title, xAxisTitle, yAxisTitle) {
         const data = (points || []).map(p => ({ x: new Date(p.date).getTime(), y: Math.round(p.rating), meta: p }));
         return render(chartId, {
-            chart: baseChart('area', null, { height: '100%', zoom: { enabled: false } }),
+            chart: baseChart('area', { height: '100%', zoom: { enabled: false } }),
             series: [{ name: 'Эло', data }],
             dataLabels: { enabled: false },
             stroke: { curve: 'straight', width: 2 },
@@ -243,7 +246,7 @@ window.CategoryBarChartService = {
         const label = v => dataLabelMode === 'PercentageOfTotal' ? `${percent(v)}%`
             : dataLabelMode === 'CountAndPercentageOfTotal' ? `${v} (${percent(v)}%)` : `${v}`;
         return render(chartId, {
-            chart: baseChart('bar', null, { height: 280 }),
+            chart: baseChart('bar', { height: 280 }),
             series: [{ name: title || '', data: values || [] }],
             colors: seriesColor ? [seriesColor] : undefined,
             title: titleOf(title, null, centerTitle),
@@ -259,7 +262,7 @@ window.CategoryBarChartService = {
 window.DonutChartService = {
     createChart(chartId, values, labels, title, colors, centerTitle) {
         return render(chartId, {
-            chart: baseChart('donut', null, { height: 260 }),
+            chart: baseChart('donut', { height: 260 }),
             series: values || [],
             labels: labels || [],
             colors: nonEmpty(colors),
@@ -284,7 +287,7 @@ function monthlyAnnotations(annotations) {
 window.MonthlyBarChartService = {
     createChart(chartId, points, seriesColor, title, _unused, annotations, xAxisTitle, yAxisTitle) {
         return render(chartId, {
-            chart: baseChart('bar', null, { height: 300 }),
+            chart: baseChart('bar', { height: 300 }),
             series: [{ name: title || '', data: (points || []).map(p => ({ x: new Date(p.date).getTime(), y: p.value })) }],
             colors: seriesColor ? [seriesColor] : undefined,
             title: titleOf(title),
@@ -300,7 +303,7 @@ window.MonthlyBarChartService = {
 window.MonthlyLineChartService = {
     createChart(chartId, points, seriesName, seriesColor, title, _unused, annotations, xAxisTitle, yAxisTitle) {
         return render(chartId, {
-            chart: baseChart('line', null, { height: 300, zoom: { enabled: false } }),
+            chart: baseChart('line', { height: 300, zoom: { enabled: false } }),
             series: [{ name: seriesName || '', data: (points || []).map(p => ({ x: new Date(p.date).getTime(), y: p.value })) }],
             colors: seriesColor ? [seriesColor] : undefined,
             title: titleOf(title),

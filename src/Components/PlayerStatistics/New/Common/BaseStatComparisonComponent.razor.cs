@@ -37,6 +37,8 @@ public class BaseStatComparisonComponent<TNumber> : ComponentBase where TNumber 
         [Parameter] public bool ShowRankButton { get => ShowHistoryButton; set => ShowHistoryButton = value; }
         [Parameter] public string? SeriesColor { get => ChartColor; set => ChartColor = value; }
         [Parameter] public string? MetricKey { get => PercentileRankRandomPlayersKey; set => PercentileRankRandomPlayersKey = value; }
+        [Parameter] public string? SearchUrl { get => ValueLink; set => ValueLink = value; }
+        [Parameter] public Action? OnDetailsClick { get => ValueClicked; set => ValueClicked = value; }
         [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object>? UnmatchedParameters { get; set; }
         [Parameter] public string? Icon { get; set; }
         [Parameter] public MafiaIcon? MafiaIcon { get; set; }
