@@ -1,3 +1,5 @@
+// Part of the backend stand-in: the fantasy functions (leagues, approved players, artifacts and
+// advisors, team registration and building, ranking and log), answered from the store.
 using CalnoLix.Models;
 using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs;

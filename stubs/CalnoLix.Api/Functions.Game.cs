@@ -1,3 +1,5 @@
+// Part of the backend stand-in: the game functions (game search, reviews, timecodes, playlists and
+// videos, parsing requests, the nickname registry), answered from the store.
 using System.Text.RegularExpressions;
 using CalnoLix.Models;
 using CalnoLix.Models.Commands;

@@ -1,3 +1,5 @@
+// Part of the backend stand-in: the player statistics functions (individual, roles, pairs,
+// comparison, achievements), counted from the seeded games and Elo rows.
 using CalnoLix.Models;
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.ComparePlayers;

@@ -1,3 +1,4 @@
+// Part of the backend stand-in: the custom TOP rating functions, built from the seeded games.
 using System.Globalization;
 using CalnoLix.Models;
 using CalnoLix.Models.Commands;

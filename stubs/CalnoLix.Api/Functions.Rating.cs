@@ -1,3 +1,5 @@
+// Part of the backend stand-in: the rating functions (Elo tops and ranks, player search and
+// infos, customizations, the memorial), answered from the store.
 using CalnoLix.Models;
 using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs;

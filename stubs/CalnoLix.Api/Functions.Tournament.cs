@@ -1,3 +1,5 @@
+// Part of the backend stand-in: the tournament page functions (summary, results, closed table,
+// preview, assistant, promos, excused places, organisation statistics), answered from the store.
 using CalnoLix.Models;
 using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs;

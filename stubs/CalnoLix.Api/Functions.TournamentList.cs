@@ -1,3 +1,5 @@
+// Part of the backend stand-in: the tournament list functions (grid, calendar, map, week), which
+// filter and page the seeded tournaments.
 using CalnoLix.Models;
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.Queries.Tournaments;

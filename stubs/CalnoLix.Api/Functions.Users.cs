@@ -1,3 +1,5 @@
+// Part of the backend stand-in: the site-wide functions (maintenance state, support-us count,
+// client error log, cache resets) and a user by uid.
 using CalnoLix.Models;
 using CalnoLix.Models.DTOs.User;
 

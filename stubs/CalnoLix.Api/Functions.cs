@@ -1,3 +1,5 @@
+// Part of the backend stand-in: the table of backend functions by name, which reads each
+// request's body and answers from the store.
 using System.Text.Json;
 using CalnoLix.Models.Serialization;
 

@@ -1,3 +1,5 @@
+// Part of the backend stand-in: the fantasy data of its in-memory store (leagues, approved players,
+// artifacts, advisors, teams), seeded under the fantasy keys of seed.json.
 using CalnoLix.Models.DTOs.Fantasy;
 
 namespace CalnoLix.Api;

@@ -1,3 +1,5 @@
+// Part of the backend stand-in: the game data of its in-memory store (reviews, playlists, videos,
+// timecodes, parsing requests, nickname issues), seeded under the game keys of seed.json.
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.GameRating;
 

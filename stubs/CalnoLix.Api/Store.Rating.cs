@@ -1,3 +1,5 @@
+// Part of the backend stand-in: the rating data of its in-memory store (memorial, custom TOP
+// ratings, customizations, the derived Elo tables).
 using CalnoLix.Models;
 using CalnoLix.Models.Commands;
 using CalnoLix.Models.DTOs;

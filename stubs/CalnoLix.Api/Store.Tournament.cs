@@ -1,3 +1,5 @@
+// Part of the backend stand-in: the tournament-page data of its in-memory store (registrations,
+// seatings, promos, excused places and their proof files).
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.DTOs.PaidRequests;
 

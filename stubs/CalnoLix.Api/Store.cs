@@ -1,3 +1,5 @@
+// Part of the backend stand-in: its in-memory store (users, accounts, tournaments, games, Elo rows),
+// loaded once from seed.json.
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using CalnoLix.Models;
@@ -85,10 +87,11 @@ public partial class Store
 
     /// <summary>
     /// The seed names enum values by name, which the shared options don't read.
+    /// It opens with a comment.
     /// </summary>
     public static Store Load(string path) =>
         JsonSerializer.Deserialize<Store>(File.ReadAllText(path),
-            new JsonSerializerOptions(JsonSerializationOptions.CaseInsensitive) { Converters = { new JsonStringEnumConverter() } })!.Resolve();
+            new JsonSerializerOptions(JsonSerializationOptions.CaseInsensitive) { Converters = { new JsonStringEnumConverter() }, ReadCommentHandling = JsonCommentHandling.Skip })!.Resolve();
 
     public class SiteSettings
     {

@@ -27,7 +27,7 @@ public class PlayerTests
 
     private static (int Games, int Wins) SeedCount(int playerId, int? org = null)
     {
-        using var seed = JsonDocument.Parse(File.ReadAllText(SeedPath()));
+        using var seed = JsonDocument.Parse(File.ReadAllText(SeedPath()), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
         var orgs = seed.RootElement.GetProperty("tournaments").EnumerateArray()
             .ToDictionary(t => t.GetProperty("id").GetInt32(), t => t.GetProperty("org").GetInt32());
         var mine = seed.RootElement.GetProperty("games").EnumerateArray()
@@ -116,7 +116,7 @@ public class PlayerTests
         await using var app = new StandInApp();
         app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
         app.Services.GetRequiredService<NavigationManager>().NavigateTo("/player-old?PlayerId=9&DateFromFilter=2025-01-01");
-        using var seed = JsonDocument.Parse(File.ReadAllText(SeedPath()));
+        using var seed = JsonDocument.Parse(File.ReadAllText(SeedPath()), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
         var won = seed.RootElement.GetProperty("games").EnumerateArray().SelectMany(g => g.GetProperty("players").EnumerateArray())
             .Where(p => p.GetProperty("player").GetProperty("playerId").GetInt32() == 9 && p.GetProperty("role").GetInt32() == 0 && p.GetProperty("win").GetBoolean())
             .Select(p => (Add: p.GetProperty("addPoints").GetDouble(), Total: p.GetProperty("addPoints").GetDouble() + p.GetProperty("lxPoints").GetDouble()
