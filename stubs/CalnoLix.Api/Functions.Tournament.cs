@@ -111,7 +111,7 @@ public partial class Functions
         if (played.Count > 0) return played;
         var registered = store.TournamentRegistrations.GetValueOrDefault(tournamentId) ?? new();
         var listed = store.Tournament(tournamentId)?.Participants.Select(p => p.PlayerId) ?? [];
-        return registered.Concat(listed).Distinct().ToList();
+        return registered.Select(store.PlayerOfAccount).Concat(listed).Distinct().ToList();
     }
 
     /// <summary>Standings by points: (player, points), best first; equal points share the better place.</summary>
@@ -281,7 +281,7 @@ public partial class Functions
             {
                 TableNumber = 1,
                 GameNumber = i + 1,
-                Players = players.Select(store.MainInfo).ToList(),
+                Players = players.Select(id => store.MainInfo(store.PlayerOfAccount(id))).ToList(),
             }).ToList();
     }
 

@@ -170,7 +170,7 @@ public partial class Functions
         var seated = store.Games.Where(g => g.TournamentId == tournamentId)
             .SelectMany(g => g.Players).Select(p => p.Player.PlayerId).Distinct().ToList();
         if (seated.Count > 0) return seated;
-        return store.TournamentRegistrations.TryGetValue(tournamentId, out var registered) ? registered.Distinct().ToList() : [];
+        return store.TournamentRegistrations.TryGetValue(tournamentId, out var registered) ? registered.Select(store.PlayerOfAccount).Distinct().ToList() : [];
     }
 
     /// <summary>

@@ -13,15 +13,19 @@ namespace CalnoLix.Api;
 public partial class Store
 {
     /// <summary>
-    /// Players (by PlayerId) registered for a tournament that has no games yet.
+    /// Players registered for a tournament that has no games yet, by the account (player info Id)
+    /// they registered with, so a moved account takes its registration along.
     /// </summary>
     public Dictionary<int, List<int>> TournamentRegistrations { get; set; } = new();
 
     /// <summary>
-    /// Published seating of a tournament that has no games yet: per game, the ten players by PlayerId
-    /// in slot order (the games of one table, in order).
+    /// Published seating of a tournament that has no games yet: per game, the ten players by account
+    /// (player info Id) in slot order (the games of one table, in order).
     /// </summary>
     public Dictionary<int, List<List<int>>> TournamentSeatings { get; set; } = new();
+
+    /// <summary>The player who holds the account now.</summary>
+    public int PlayerOfAccount(int playerInfoId) => PlayerInfos.FirstOrDefault(i => i.Id == playerInfoId)?.PlayerId ?? 0;
 
     /// <summary>
     /// Past tournaments whose organiser has not published the places: the page shows the closed table
@@ -40,7 +44,8 @@ public partial class Store
     public List<IgnoreTournamentPlaceDto> IgnoreTournamentPlaces { get; set; } = new();
 
     /// <summary>
-    /// Proof files uploaded with excused places, by the address the entry gives out (its FileUrl).
+    /// Proof files uploaded with excused places, by the address the entry gives out (its FileUrl);
+    /// the seed gives the seeded entry's file (seed key ignoreTournamentPlaceFiles, base64).
     /// </summary>
-    public Dictionary<string, byte[]> IgnoreTournamentPlaceFiles { get; } = new();
+    public Dictionary<string, byte[]> IgnoreTournamentPlaceFiles { get; set; } = new();
 }

@@ -96,6 +96,7 @@ public class AccountTests
         var dialogs = app.Render<MudDialogProvider>();
         _ = app.Renderer.Dispatcher.InvokeAsync(app.Services.GetRequiredService<IProviderLinkingService>().LinkTelegramAsync);
         dialogs.WaitForAssertion(() => dialogs.FindAll("button").First(b => b.TextContent.Contains("Оставить этот")).Click(), Wait);
+        dialogs.WaitForAssertion(() => Assert.Contains("Подтверждение", dialogs.Find(".confirm-merge-title").TextContent), Wait);
         dialogs.WaitForAssertion(() => dialogs.FindAll("button").First(b => b.TextContent.Contains("Подтвердить объединение")).Click(), Wait);
         for (var i = 0; i < 100 && Stored(app, "currentUser") is null; i++) await Task.Delay(100);
 

@@ -253,6 +253,8 @@ public class GameTests
 
             Assert.True((await client.PostAsJsonAsync("api/player_delete_by_id", 17)).IsSuccessStatusCode);
             Assert.Equal(either, await Count(new SelectGamesQuery { PlayersFilter = [Player(2)] }));
+            // Her seats in a coming tournament's seating follow the accounts too.
+            Assert.DoesNotContain("\"PlayerId\":17,", await (await client.PostAsJsonAsync("api/tournament_get_future_games", new { TournamentId = 115 })).Content.ReadAsStringAsync());
         }
         finally
         {

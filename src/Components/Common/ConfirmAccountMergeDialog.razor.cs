@@ -415,9 +415,11 @@ public class ConfirmAccountMergeDialog : BaseViewComponent
     private void SelectAccount(bool keepCurrentChoice)
     {
         // The callback is created with this component as its receiver, so the component re-renders
-        // after the handler runs. A non-null value switches the title, the content and the actions
-        // to the confirmation step.
+        // after the handler runs; the title is drawn by the dialog instance, which re-renders on its
+        // own call. A non-null value switches the title, the content and the actions to the
+        // confirmation step.
         keepCurrent = keepCurrentChoice;
+        MudDialog?.StateHasChanged();
     }
 
     /// <summary>
@@ -428,6 +430,7 @@ public class ConfirmAccountMergeDialog : BaseViewComponent
         // Setting the choice back to null restores the selection step. The dialog stays open and
         // no result is returned.
         keepCurrent = null;
+        MudDialog?.StateHasChanged();
     }
 
     /// <summary>
