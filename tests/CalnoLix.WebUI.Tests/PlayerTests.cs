@@ -111,6 +111,40 @@ public class PlayerTests
     }
 
     [Fact]
+    public async Task PairsTabShowsTheTitleOfATileWithoutPairsOnceLoaded()
+    {
+        await using var app = new StandInApp();
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/playerStatistics?playerId=1&tab=PairStatistics");
+
+        var page = app.Render(WithPopovers(b => { b.OpenComponent<PlayerStatistics>(0); b.CloseComponent(); }));
+
+        // No pair of player 1 reaches the black-black minimum in the seed: the tile is empty, not loading.
+        page.WaitForAssertion(() => Assert.Contains("ТОП 3 по % побед вместе чёрными", page.Markup), TimeSpan.FromSeconds(15));
+        Assert.Empty(page.FindAll(".topn-root .mud-skeleton"));
+    }
+
+    [Fact]
+    public async Task OldPlayerPageFilterStartsFromThePlayerOfTheLink()
+    {
+        await using var app = new StandInApp();
+        app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
+        // As in the browser, the viewport subscription answers later, so the page renders before its start ends.
+        var viewport = app.JSInterop.SetupVoid(i => i.Identifier.StartsWith("mudResizeListenerFactory"));
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/player-old?playerId=9");
+
+        var page = app.Render(WithPopovers(b =>
+        {
+            b.OpenComponent<PlayerStatisticsComponentLg>(0);
+            b.AddComponentParameter(1, "LoggedIn", true);
+            b.AddComponentParameter(2, "CurrentUser", Admin);
+            b.CloseComponent();
+        }));
+        viewport.SetVoidResult();
+
+        page.WaitForAssertion(() => Assert.Equal("Маэстро", page.Find(".mafia-paper-filter input").GetAttribute("value")), TimeSpan.FromSeconds(15));
+    }
+
+    [Fact]
     public async Task OldPlayerPageShowsTheBestGameWithThePlayersOwnExtraPointsAndTopReferees()
     {
         await using var app = new StandInApp();

@@ -77,7 +77,6 @@ namespace CalnoLix.WebUI.Components.Players
         protected override async Task OnInitializedAsync()
         {
             Loading = true;
-            await base.OnInitializedAsync();
             Uri uri = new Uri(NavManager.Uri);
             Dictionary<string, Microsoft.Extensions.Primitives.StringValues> queryParameters = QueryHelpers.ParseQuery(uri.Query);
             if (queryParameters.ContainsKey("PlayerId"))
@@ -109,6 +108,9 @@ namespace CalnoLix.WebUI.Components.Players
                     : Enum.GetValues<GamesStatus>();
             }
 
+            // The link is applied before the first await: the filter bar takes its values from
+            // Filter once, at the first render, which that await lets happen.
+            await base.OnInitializedAsync();
 
             // Statistics are requested only after auth headers are ready, so the first load is
             // sent with the signed-in user's headers.

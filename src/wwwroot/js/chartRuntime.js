@@ -39,11 +39,13 @@ function render(chartId, options) {
     return chart;
 }
 
-/** The components' light text and legends are meant for the site's dark page, so no chart paints a background of its own. */
+/** The components' light text and legends are meant for the site's dark page, so no chart paints a background of its own
+ *  and text a component gives no colour takes the page's. */
 function baseChart(type, extra) {
     return Object.assign({
         type,
         background: 'transparent',
+        foreColor: getComputedStyle(document.body).color,
         fontFamily,
         toolbar: { show: false },
         animations: { enabled: false },
