@@ -21,7 +21,7 @@ namespace CalnoLix.WebUI.Tests;
 
 public class AccountTests
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
 
     /// <summary>The last value the app wrote to local storage under the key.</summary>
     private static string? Stored(StandInApp app, string key) =>

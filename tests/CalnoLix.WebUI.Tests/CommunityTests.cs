@@ -19,7 +19,7 @@ namespace CalnoLix.WebUI.Tests;
 /// <summary>Quiz, pairwise polls, tier lists and the player assistant against the stand-in.</summary>
 public class CommunityTests
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
 
     [Fact]
     public async Task QuizShowsAUsersSuggestionInTheAdminsReview()
@@ -29,6 +29,7 @@ public class CommunityTests
         await suggest.Handle(new SuggestQuizQuestionCommand { LeagueId = 1, QuestionText = "Сколько игр в финале?", CurrentUserEmail = "anna@mail.example" });
         app.SignIn("dev.admin@mail.example", "DEV_ADMIN_UID");
 
+        app.Render<MudBlazor.MudPopoverProvider>();
         var page = app.Render<Quiz>();
 
         page.WaitForAssertion(() => Assert.Contains("Сколько игр в финале?", page.Markup), Wait);

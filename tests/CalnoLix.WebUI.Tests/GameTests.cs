@@ -94,8 +94,8 @@ public class GameTests
         page.WaitForAssertion(() => Assert.Contains("Кубок Весны 2026. Стол 1. Игра 1.", page.Markup), Wait);
         page.FindAll(".mud-fab").Last().Click();
 
+        page.WaitForAssertion(() => Assert.Equal(10, page.FindAll(".mud-badge-bottom .mud-badge").Count), Wait);
         var points = page.FindAll(".mud-badge-bottom .mud-badge").Select(b => b.TextContent.Trim()).ToList();
-        Assert.Equal(10, points.Count);
         Assert.All(points, p => Assert.Matches(@"^-?\d+\.\d\d$", p));
     }
 

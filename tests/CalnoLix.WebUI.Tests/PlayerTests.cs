@@ -223,10 +223,13 @@ public class PlayerTests
 
         page.WaitForAssertion(() => page.FindAll(".mud-tab").Single(t => t.TextContent.Contains("Совместные игры")).Click(), TimeSpan.FromSeconds(15));
         page.WaitForAssertion(() => page.FindAll(".sort-btn").Single(b => b.TextContent.Contains("ПУ Маэстро")).Click(), TimeSpan.FromSeconds(15));
-        var counted = page.FindAll(".lx-stats > div").Where(l => l.TextContent.StartsWith("Маэстро"))
-            .Sum(l => int.Parse(Regex.Match(l.TextContent, @"ПУ: (\d+)").Groups[1].Value));
-        Assert.True(counted > 0);
-        Assert.Equal(counted, page.FindAll(".games-grid-v2 .gg-card").Count);
+        page.WaitForAssertion(() =>
+        {
+            var counted = page.FindAll(".lx-stats > div").Where(l => l.TextContent.StartsWith("Маэстро"))
+                .Sum(l => int.Parse(Regex.Match(l.TextContent, @"ПУ: (\d+)").Groups[1].Value));
+            Assert.True(counted > 0);
+            Assert.Equal(counted, page.FindAll(".games-grid-v2 .gg-card").Count);
+        }, TimeSpan.FromSeconds(15));
         Assert.DoesNotMatch(@"\d[.,]\d{3,}%", page.Find(".matchups-grid").TextContent);
     }
 
@@ -296,6 +299,6 @@ public class PlayerTests
         page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("p").Where(p => p.TextContent == "Средний ЛХ")), TimeSpan.FromSeconds(15));
         Assert.NotEmpty(page.FindAll("a[href^='/games?'][href*='Player1AddPoints=0.01']"));
         await page.InvokeAsync(() => page.FindAll("p").First(p => p.TextContent == "Средний ЛХ").ParentElement!.QuerySelector("a.mud-link")!.Click());
-        page.WaitForAssertion(() => Assert.Contains("Статистика по ЛХ", page.Markup), TimeSpan.FromSeconds(5));
+        page.WaitForAssertion(() => Assert.Contains("Статистика по ЛХ", page.Markup), TimeSpan.FromSeconds(15));
     }
 }

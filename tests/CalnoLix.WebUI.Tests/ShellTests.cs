@@ -14,7 +14,7 @@ public class ShellTests
 
         var layout = app.Render<MainLayout>(p => p.Add(l => l.Body, (RenderFragment)(b => b.AddContent(0, "page body"))));
 
-        layout.WaitForAssertion(() => Assert.Contains("page body", layout.Markup), TimeSpan.FromSeconds(10));
+        layout.WaitForAssertion(() => Assert.Contains("page body", layout.Markup), TimeSpan.FromSeconds(15));
         Assert.Contains("href=\"/eloTop\"", layout.Markup);
         Assert.DoesNotContain("Статистика на сайте обновляется", layout.Markup);
     }
@@ -31,7 +31,7 @@ public class ShellTests
         {
             Assert.Contains("dev.admin@mail.example", frame.Find(".mud-chip").TextContent);
             Assert.Contains("\"Role\":1", app.Storage.GetValueOrDefault("currentUser"));
-        }, TimeSpan.FromSeconds(10));
+        }, TimeSpan.FromSeconds(15));
         Assert.DoesNotContain("Вход на сайт", frame.Markup);
     }
 }

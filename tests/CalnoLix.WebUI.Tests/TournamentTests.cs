@@ -113,7 +113,7 @@ public class TournamentTests
         await using var app = new StandInApp();
         app.SignIn("anna@mail.example", "USER_ANNA_UID");
         var page = Open<TournamentPromo>(app, "/tournamentPromo");
-        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Заказать промо")).Click(), Wait);
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Заказать промо") && !b.HasAttribute("disabled")).Click(), Wait);
 
         var search = page.WaitForComponent<MudAutocomplete<MafiaTournamentDto>>(Wait);
         var found = await search.InvokeAsync(() => search.Instance.SearchFunc!("Турнир Лета 2026", CancellationToken.None));
@@ -178,7 +178,7 @@ public class TournamentTests
         var players = await player.InvokeAsync(() => player.Instance.SearchFunc!(string.Empty, CancellationToken.None));
         await player.InvokeAsync(() => player.Instance.ValueChanged.InvokeAsync(players.First()));
         page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(proof, "proof test.pdf"));
-        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Trim() == "Создать").Click(), Wait);
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Trim() == "Создать" && !b.HasAttribute("disabled")).Click(), Wait);
 
         page.WaitForAssertion(() => Assert.Contains("proof test.pdf", page.Markup), Wait);
         var href = page.FindAll("a").First(a => a.GetAttribute("href")?.Contains("proof test.pdf") == true).GetAttribute("href")!;
