@@ -153,6 +153,14 @@ public class SearchPlayerComponent : BaseViewComponent
     {
         await base.OnParametersSetAsync();
 
+        // Info kept from this component's own selection or load is dropped once the parent moves
+        // PlayerId away from it, so the new id is loaded or the selection cleared.
+        if (PlayerInfo != null && ReferenceEquals(PlayerInfo, SelectedValue) && PlayerId != PlayerInfo.PlayerId)
+        {
+            PlayerInfo = null;
+            lastLoadedPlayerId = null;
+        }
+
         // A supplied PlayerInfo wins over PlayerId and needs no fetch; its id is recorded so a
         // later PlayerId-only update for the same player is skipped.
         if (PlayerInfo != null)
