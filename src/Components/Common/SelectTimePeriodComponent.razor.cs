@@ -11,11 +11,38 @@ namespace CalnoLix.WebUI.Components.Common
     /// </summary>
     public partial class SelectTimePeriodComponent : BaseViewComponent
     {
-		public static readonly DateRange LifetimeRange = new((DateTime?)ConstantSQLs.MinPossibleGameDate, DateTime.Today);
-        public static readonly DateRange LastYearRange = new(DateTime.Today.AddYears(-1), DateTime.Today);
-        public static readonly DateRange TwoYearsRange = new(DateTime.Today.AddYears(-2), DateTime.Today);
-        public static readonly DateRange ThreeYearsRange = new(DateTime.Today.AddYears(-3), DateTime.Today);
-        public static readonly DateRange FourYearsRange = new(DateTime.Today.AddYears(-4), DateTime.Today);
+		public static DateRange LifetimeRange => GetPresets()[0];
+        public static DateRange LastYearRange => GetPresets()[1];
+        public static DateRange TwoYearsRange => GetPresets()[2];
+        public static DateRange ThreeYearsRange => GetPresets()[3];
+        public static DateRange FourYearsRange => GetPresets()[4];
+
+        private static readonly object presetsLock = new();
+        private static DateTime presetsDay = DateTime.MinValue;
+        private static DateRange[] presets = [];
+
+        // Preset ranges are rebuilt once per day and reused within it, so comparisons by
+        // reference keep working.
+        private static DateRange[] GetPresets()
+        {
+            var today = DateTime.Today;
+            lock (presetsLock)
+            {
+                if (presetsDay != today)
+                {
+                    presets =
+                    [
+                        new((DateTime?)ConstantSQLs.MinPossibleGameDate, today),
+                        new(today.AddYears(-1), today),
+                        new(today.AddYears(-2), today),
+                        new(today.AddYears(-3), today),
+                        new(today.AddYears(-4), today)
+                    ];
+                    presetsDay = today;
+                }
+                return presets;
+            }
+        }
 
         private const string LastYearTitle = "Последний год";
         private const string TwoYearsTitle = "24 месяца";
