@@ -634,12 +634,10 @@ namespace CalnoLix.WebUI.Components.FantasyLeague
                     if (ev.ApprovedArtifactId != null)
                     {
                         artifactPoints += eventPoints;
-                        // The indexer throws KeyNotFoundException when the event names an artifact
-                        // that is missing from artifactById. Only active artifacts are cached, so
-                        // an event tied to an inactive one fails here, and LoadTeamDetailsAsync
-                        // has no catch around this loop.
-                        var artifact = artifactById[ev.ApprovedArtifactId.Value];
-                        if (artifact.Points > 0)
+                        // Only active artifacts are cached, so an event tied to an inactive one
+                        // finds nothing here; its points still count, but no triggers do.
+                        var artifact = artifactById.TryGetValue(ev.ApprovedArtifactId.Value, out var cachedArtifact) ? cachedArtifact : null;
+                        if (artifact?.Points > 0)
                         {
                             // Triggers are worked out from points: 7.5 event points on an artifact
                             // worth 2.5 gives 3. A remainder is truncated by the int cast, and
@@ -655,9 +653,9 @@ namespace CalnoLix.WebUI.Components.FantasyLeague
                     {
                         advisorPoints += eventPoints;
                         // Same lookup rule as for artifacts: an advisor ID that is not among the
-                        // cached active advisors throws here.
-                        var advisor = advisorById[ev.ApprovedAdvisorId.Value];
-                        if (advisor.Points > 0)
+                        // cached active advisors adds no triggers.
+                        var advisor = advisorById.TryGetValue(ev.ApprovedAdvisorId.Value, out var cachedAdvisor) ? cachedAdvisor : null;
+                        if (advisor?.Points > 0)
                         {
                             advisorTriggers += (int)(eventPoints / advisor.Points);
                         }
@@ -768,7 +766,7 @@ namespace CalnoLix.WebUI.Components.FantasyLeague
         {
             // Out-of-range pages above PageCount are not rejected here. The pager only offers
             // valid ones, and the search passes server-computed pages.
-            if (page < 1 || page == currentPage || LeagueId <= 0)
+            if (page < 1 || page == currentPage || LeagueId <= 0 || ShouldShowRestrictedTeamsHint())
             {
                 return;
             }
