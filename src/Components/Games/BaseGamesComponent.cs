@@ -344,6 +344,7 @@ namespace CalnoLix.WebUI.Components.Games
             if (pageChanged)
             {
                 arg.Page = 0;
+                DataGrid.CurrentPage = 0;
             }
 
             return new GridData<MafiaGameDto>
