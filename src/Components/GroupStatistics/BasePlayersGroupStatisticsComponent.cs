@@ -463,7 +463,7 @@ namespace CalnoLix.WebUI.Components.GroupStatistics
             {
                 // The order stores the serialized query. When an order is deleted, the handler
                 // above deserializes this same text to find the cache entries to clear.
-                await HttpClient.PostAsJsonAsync("/api/create_paid_request", new PaidRequestModelDto(
+                var response = await HttpClient.PostAsJsonAsync("/api/create_paid_request", new PaidRequestModelDto(
                     Requestor: CurrentUser.Email,
                     RequestFilter: query.ToString(),
                     RequestType: PaidRequestTypes.PlayersGroupStatisticsRequest,
@@ -472,6 +472,12 @@ namespace CalnoLix.WebUI.Components.GroupStatistics
                     PaymentType: payment.Value,
                     RequestValue: query.Players.Count
                 ));
+
+                if (response.IsSuccessStatusCode is false)
+                {
+                    Snackbar.Add("Ошибка при запросе турнирного ассистента. " + response.ReasonPhrase, Severity.Error);
+                    return;
+                }
 
                 // Filters are reset only after the order has been posted, and the order list is
                 // then reloaded to show the new entry.
