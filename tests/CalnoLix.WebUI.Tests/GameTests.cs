@@ -275,6 +275,11 @@ public class GameTests
 
         page.WaitForAssertion(() => Assert.Contains("Групповая статистика", page.Markup), Wait);
         Assert.Contains("Шторм", page.Markup);
+
+        // An address naming an organization the site does not know (an old bookmark) still opens.
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/playersGroup?PlayersToCompare=1,2,3&OrganizationsFilter=FIIM,OldClub");
+        var bookmarked = app.Render<PlayersGroup>();
+        bookmarked.WaitForAssertion(() => Assert.Contains("Шторм", bookmarked.Markup), Wait);
     }
 
     [Fact]

@@ -36,11 +36,12 @@ namespace CalnoLix.WebUI.Components.GroupStatistics
                 var organizationsString = queryParams["OrganizationsFilter"].ToString();
                 if (!string.IsNullOrEmpty(organizationsString))
                 {
-                    // Enum.Parse throws on an unknown organization name, so one bad entry in the
-                    // address fails the whole parse.
+                    // Entries that are not a known organization name are skipped.
                     query.OrganizationsFilter = organizationsString.Split(',')
                         .Where(x => !string.IsNullOrWhiteSpace(x))
-                        .Select(x => Enum.Parse<MafiaOrganizations>(x.Trim()))
+                        .Select(x => Enum.TryParse<MafiaOrganizations>(x.Trim(), out var org) ? (MafiaOrganizations?)org : null)
+                        .Where(x => x.HasValue)
+                        .Select(x => x.Value)
                         .ToArray();
                 }
             }
@@ -95,7 +96,7 @@ namespace CalnoLix.WebUI.Components.GroupStatistics
             }
 
             // Organization names are written unescaped with their enum names, matching what
-            // Enum.Parse reads back; an empty list writes an empty value, which the parser
+            // Enum.TryParse reads back; an empty list writes an empty value, which the parser
             // ignores.
             url += "&OrganizationsFilter=" + string.Join(",", query.OrganizationsFilter);
 
