@@ -150,9 +150,16 @@ namespace CalnoLix.WebUI.Components.IgnoreTournamentPlaces
             var file = e.File;
             // Files over 10 MB (10 * 1024 * 1024 = 10,485,760 bytes) make OpenReadStream throw, so
             // no file is recorded.
-            await using var stream = file.OpenReadStream(maxAllowedSize: 10 * 1024 * 1024);
             using var ms = new MemoryStream();
-            await stream.CopyToAsync(ms);
+            try
+            {
+                await using var stream = file.OpenReadStream(maxAllowedSize: 10 * 1024 * 1024);
+                await stream.CopyToAsync(ms);
+            }
+            catch (IOException)
+            {
+                return;
+            }
             // The file is held as base64 only to drive validation and is decoded back to bytes on
             // submit.
             FileBase64 = Convert.ToBase64String(ms.ToArray());
