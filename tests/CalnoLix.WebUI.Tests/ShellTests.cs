@@ -17,6 +17,8 @@ public class ShellTests
         layout.WaitForAssertion(() => Assert.Contains("page body", layout.Markup), TimeSpan.FromSeconds(15));
         Assert.Contains("href=\"/eloTop\"", layout.Markup);
         Assert.DoesNotContain("Статистика на сайте обновляется", layout.Markup);
+        // With no saved hide time the support panel is shown.
+        Assert.Contains("Поддержите проект", layout.Markup);
     }
 
     [Fact]

@@ -200,6 +200,7 @@ namespace CalnoLix.WebUI.Components.MainLayout
             LoginPromptService.OnLoginRequested += ShowLoginOverlay;
 
             var hideUntilString = await localStorage.GetItemAsync<string>("hideSupportUsPanelUntil");
+            ShowSupportUsPanel = true;
 
             if (!string.IsNullOrEmpty(hideUntilString))
             {
