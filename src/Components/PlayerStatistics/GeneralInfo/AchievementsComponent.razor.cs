@@ -110,12 +110,12 @@ namespace CalnoLix.WebUI.Components.PlayerStatistics.GeneralInfo
             builder.CloseComponent();
         }
 
-        protected override async Task OnInitializedAsync()
+        protected override async Task OnParametersSetAsync()
         {
-            await base.OnInitializedAsync();
+            await base.OnParametersSetAsync();
 
-            // The query is built once on initialization. Later changes to PlayerId, dates,
-            // organizations or Online do not reload the data.
+            // The query is built whenever parameters are set, so changes to PlayerId, dates,
+            // organizations or Online reload the data.
             var query = new SelectPlayerAchievementsQuery(PlayerId, MafiaOrganizations, DateFrom, DateTo, Online);
 
             var achievementsQueryResult = await PlayerAchievementsQueryHandler.Handle(query);
