@@ -751,6 +751,11 @@ public class PlayerAccountsListComponent : BaseViewComponent
         try
         {
             HttpResponseMessage response = await HttpClient.PostAsJsonAsync("/api/players_select_infos_by_player_id", new SelectPlayerInfosByPlayerIdQuery(playerId));
+            if (PlayerId != playerId)
+            {
+                return;
+            }
+
             if (!response.IsSuccessStatusCode)
             {
                 playerAccounts = new List<MafiaPlayerInfoDto>();
@@ -759,6 +764,10 @@ public class PlayerAccountsListComponent : BaseViewComponent
             }
 
             List<MafiaPlayerInfoDto>? accounts = await response.Content.ReadFromJsonAsync<List<MafiaPlayerInfoDto>>();
+            if (PlayerId != playerId)
+            {
+                return;
+            }
             // Rows with IdInOrg of zero or less are dropped. Ordering is main account first, then
             // accounts with a premium background, then organization, then name. Example: a main
             // account always sorts ahead of a premium one, whatever the organizations.
@@ -773,16 +782,22 @@ public class PlayerAccountsListComponent : BaseViewComponent
             // same player id triggers another attempt later.
             lastLoadedPlayerId = playerId;
         }
-        catch (Exception exc)
+        catch (Exception exc) when (PlayerId == playerId)
         {
             playerAccounts = new List<MafiaPlayerInfoDto>();
             playerAccountsError = "Ошибка при загрузке аккаунтов: " + exc.Message;
         }
+        catch
+        {
+        }
         finally
         {
-            // Always cleared in finally. Otherwise an exception or a non-success return would
-            // leave the skeletons showing for good.
-            isPlayerAccountsLoading = false;
+            // Cleared in finally for the current player. Otherwise an exception or a non-success
+            // return would leave the skeletons showing for good.
+            if (PlayerId == playerId)
+            {
+                isPlayerAccountsLoading = false;
+            }
             StateHasChanged();
         }
     }
@@ -839,6 +854,10 @@ public class PlayerAccountsListComponent : BaseViewComponent
         {
             var query = new SelectNicknameRegistryIssuesQuery(playerId, null);
             NicknameRegistryIssuesQueryResult? result = await NicknameRegistryIssuesQueryHandler.Handle(query);
+            if (PlayerId != playerId)
+            {
+                return;
+            }
             // A failed or empty query shows no pending issues rather than an error. The accounts
             // grid still renders normally.
             nicknameRegistryIssues = result?.Issues ?? new List<NicknameRegistryIssueDto>();
