@@ -93,7 +93,7 @@ public partial class PlayerRatingHorizontalComponent
 
     private string GetMaxEloTournamentName()
     {
-        // Tournament is dereferenced without a null check here, unlike in GetMaxEloDate.
-        return MaxGlobalEloRating?.Tournament.Name ?? string.Empty;
+        // A missing rating or tournament yields an empty name, as in GetMaxEloDate.
+        return MaxGlobalEloRating?.Tournament?.Name ?? string.Empty;
     }
 }
