@@ -46,8 +46,13 @@ public partial class WinRatesRadarInGeneralInfoComponent
             mafiaRoleColor,
             donRoleColor
         ];
+    }
 
-        // Cleared so a repeated initialisation cannot append the same roles twice.
+    protected override async Task OnParametersSetAsync()
+    {
+        await base.OnParametersSetAsync();
+
+        // Cleared so a repeated parameter update cannot append the same roles twice.
         statsForRadar.Clear();
 
         if (FullRolesStatistics?.CitizenRoleStatistics.WinRate is not null && GlobalStatistics?.CitizenGlobalStatisticsDto.WinRateGlobalStatistics is not null)
