@@ -359,7 +359,7 @@ public class BaseTournamentPromoComponent : BaseViewComponent
         // Query values are enum numbers joined by commas, the same form that
         // GetUrlForTournamentPromoFilter and LoadTournamentPromo write.
         if (hasOrganizationsFilter)
-            Organizations = queryParams["OrganizationsFilter"].ToString().Split(',').Select(int.Parse).Select(v => (MafiaOrganizations)v);
+            Organizations = queryParams["OrganizationsFilter"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).Select(v => (MafiaOrganizations)v);
 
         if (hasDateRange)
         {
