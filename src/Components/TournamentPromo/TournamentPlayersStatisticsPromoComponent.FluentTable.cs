@@ -14,7 +14,7 @@ public partial class TournamentPlayersStatisticsPromoComponent
 
     /// <summary>
     /// This wraps a formatted average with the "Avg:" prefix. Formatters that average non-nullable
-    /// values need at least one item; Average throws on an empty sequence.
+    /// values need at least one item, so an empty sequence shows just "Avg:".
     /// </summary>
     private static AggregateDefinition<TItem> BuildAverageAggregation<TItem>(
         Func<IEnumerable<TItem>, string> formatter)
@@ -22,7 +22,7 @@ public partial class TournamentPlayersStatisticsPromoComponent
         return new AggregateDefinition<TItem>
         {
             Type = AggregateType.Custom,
-            CustomAggregate = items => $"Avg:{formatter(items)}"
+            CustomAggregate = items => items.Any() ? $"Avg:{formatter(items)}" : "Avg:"
         };
     }
 
