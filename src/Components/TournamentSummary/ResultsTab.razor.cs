@@ -60,26 +60,27 @@ public partial class ResultsTab : BaseViewComponent
         }
 
         // The guard is set before the query runs, so each tournament id is fetched once; a failed
-        // load is not retried for the same id, and switching ids lets a slower earlier response
-        // overwrite Achievements after the newer one.
+        // load is not retried for the same id, and a response for an id that is no longer current
+        // is discarded.
         if (lastAchievementsTournamentId == TournamentId) return; lastAchievementsTournamentId = TournamentId;
+        var requestedTournamentId = TournamentId;
 
         AchievementsLoading = true;
 
         try
         {
-            var query = new SelectTournamentAchievementsQuery(TournamentId);
+            var query = new SelectTournamentAchievementsQuery(requestedTournamentId);
             var result = await SelectTournamentAchievementsQueryHandler.Handle(query);
-            Achievements = result?.Achievements;
+            if (lastAchievementsTournamentId == requestedTournamentId) Achievements = result?.Achievements;
         }
         catch
         {
-            Achievements = null;
+            if (lastAchievementsTournamentId == requestedTournamentId) Achievements = null;
         }
         finally
         {
             // Runs on both success and failure so the inline loader never stays on.
-            AchievementsLoading = false;
+            if (lastAchievementsTournamentId == requestedTournamentId) AchievementsLoading = false;
         }
     }
 
