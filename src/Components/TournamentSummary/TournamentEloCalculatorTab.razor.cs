@@ -67,6 +67,7 @@ namespace CalnoLix.WebUI.Components.TournamentSummary
         private int? loadingTournamentId;
         private string? loadingUserEmail;
         private bool loadingSyntheticParticipant;
+        private int loadVersion;
         private int? syntheticParticipantTournamentId;
         private string? syntheticParticipantUserEmail;
 
@@ -544,8 +545,9 @@ namespace CalnoLix.WebUI.Components.TournamentSummary
         private async Task LoadCalculatorAsync()
         {
             var loadCompleted = false;
+            var version = ++loadVersion;
             // The loading* fields describe the load in flight and are read by ShouldReload; the
-            // finally block always clears them, even when a query throws.
+            // finally block of the latest load clears them, even when a query throws.
             loadingTournamentId = TournamentId;
             loadingEloType = selectedEloType;
             loadingUserEmail = CurrentUser?.Email;
@@ -567,6 +569,7 @@ namespace CalnoLix.WebUI.Components.TournamentSummary
 
             try
             {
+                if (version != loadVersion) return;
                 if (string.IsNullOrWhiteSpace(CurrentUser?.Email))
                 {
                     explanationMessage =
@@ -581,6 +584,7 @@ namespace CalnoLix.WebUI.Components.TournamentSummary
                         CurrentUserEmail = CurrentUser.Email
                     });
 
+                if (version != loadVersion) return;
                 var customization = customizationResults?.FirstOrDefault();
 
                 // Only the first customization result is used, and it must carry a player id for
@@ -596,6 +600,7 @@ namespace CalnoLix.WebUI.Components.TournamentSummary
                 var previewResult = await GetTournamentPreviewAnalyticsQueryHandler.Handle(
                     new GetTournamentPreviewAnalyticsQuery(TournamentId, selectedEloType));
 
+                if (version != loadVersion) return;
                 var participants = previewResult?.Participants?.ToList() ?? [];
                 var playerParticipant = participants.FirstOrDefault(v => v.PlayerInfo?.PlayerId == playerId);
 
@@ -611,6 +616,7 @@ namespace CalnoLix.WebUI.Components.TournamentSummary
                     }
 
                     var syntheticParticipant = await LoadSyntheticParticipantAsync(playerId);
+                    if (version != loadVersion) return;
 
                     if (syntheticParticipant == null)
                     {
@@ -638,6 +644,7 @@ namespace CalnoLix.WebUI.Components.TournamentSummary
                 var actualRating = playerParticipant is null
                     ? null
                     : await LoadActualEloRatingAsync(playerId);
+                if (version != loadVersion) return;
 
                 viewModel = viewModelFactory.Create(participants, playerId, selectedEloType, TournamentSummary,
                     actualRating);
@@ -646,24 +653,30 @@ namespace CalnoLix.WebUI.Components.TournamentSummary
             catch (Exception ex)
             {
                 scope.MarkError(ex);
-                explanationMessage = "Не удалось построить расчёт по текущему составу участников.";
+                if (version == loadVersion)
+                {
+                    explanationMessage = "Не удалось построить расчёт по текущему составу участников.";
+                }
             }
             finally
             {
-                loadingTournamentId = null;
-                loadingEloType = null;
-                loadingUserEmail = null;
-                loadingSyntheticParticipant = false;
-                // The last-loaded context is recorded only when a branch finished on purpose.
-                // After an exception it stays as it was, so the next parameter set retries the
-                // load.
-                if (loadCompleted)
+                if (version == loadVersion)
                 {
-                    lastLoadedTournamentId = TournamentId;
-                    lastLoadedEloType = selectedEloType;
-                    lastLoadedUserEmail = CurrentUser?.Email;
+                    loadingTournamentId = null;
+                    loadingEloType = null;
+                    loadingUserEmail = null;
+                    loadingSyntheticParticipant = false;
+                    // The last-loaded context is recorded only when a branch finished on purpose.
+                    // After an exception it stays as it was, so the next parameter set retries the
+                    // load.
+                    if (loadCompleted)
+                    {
+                        lastLoadedTournamentId = TournamentId;
+                        lastLoadedEloType = selectedEloType;
+                        lastLoadedUserEmail = CurrentUser?.Email;
+                    }
+                    loading = false;
                 }
-                loading = false;
                 // Called here because the method is also run from button and filter callbacks,
                 // where the loading flag and the result both have to reach the screen.
                 StateHasChanged();
