@@ -181,6 +181,16 @@ public class GameTests
         page.FindAll(".mud-pagination-item button").First(b => b.TextContent.Trim() == "2").Click();
 
         page.WaitForAssertion(() => Assert.Equal(all - 12, page.FindAll(".game-video-card").Count), Wait);
+
+        // A search from the second page starts again at the first; a search after that with another
+        // filter is made too.
+        page.Find(".mud-fab").Click();
+        page.WaitForAssertion(() => Assert.Equal(12, page.FindAll(".game-video-card").Count), Wait);
+        var online = await Count(new SelectGamesQuery { WithVideo = true, OnlineFilter = true });
+        var onlineSelect = page.FindComponent<MudBlazor.MudSelect<bool?>>();
+        await onlineSelect.InvokeAsync(() => onlineSelect.Instance.ValueChanged.InvokeAsync(true));
+        page.Find(".mud-fab").Click();
+        page.WaitForAssertion(() => Assert.Contains($"Всего игр: {online}", page.Markup), Wait);
     }
 
     [Fact]

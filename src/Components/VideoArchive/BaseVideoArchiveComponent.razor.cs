@@ -160,8 +160,10 @@ public partial class BaseVideoArchiveComponent: BaseSearchGamesComponent
 
         if (result.FilterToDefault)
         {
-            // The search fell back to default filters, so paging restarts at the first page.
+            // The search fell back to default filters, so paging restarts at the first page, and
+            // the page last seen moves with it so the next search or page turn is told apart.
             this.CurrentPage = 1;
+            lastCurrentPage = 1;
         }
 
         RefreshUrlContent();
