@@ -524,8 +524,7 @@ public class FantasyTeamDetailsPage : BaseViewPage
                 if (evt.ApprovedArtifactId.HasValue)
                 {
                     artifactPoints += evtPoints;
-                    var artifact = artifactById[evt.ApprovedArtifactId.Value];
-                    if (artifact.Points > 0)
+                    if (artifactById.TryGetValue(evt.ApprovedArtifactId.Value, out var artifact) && artifact.Points > 0)
                     {
                         // The trigger count is the event's points divided by the artifact's
                         // per-trigger points, with the fraction dropped. For example, 6 / 2 gives
@@ -536,8 +535,7 @@ public class FantasyTeamDetailsPage : BaseViewPage
                 else if (evt.ApprovedAdvisorId.HasValue)
                 {
                     advisorPoints += evtPoints;
-                    var advisor = advisorById[evt.ApprovedAdvisorId.Value];
-                    if (advisor.Points > 0)
+                    if (advisorById.TryGetValue(evt.ApprovedAdvisorId.Value, out var advisor) && advisor.Points > 0)
                     {
                         // Advisor triggers are counted the same way: 9 points with 3 points per
                         // trigger gives 3 triggers.
