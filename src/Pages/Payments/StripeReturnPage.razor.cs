@@ -117,7 +117,7 @@ public partial class StripeReturnPage : BaseViewPage
 
         // An absolute URL is accepted only when its host matches this page's host, and is then cut
         // down to path, query and fragment so navigation stays on this origin.
-        if (Uri.TryCreate(returnUrl, UriKind.Absolute, out var absoluteUri))
+        if (!returnUrl.StartsWith("/", StringComparison.Ordinal) && Uri.TryCreate(returnUrl, UriKind.Absolute, out var absoluteUri))
         {
             var currentUri = NavManager.ToAbsoluteUri(NavManager.Uri);
             if (!string.Equals(absoluteUri.Host, currentUri.Host, StringComparison.OrdinalIgnoreCase))
