@@ -38,9 +38,9 @@ namespace CalnoLix.WebUI.Services
                 if (pageDescription != value)
                 {
                     pageDescription = value;
-                    // Raises the title event with the description text, so subscribers receive
-                    // either string through the same event.
-                    OnPageTitleChanged?.Invoke(pageDescription);
+                    // Raises the title event with the current title, so subscribers still learn of
+                    // the change and always receive the title text.
+                    OnPageTitleChanged?.Invoke(pageTitle);
                 }
             }
         }
