@@ -2,7 +2,7 @@ namespace CalnoLix.Models.Queries.Tournaments;
 
 /// <summary>
 /// Tournaments taking place between DateFrom and DateTo (whole days), with up-to-date details.
-/// Only the current week and the next one are supported; weeks start on Monday.
+/// Only the current week and the next one are supported; the current week starts today.
 /// </summary>
 public class SelectActualWeekTournamentsQuery : IQuery
 {
@@ -33,14 +33,9 @@ public class SelectActualWeekTournamentsQuery : IQuery
     public bool OnlyTournamentsWithCoords { get; set; }
 
     /// <summary>
-    /// The Monday of the current week (local time).
+    /// The current week runs from today (local time), which the week calendar marks as today.
     /// </summary>
-    public static DateTime GetCurrentWeekStartDate()
-    {
-        var today = DateTime.Today;
-        var daysSinceMonday = ((int)today.DayOfWeek + DaysInWeek - (int)DayOfWeek.Monday) % DaysInWeek;
-        return today.AddDays(-daysSinceMonday);
-    }
+    public static DateTime GetCurrentWeekStartDate() => DateTime.Today;
 
     public static DateTime GetMinSupportedWeekStartDate()
         => GetCurrentWeekStartDate().AddDays(DaysInWeek * SupportedWeekOffsets.Min());
