@@ -36,10 +36,9 @@ public class BaseOrgStatisticsComponent : BaseViewComponent
 
         if (parameters.ContainsKey(nameof(OrganizationsFilter)))
         {
-            // Each comma-separated name must exactly match a MafiaOrganizations member, because
-            // Enum.Parse throws on an unknown name. The sequence is lazy, so a bad name only fails
-            // when it is first enumerated.
-            OrganizationsFilter = parameters[nameof(OrganizationsFilter)].ToString().Split(',').Select(x => Enum.Parse<MafiaOrganizations>(x));
+            // Each comma-separated name must exactly match a MafiaOrganizations member; other
+            // entries are skipped.
+            OrganizationsFilter = parameters[nameof(OrganizationsFilter)].ToString().Split(',').Where(x => Enum.TryParse<MafiaOrganizations>(x, out _)).Select(x => Enum.Parse<MafiaOrganizations>(x));
         }
 
         if (parameters.ContainsKey(nameof(DateRange)))
