@@ -36,10 +36,10 @@ public class SearchGamesUrlParametersInitializer<T>
 
         if (queryParameters.ContainsKey("OrganizationsFilter"))
         {
-            // Enum.Parse and the DateTime.Parse and int.Parse calls below throw on malformed
-            // values, unlike the TryParse helpers in UrlParametersExtensions.
+            // Names that are not organizations are skipped. The DateTime.Parse and int.Parse calls
+            // below throw on malformed values, unlike the TryParse helpers in UrlParametersExtensions.
             baseGamesComponent.OrganizationsFilter = queryParameters["OrganizationsFilter"]
-                .ToString().Split(',', StringSplitOptions.RemoveEmptyEntries).Select(x => Enum.Parse<CalnoLix.Models.MafiaOrganizations>(x));
+                .ToString().Split(',', StringSplitOptions.RemoveEmptyEntries).Where(x => Enum.TryParse<CalnoLix.Models.MafiaOrganizations>(x, out _)).Select(x => Enum.Parse<CalnoLix.Models.MafiaOrganizations>(x));
         }
 
         if (!string.IsNullOrEmpty(queryParameters.GetValueOrDefault("DateFromFilter")))
