@@ -71,8 +71,8 @@ namespace CalnoLix.WebUI.Components.Players
         }
 
         /// <summary>
-        /// Query values override the defaults one key at a time. A malformed PlayerId, Online, date
-        /// or club name throws here, because Parse is used rather than TryParse.
+        /// Query values override the defaults one key at a time. A malformed PlayerId, Online or date
+        /// throws here, because Parse is used rather than TryParse; an unknown club name is skipped.
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
@@ -89,7 +89,7 @@ namespace CalnoLix.WebUI.Components.Players
             }
             if (queryParameters.ContainsKey("OrganizationsFilter"))
             {
-                Filter.OrganizationsFilter = queryParameters["OrganizationsFilter"].ToString().Split(',').Select(x => Enum.Parse<MafiaOrganizations>(x)).ToArray();
+                Filter.OrganizationsFilter = queryParameters["OrganizationsFilter"].ToString().Split(',').Where(x => Enum.TryParse<MafiaOrganizations>(x, out _)).Select(x => Enum.Parse<MafiaOrganizations>(x)).ToArray();
             }
             if (queryParameters.ContainsKey("DateFromFilter"))
             {
