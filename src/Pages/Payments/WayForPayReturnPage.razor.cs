@@ -298,7 +298,7 @@ namespace CalnoLix.WebUI.Pages.Payments
                 return "/";
             }
 
-            if (Uri.TryCreate(returnUrl, UriKind.Absolute, out var absoluteUri))
+            if (!returnUrl.StartsWith("/", StringComparison.Ordinal) && Uri.TryCreate(returnUrl, UriKind.Absolute, out var absoluteUri))
             {
                 var currentUri = NavManager.ToAbsoluteUri(NavManager.Uri);
                 if (!string.Equals(absoluteUri.Host, currentUri.Host, StringComparison.OrdinalIgnoreCase))
@@ -309,9 +309,10 @@ namespace CalnoLix.WebUI.Pages.Payments
                 return absoluteUri.PathAndQuery + absoluteUri.Fragment;
             }
 
-            // A relative URL must start with "/". Anything else, such as "account" or
-            // "javascript:x", falls back to the root.
-            if (!returnUrl.StartsWith("/", StringComparison.Ordinal))
+            // A relative URL must start with "/", but not "//" or "/\", which browsers read as
+            // another host. Anything else, such as "account" or "javascript:x", falls back to the
+            // root.
+            if (!returnUrl.StartsWith("/", StringComparison.Ordinal) || returnUrl.StartsWith("//", StringComparison.Ordinal) || returnUrl.StartsWith("/\\", StringComparison.Ordinal))
             {
                 return "/";
             }
