@@ -350,7 +350,7 @@ public class RatingComponent : BaseViewComponent
 
     private bool TagsPopoverOpen { get; set; }
 
-    private readonly SemaphoreSlim _saveLock = new(1, 1);
+    private readonly SemaphoreSlim saveLock = new(1, 1);
 
     /// <summary>
     /// Any change on the stars opens the popover, so the user can add tags and a comment before
@@ -392,7 +392,7 @@ public class RatingComponent : BaseViewComponent
         // The score is copied before the lock, and that copy is both compared and sent.
         var currentReview = RatingValue;
         // If another save already holds the lock, this click returns without doing anything.
-        if (!_saveLock.Wait(0))
+        if (!saveLock.Wait(0))
         {
             return;
         }
@@ -457,7 +457,7 @@ public class RatingComponent : BaseViewComponent
         }
         finally
         {
-            _saveLock.Release();
+            saveLock.Release();
         }
     }
 
