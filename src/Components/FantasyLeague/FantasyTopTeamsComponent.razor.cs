@@ -636,8 +636,7 @@ namespace CalnoLix.WebUI.Components.FantasyLeague
                         artifactPoints += eventPoints;
                         // Only active artifacts are cached, so an event tied to an inactive one
                         // finds nothing here; its points still count, but no triggers do.
-                        var artifact = artifactById.TryGetValue(ev.ApprovedArtifactId.Value, out var cachedArtifact) ? cachedArtifact : null;
-                        if (artifact?.Points > 0)
+                        if (artifactById.TryGetValue(ev.ApprovedArtifactId.Value, out var artifact) && artifact.Points > 0)
                         {
                             // Triggers are worked out from points: 7.5 event points on an artifact
                             // worth 2.5 gives 3. A remainder is truncated by the int cast, and
@@ -654,8 +653,7 @@ namespace CalnoLix.WebUI.Components.FantasyLeague
                         advisorPoints += eventPoints;
                         // Same lookup rule as for artifacts: an advisor ID that is not among the
                         // cached active advisors adds no triggers.
-                        var advisor = advisorById.TryGetValue(ev.ApprovedAdvisorId.Value, out var cachedAdvisor) ? cachedAdvisor : null;
-                        if (advisor?.Points > 0)
+                        if (advisorById.TryGetValue(ev.ApprovedAdvisorId.Value, out var advisor) && advisor.Points > 0)
                         {
                             advisorTriggers += (int)(eventPoints / advisor.Points);
                         }
