@@ -10,10 +10,6 @@ namespace CalnoLix.WebUI.Components.VideoArchive;
 /// <inheritdoc />
 public partial class BaseVideoArchiveComponent: BaseSearchGamesComponent
 {
-    /// <summary>
-    /// Page seen by the last IsFilterChanged call; a differing CurrentPage marks a page turn, not a
-    /// filter change.
-    /// </summary>
     private int? LastTournamentId { get; set; }
 
     public int? TournamentId { get; set; }
@@ -31,6 +27,10 @@ public partial class BaseVideoArchiveComponent: BaseSearchGamesComponent
 
     protected List<MafiaGameDto> PagedVideos = [];
 
+    /// <summary>
+    /// Page seen by the last IsFilterChanged call; a differing CurrentPage marks a page turn, not a
+    /// filter change.
+    /// </summary>
     private int lastCurrentPage = 1;
     public int CurrentPage { get; set; } = 1;
 
