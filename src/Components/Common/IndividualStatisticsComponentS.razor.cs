@@ -33,22 +33,22 @@ public class IndividualStatisticsComponentS : BaseIndividualStatisticsComponent
                     __builder4.AddMarkupContent(11, "Стаж:");
                 }));
                 __builder3.CloseComponent();
-                string text = "";
-                string text2 = "";
+                string topPercentText = "";
+                string topPositionClass = "";
                 bool visible = false;
                 if (GlobalStatistics?.YearStartedGlobalStatistics != null)
                 {
                     // Years are turned into doubles so the year-started table can share the
                     // double-based lookup used for Elo and places; a missing first-game date falls
                     // back to the current year, ranking the player as a newcomer.
-                    GlobalStatisticsTopEnum val = GlobalStatistics.YearStartedGlobalStatistics.ToDictionary((KeyValuePair<GlobalStatisticsTopEnum, int> v) => v.Key, (KeyValuePair<GlobalStatisticsTopEnum, int> v) => (double)v.Value).GetTopPositionInGlobalStatistics((double)(PlayerStatistics.FirstGameDate ?? DateTime.Now).Year, false);
+                    GlobalStatisticsTopEnum topPosition = GlobalStatistics.YearStartedGlobalStatistics.ToDictionary((KeyValuePair<GlobalStatisticsTopEnum, int> v) => v.Key, (KeyValuePair<GlobalStatisticsTopEnum, int> v) => (double)v.Value).GetTopPositionInGlobalStatistics((double)(PlayerStatistics.FirstGameDate ?? DateTime.Now).Year, false);
 
-                    text = CommonMafiaExtensions.ConvertTopPercentToString(val);
-                    text2 = CommonMafiaExtensions.GetClassForTopPosition(val, false);
+                    topPercentText = CommonMafiaExtensions.ConvertTopPercentToString(topPosition);
+                    topPositionClass = CommonMafiaExtensions.GetClassForTopPosition(topPosition, false);
 
                     // Percent100 means the player is not in any narrower bracket, so the badge is
                     // only shown when it would say something more specific.
-                    if (val != GlobalStatisticsTopEnum.Percent100)
+                    if (topPosition != GlobalStatisticsTopEnum.Percent100)
                     {
                         visible = true;
                     }
@@ -66,10 +66,10 @@ public class IndividualStatisticsComponentS : BaseIndividualStatisticsComponent
                     : 0.0;
 
                 __builder3.OpenComponent<MudBlazor.MudBadge>(12);
-                __builder3.AddComponentParameter(13, "Content", (object)text);
+                __builder3.AddComponentParameter(13, "Content", (object)topPercentText);
                 __builder3.AddComponentParameter(14, "Visible", (object)visible);
                 __builder3.AddComponentParameter(15, "Overlap", (object)true);
-                __builder3.AddComponentParameter(16, "BadgeClass", (object)text2);
+                __builder3.AddComponentParameter(16, "BadgeClass", (object)topPositionClass);
                 __builder3.AddComponentParameter(17, "Origin", (object)MudBlazor.Origin.TopRight);
                 __builder3.AddAttribute(18, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder4) => {
                     __builder4.OpenComponent<MudBlazor.MudText>(19);
