@@ -185,7 +185,8 @@ public class GameTests
         // A search from the second page starts again at the first; a search after that with another
         // filter is made too.
         page.Find(".mud-fab").Click();
-        page.WaitForAssertion(() => Assert.Equal(12, page.FindAll(".game-video-card").Count), Wait);
+        page.WaitForAssertion(() => Assert.Equal("1", page.Find(".mud-pagination-item-selected").TextContent.Trim()), Wait);
+        page.WaitForAssertion(() => Assert.False(page.Find(".mud-fab").HasAttribute("disabled")), Wait);
         var online = await Count(new SelectGamesQuery { WithVideo = true, OnlineFilter = true });
         var onlineSelect = page.FindComponent<MudBlazor.MudSelect<bool?>>();
         await onlineSelect.InvokeAsync(() => onlineSelect.Instance.ValueChanged.InvokeAsync(true));

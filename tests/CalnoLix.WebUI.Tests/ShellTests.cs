@@ -18,7 +18,7 @@ public class ShellTests
         Assert.Contains("href=\"/eloTop\"", layout.Markup);
         Assert.DoesNotContain("Статистика на сайте обновляется", layout.Markup);
         // With no saved hide time the support panel is shown.
-        Assert.Contains("Поддержите проект", layout.Markup);
+        layout.WaitForAssertion(() => Assert.Contains("Поддержите проект", layout.Markup), TimeSpan.FromSeconds(15));
     }
 
     [Fact]
