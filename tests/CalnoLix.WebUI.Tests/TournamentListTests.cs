@@ -15,7 +15,7 @@ namespace CalnoLix.WebUI.Tests;
 
 /// <summary>
 /// The tournament lists (/tournaments, /tournaments_old, /calendar) and the tournament dialog
-/// through the app's registrations and the stand-in (seed: upcoming tournaments 114-120).
+/// through the app's registrations and the stand-in (seed: upcoming tournaments 115-120).
 /// </summary>
 public class TournamentListTests
 {
@@ -35,17 +35,29 @@ public class TournamentListTests
         return (await response.Content.ReadFromJsonAsync<T>())!;
     }
 
+    /// <summary>
+    /// Seeded tournaments in the default upcoming list (not ended yet, starting within six months),
+    /// with at least the given members, counted from seed.json itself: the list moves with today.
+    /// </summary>
+    private static int SeedUpcoming(int minMembers = 0, [System.Runtime.CompilerServices.CallerFilePath] string here = "")
+    {
+        using var seed = System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(here)!, "../../stubs/CalnoLix.Api/seed.json")),
+            new System.Text.Json.JsonDocumentOptions { CommentHandling = System.Text.Json.JsonCommentHandling.Skip });
+        return seed.RootElement.GetProperty("tournaments").EnumerateArray().Count(t => t.GetProperty("dateEnd").GetDateTime().Date >= DateTime.Today
+            && t.GetProperty("date").GetDateTime().Date <= DateTime.Today.AddMonths(6) && t.GetProperty("membersCount").GetInt32() >= minMembers);
+    }
+
     [Fact]
     public async Task TournamentsPageListsUpcomingTournamentsAndTheTwentyPlusFilterNarrowsThem()
     {
         await using var app = new StandInApp();
 
         var all = Open<TournamentsNew>(app, "/tournaments");
-        all.WaitForAssertion(() => Assert.Contains("Найдено: 7", all.Markup), Wait);
+        all.WaitForAssertion(() => Assert.Contains($"Найдено: {SeedUpcoming()}", all.Markup), Wait);
         Assert.Contains("Лига Осени 2027", all.Markup);
 
         var big = Open<TournamentsNew>(app, "/tournaments?p=2");
-        big.WaitForAssertion(() => Assert.Contains("Найдено: 4", big.Markup), Wait);
+        big.WaitForAssertion(() => Assert.Contains($"Найдено: {SeedUpcoming(20)}", big.Markup), Wait);
         Assert.Contains("Чемпионат Тбилиси 2027", big.Markup);
         Assert.DoesNotContain("Лига Осени 2027", big.Markup);
     }
