@@ -337,7 +337,6 @@ namespace CalnoLix.WebUI.Components.FantasyLeague
                 return;
             }
 
-            selectedCardsByRank[currentSlotRank] = card;
             isCardSelectionVisible = false;
 
             // Prefers the id from loading or from SaveTeamName over the parameter. A non-positive
@@ -363,10 +362,11 @@ namespace CalnoLix.WebUI.Components.FantasyLeague
                     TeamId = saveTeamId
                 });
 
-                // A non-positive result is treated as not saved. No member id is stored and no
-                // success message is shown.
+                // A non-positive result is treated as not saved. The slot keeps its previous card
+                // and member id, and no success message is shown.
                 if (teamMemberId > 0)
                 {
+                    selectedCardsByRank[currentSlotRank] = card;
                     // card.Rank matches currentSlotRank because the picker only offers cards from
                     // the current rank's pool. HandleArtifactSelected needs this id.
                     teamMemberIdByRank[card.Rank] = teamMemberId;
