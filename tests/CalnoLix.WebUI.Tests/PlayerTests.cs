@@ -142,6 +142,12 @@ public class PlayerTests
         viewport.SetVoidResult();
 
         page.WaitForAssertion(() => Assert.Equal("Маэстро", page.Find(".mafia-paper-filter input").GetAttribute("value")), TimeSpan.FromSeconds(15));
+
+        // A link whose clubs are all unknown starts the filter with no club; refresh then does nothing.
+        app.Services.GetRequiredService<NavigationManager>().NavigateTo("/player-old?playerId=9&OrganizationsFilter=OldClub");
+        var noClub = app.Render<PlayerStatisticsComponentLg>(p => p.Add(x => x.LoggedIn, true).Add(x => x.CurrentUser, Admin));
+        noClub.WaitForAssertion(() => Assert.False(noClub.Find(".mafia-paper-filter .mud-fab").HasAttribute("disabled")), TimeSpan.FromSeconds(15));
+        await noClub.Find(".mafia-paper-filter .mud-fab").ClickAsync(new());
     }
 
     [Fact]

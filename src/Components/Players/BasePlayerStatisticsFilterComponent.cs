@@ -47,7 +47,7 @@ namespace CalnoLix.WebUI.Components.Players
                 _ = FilterChanged.InvokeAsync(Filter);
             }
         }
-        IEnumerable<MafiaOrganizations> organizationsFilter = null!;
+        IEnumerable<MafiaOrganizations> organizationsFilter = [];
         public IEnumerable<MafiaOrganizations> OrganizationsFilter
         {
             get => organizationsFilter;
@@ -112,8 +112,8 @@ namespace CalnoLix.WebUI.Components.Players
                 dateRange.End = Filter.DateToFilter.Value;
             }
 
-            // With an empty club list the backing field stays null, so the Any() call in
-            // OnRefreshClick would throw.
+            // With an empty club list the backing field stays empty, so OnRefreshClick does
+            // nothing.
             if (Filter.OrganizationsFilter.Any())
             {
                 organizationsFilter = Filter.OrganizationsFilter;
