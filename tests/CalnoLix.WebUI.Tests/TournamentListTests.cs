@@ -60,6 +60,13 @@ public class TournamentListTests
         big.WaitForAssertion(() => Assert.Contains($"Найдено: {SeedUpcoming(20)}", big.Markup), Wait);
         Assert.Contains("Чемпионат Тбилиси 2027", big.Markup);
         Assert.DoesNotContain("Лига Осени 2027", big.Markup);
+
+        // A past-period preset stays the only past filter after a trip to the future mode and back.
+        var pills = Open<TournamentsNewDesktop>(app, "/tournaments");
+        void Click(string text) => pills.FindAll("button.tcf-pill").First(b => b.TextContent.Trim() == text).Click();
+        pills.WaitForAssertion(() => Assert.NotEmpty(pills.FindAll("button.tcf-pill")), Wait);
+        foreach (var text in new[] { "Прошлые", "Посл. неделя", "Будущие", "Прошлые" }) Click(text);
+        Assert.Equal(["Прошлые", "Посл. неделя"], pills.FindAll("button.tcf-pill--active").Select(b => b.TextContent.Trim()).Where(t => t != "Все"));
     }
 
     [Fact]

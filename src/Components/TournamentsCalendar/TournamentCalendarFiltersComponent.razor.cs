@@ -291,8 +291,8 @@ public partial class TournamentCalendarFiltersComponent : ComponentBase
         => FutureRange == range ? "tcf-pill tcf-pill--active" : "tcf-pill";
 
     /// <summary>
-    /// Does nothing if the mode is unchanged. When switching to Past with no years chosen, it
-    /// selects the current year so the past view has a period to show.
+    /// Does nothing if the mode is unchanged. When switching to Past with no years and no
+    /// past-period preset chosen, it selects the current year so the past view has a period to show.
     /// </summary>
     private async Task SetTimeMode(TournamentsTimeMode mode)
     {
@@ -301,7 +301,7 @@ public partial class TournamentCalendarFiltersComponent : ComponentBase
         TimeMode = mode;
         await TimeModeChanged.InvokeAsync(mode);
 
-        if (mode == TournamentsTimeMode.Past && SelectedYears.Count == 0)
+        if (mode == TournamentsTimeMode.Past && SelectedYears.Count == 0 && PastPeriod == PastPeriodPreset.None)
         {
             SelectedYears = [DateTime.Now.Year];
             await SelectedYearsChanged.InvokeAsync(SelectedYears);
