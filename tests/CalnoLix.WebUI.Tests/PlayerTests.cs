@@ -22,7 +22,7 @@ public class PlayerTests
     private static readonly UserDto Admin = new() { Email = "dev.admin@mail.example", Role = UserRoles.Admin };
 
     /// <summary>Games of a player in seed.json, optionally of one organization, counted from the file itself.</summary>
-    private static string SeedPath([System.Runtime.CompilerServices.CallerFilePath] string here = "") =>
+    internal static string SeedPath([System.Runtime.CompilerServices.CallerFilePath] string here = "") =>
         Path.Combine(Path.GetDirectoryName(here)!, "../../stubs/CalnoLix.Api/seed.json");
 
     private static (int Games, int Wins) SeedCount(int playerId, int? org = null)

@@ -1,4 +1,5 @@
 using System.Net.Http.Json;
+using System.Text.Json;
 using Bunit;
 using CalnoLix.Models.DTOs;
 using CalnoLix.Models.Queries.Tournaments;
@@ -39,10 +40,9 @@ public class TournamentListTests
     /// Seeded tournaments in the default upcoming list (not ended yet, starting within six months),
     /// with at least the given members, counted from seed.json itself: the list moves with today.
     /// </summary>
-    private static int SeedUpcoming(int minMembers = 0, [System.Runtime.CompilerServices.CallerFilePath] string here = "")
+    private static int SeedUpcoming(int minMembers = 0)
     {
-        using var seed = System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(here)!, "../../stubs/CalnoLix.Api/seed.json")),
-            new System.Text.Json.JsonDocumentOptions { CommentHandling = System.Text.Json.JsonCommentHandling.Skip });
+        using var seed = JsonDocument.Parse(File.ReadAllText(PlayerTests.SeedPath()), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
         return seed.RootElement.GetProperty("tournaments").EnumerateArray().Count(t => t.GetProperty("dateEnd").GetDateTime().Date >= DateTime.Today
             && t.GetProperty("date").GetDateTime().Date <= DateTime.Today.AddMonths(6) && t.GetProperty("membersCount").GetInt32() >= minMembers);
     }
